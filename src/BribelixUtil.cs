@@ -1,0 +1,32 @@
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public static class BribelixUtil
+{
+	/// <summary>
+	/// Goes in reverse because detaching changes child indices. Detaching first makes childCount
+	/// drop right away, since Destroy is deferred.
+	/// </summary>
+	public static void DeleteAllChildren(Transform target)
+	{
+		for(int i = target.childCount - 1; i >= 0; i--)
+		{
+			GameObject _UIObj = target.GetChild(i).gameObject;
+			target.GetChild(i).transform.parent = null;
+			GameObject.Destroy(_UIObj);
+		}
+	}
+	
+	public static void DeleteAllChildrenWithPrefix(Transform target, string prefix)
+	{
+		for(int i = target.childCount - 1; i >= 0; i--)
+		{
+			if(target.GetChild(i).name.StartsWith(prefix))
+			{
+				GameObject _UIObj = target.GetChild(i).gameObject;
+				target.GetChild(i).transform.parent = null;
+				GameObject.Destroy(_UIObj);
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using MiniJSON;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class LANBEVIANotificationServices
+{
+	
+}
