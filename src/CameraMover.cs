@@ -14,6 +14,7 @@ public class CameraMover : MonoBehaviour
 		Menu,
 		InGUI,
 		MAX,
+		Normal = Eating, Surface = Eating, FOLLOW = Eating,
 	}
 	
 	private static CameraMover _instance;

@@ -77,7 +77,7 @@ public class FlurryController : MonoBehaviour {
 		FlurryAndroid.onStartSession( API_KEY, false, false );
 	}
 
-	public void logEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed){
+	public void logEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed = false){
 		// Logs paramDict, not the parameters actually sent.
 		Debug.LogWarning("logEventWithParameters: " + eventName + "/" + paramDict.ToString());
 		

@@ -55,7 +55,7 @@ public class ReviveController : MonoBehaviour {
 	public void OnIAPCompleted(GooglePurchase purchase)
 	{
 		// Ignores purchases that aren't the revive product.
-		if(IAPManager.Instance.GetProductType(purchase.productId) != IAPManager.EIAPType.REVIVE)
+		if(IAPManager.Instance.GetProductType(purchase.productId) != IAPManager.EProductType.REVIVE)
 		{
 			return;
 		}

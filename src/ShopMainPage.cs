@@ -27,7 +27,7 @@ public class ShopMainPage : MonoBehaviour {
 	
 	public void BuildObjReference(){
 		// Keys are the category enum names; categories with no matching child tab get no marker.
-		for(int i = 0; i < (int)NewShopData.EShopCategory.MAX; i++){
+		for(int i = 0; i < (int)NewShopData.EShopCategory.None; i++){
 			if(transform.FindChild(((NewShopData.EShopCategory)i).ToString()) != null){
 				Transform _box = transform.FindChild(((NewShopData.EShopCategory)i).ToString()).FindChild("NewItem");
 				_newHintDict[((NewShopData.EShopCategory)i).ToString()] = _box.FindChild("Root");

@@ -91,7 +91,7 @@ public class TutorialController : MonoBehaviour
 	/// Runs the current step only when triggerTiming matches it, or always on GAME_START, and every
 	/// completeCondition holds against param. Once progress passes the list's end this only logs.
 	/// </summary>
-	public void Trigger(ETutorialTriggerTiming triggerTiming, Dictionary<string, string> param)
+	public void Trigger(ETutorialTriggerTiming triggerTiming, Dictionary<string, string> param = null)
 	{
 		if(tutorialProgress >= dataCenterTutorialList.Count)
 		{

@@ -1,0 +1,37 @@
+// Stand-in for NGUI's UIScrollView, UIDragScrollView and UIDragObject: moving content under a clipping panel.
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+	bool mHasStart;
+	Vector3 mStartPosition;
+
+	void Awake()
+	{
+		mHasStart = true;
+		mStartPosition = transform.localPosition;
+	}
+
+	// Moves the view's content; the panel's clipping moves the other way so the clip stays on screen.
+	public void MoveRelative(Vector3 relative)
+	{
+		transform.localPosition += relative;
+		UIPanel panel = GetComponent<UIPanel>();
+		if (panel != null) panel.clipOffset = panel.clipOffset - new Vector2(relative.x, relative.y);
+	}
+
+	// Back to where the view started.
+	public void ResetPosition()
+	{
+		if (mHasStart) MoveRelative(mStartPosition - transform.localPosition);
+	}
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+	public UIScrollView scrollView;
+}
+
+public class UIDragObject : MonoBehaviour
+{
+}
