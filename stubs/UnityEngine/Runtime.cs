@@ -121,7 +121,7 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type)
 		{
-			if (prefabs.TryGetValue(path, out var go) && type.IsAssignableFrom(typeof(GameObject))) return go;
+			if (prefabs.TryGetValue(path, out var go)) return type.IsAssignableFrom(typeof(GameObject)) ? go : null;
 			if (type == typeof(Object)) type = placeholders.Where(p => path.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault() ?? type;
 			if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(64, 64) { name = path }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f), 100f, path);
 			if (type == typeof(AudioClip)) return new AudioClip { name = path };
