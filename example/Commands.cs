@@ -156,7 +156,7 @@ public static class Commands
 	static readonly JsonSerializerSettings jsonSettings = new JsonSerializerSettings
 	{
 		ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-		Converters = { new UnityObjectConverter() },
+		Converters = { new UnityObjectConverter(), new Newtonsoft.Json.Converters.StringEnumConverter() },
 		Error = (s, e) => e.ErrorContext.Handled = true,
 	};
 	static string ToJson(object value) { return JsonConvert.SerializeObject(value, jsonSettings); }

@@ -13,6 +13,7 @@ public static partial class SceneBuilder
 	{
 		Resources.RegisterPlaceholder("Audio/", typeof(AudioClip));
 		BuildTitle();
+		BuildSheetFetcher();
 		foreach (var root in roots) root.SetActive(true);
 	}
 

@@ -8,6 +8,7 @@ public sealed class Session : IDisposable
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 	public string Output { get; private set; }
 	public string Log { get; private set; }
+	public readonly System.Collections.Generic.Dictionary<string, string> Env = new System.Collections.Generic.Dictionary<string, string>();
 
 	public Session() { Directory.CreateDirectory(DataPath); }
 
@@ -21,6 +22,7 @@ public sealed class Session : IDisposable
 			WorkingDirectory = DataPath, UseShellExecute = false,
 		};
 		info.Environment["PERSISTENT_DATA_PATH"] = DataPath;
+		foreach (var e in Env) info.Environment[e.Key] = e.Value;
 		using (var p = Process.Start(info))
 		{
 			var err = p.StandardError.ReadToEndAsync();
