@@ -192,7 +192,7 @@ public class AudioManager : MonoBehaviour {
 		}
 
 		_lastCamerMode = mode;
-		if ( mode == CameraMover.ECameraMode.Surface){
+		if ( mode == CameraMover.ECameraMode.Eating){
 			FadeToSurfaceTheme();
 		} else if (mode == CameraMover.ECameraMode.Soil ) {
 			FadeToSoilTheme();

@@ -434,8 +434,8 @@ public class Body : MonoBehaviour , IPauseable
             return;
         
         ShopController.EBuyResult result = ShopController.Instance.Buy(GameDataCenter.Instance.ShopData.itemDict[ShopItemData.EItemType.MATURE_NOW.ToString()]);
-	    // Results ordered before INSUFFICIENT_GEM are treated as success.
-	    if (result < ShopController.EBuyResult.INSUFFICIENT_GEM)
+	    // Results ordered before FAILED_UNKNOWN are treated as success.
+	    if (result < ShopController.EBuyResult.FAILED_UNKNOWN)
 	    {
 		    FinishGrowing();
 	    }

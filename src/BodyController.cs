@@ -634,7 +634,7 @@ public class BodyController : MonoBehaviour
     {
         Debug.Log("On item bought: " + itemData.ID + "; " + result);
         //if not success, then return
-        if (result >= ShopController.EBuyResult.Success) return;
+        if (result >= ShopController.EBuyResult.FAILED_UNKNOWN) return;
 
         ShopItemData.EItemType typeID = itemData.itemType;
         switch (typeID)

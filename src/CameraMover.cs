@@ -14,7 +14,6 @@ public class CameraMover : MonoBehaviour
 		Menu,
 		InGUI,
 		MAX,
-		Normal = Eating, Surface = Eating, FOLLOW = Eating,
 	}
 	
 	private static CameraMover _instance;

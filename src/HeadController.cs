@@ -195,9 +195,9 @@ public class HeadController : MonoBehaviour
 	{
 		Debug.Log("On item bought: " + itemData.ID + "; " + result);
 
-		// This relies on every failed purchase result being INSUFFICIENT_BALANCE or ordered after
+		// This relies on every failed purchase result being FAILED_UNKNOWN or ordered after
 		// it in EBuyResult.
-		if (result >= ShopController.EBuyResult.INSUFFICIENT_BALANCE) {
+		if (result >= ShopController.EBuyResult.FAILED_UNKNOWN) {
 			return;
 		}
 
@@ -1029,7 +1029,7 @@ public class HeadController : MonoBehaviour
 			return false;
 		}
 
-		if(CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Normal){
+		if(CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Eating){
 			return false;
 		}
 
@@ -1044,7 +1044,7 @@ public class HeadController : MonoBehaviour
 	{
 		// Eating also needs the mouth to be at least slightly open. Cooldown, fullness, gauge,
 		// camera, bomb and growing states each block it. The length cap does not.
-		if(_isPlayingBombEffect || _isStomachFull || _isInRestingCD || _isEatGaugeFull || CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Normal || Mathf.Approximately(0, GetCurrentRatio()) || _isPlayingTailEffects){
+		if(_isPlayingBombEffect || _isStomachFull || _isInRestingCD || _isEatGaugeFull || CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Eating || Mathf.Approximately(0, GetCurrentRatio()) || _isPlayingTailEffects){
 			return false;
 		}
 		return true;

@@ -68,7 +68,7 @@ public class LengthLabelLevelUpTween : MonoBehaviour
         Debug.Log("OnCameraModeChange: " + mode);
         // Any other case, including follow mode with no length change, releases the tutorial input
         // lock.
-        if (mode == CameraMover.ECameraMode.FOLLOW && _oldCount != BodyController.Instance.bodyCount)
+        if (mode == CameraMover.ECameraMode.Eating && _oldCount != BodyController.Instance.bodyCount)
         {
             if (isEnabled)
             {

@@ -22,7 +22,6 @@ public class ShopController : MonoBehaviour {
 		FAILED_NO_SUCH_ITEM,
 		FAILED_ITEM_CLOSED,
 		MAX,
-		INSUFFICIENT_GEM = FAILED_UNKNOWN, INSUFFICIENT_BALANCE = FAILED_UNKNOWN, Success = FAILED_UNKNOWN,
 	}
 
 	public static ShopController Instance{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -11,6 +12,8 @@ public class EventDelegate
 	public string methodName;
 	public bool oneShot;
 	Callback mCallback;
+
+	public EventDelegate() { }
 
 	public EventDelegate(Callback call)
 	{
