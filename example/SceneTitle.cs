@@ -3,7 +3,9 @@ using UnityEngine;
 
 public static partial class SceneBuilder
 {
-	static void BuildTitle()
+	// The data hub: last of the roots to wake, since BribelixDataCenter's Awake starts a new game through
+	// MoldController and PressMenuController, which must be awake before it.
+	static void BuildData()
 	{
 		var data = Obj("GameDataCenter");
 		Add<GameDataCenter>("GameDataCenter");
@@ -26,7 +28,10 @@ public static partial class SceneBuilder
 		Add<FoodpackPatternDataCenter>("GameDataCenter/FoodPackPatternData");
 		Add<TutorialDataCenter>("GameDataCenter/TutorialData");
 		DataLoader.Fill(data);
+	}
 
+	static void BuildTitle()
+	{
 		DataLoader.FillLocalization(Add<LocalizationManager>("LocalizationManager"));
 		Add<SaveDataCenter>("SaveDataCenter").isAutoLoading = false;
 		Add<FlurryController>("FlurryController");
@@ -51,7 +56,12 @@ public static partial class SceneBuilder
 		titleAnimator.AddState("Base Layer.AfterOpening", 0f);
 		titleAnimator.AddTransition(null, "afterOpenning", null, "Base Layer.AfterOpening");
 		opening.openingObj = Obj("Opening/Opening");
+		// Pages 0..2 turn on a tap (their own collider); the last one is the intro animation, whose end
+		// (an animation event) brings the title back for the naming panel.
 		for (int i = 0; i < 4; i++) Add<UI2DSprite>("Opening/Opening/Sprite/" + i).sprite2D = Resources.Load<Sprite>("Opening/Page" + i);
+		for (int i = 0; i < 3; i++) Button("Opening/Opening/Sprite/" + i, opening, "TurnPage");
+		Add<OpeningAnimationEndTrigger>("Opening/Opening/Sprite/3");
+		Add<Animator>("Opening/Opening/Sprite/3").AddState("Base Layer.Intro", 2f, null, "TriggerAnimationEnd");
 		opening.skipText = Obj("Opening/Opening/SkipText");
 		Label("Opening/Opening/SkipText", "");
 		Add<LocalizedText>("Opening/Opening/SkipText").TextID = "Opening_Skip";

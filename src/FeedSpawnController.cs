@@ -33,6 +33,7 @@ public class FeedSpawnController : MonoBehaviour
 
 	public void FetchCurrentLevelFeedPack()
 	{
+		isRunning = true;
 	}
 
 	public void FetchFeedPack(FeedPackData data)

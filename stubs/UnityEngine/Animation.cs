@@ -20,9 +20,17 @@ namespace UnityEngine
 	{
 		class State { public string name; public float length; public string next; public string endMessage; }
 		class Transition { public string from, parameter, to; public object value; }
+		// The controller asset: an Object, so that Instantiate hands the copy the same controller, as Unity does.
+		class Controller : Object
+		{
+			public readonly Dictionary<string, State> states = new Dictionary<string, State>();
+			public readonly List<Transition> transitions = new List<Transition>();
+			public State first;
+		}
 
-		readonly Dictionary<string, State> states = new Dictionary<string, State>();
-		readonly List<Transition> transitions = new List<Transition>();
+		[SerializeField] Controller controller = new Controller();
+		Dictionary<string, State> states { get { return controller.states; } }
+		List<Transition> transitions { get { return controller.transitions; } }
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		readonly HashSet<string> triggers = new HashSet<string>();
 		State current;
@@ -35,6 +43,7 @@ namespace UnityEngine
 		public void AddState(string fullName, float length = 0f, string next = null, string endMessage = null)
 		{
 			states[fullName] = new State { name = fullName, length = length, next = next, endMessage = endMessage };
+			if (controller.first == null) controller.first = states[fullName];
 			if (current == null) current = states[fullName];
 		}
 		// Enters `to` when parameter equals value (a bool, a float threshold reached, an int, or a trigger when value is null); from null = any state.
@@ -62,6 +71,7 @@ namespace UnityEngine
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
+			if (current == null) current = controller.first;
 			return new AnimatorStateInfo { fullName = current != null ? current.name : "", time = timeInState, length = current != null ? current.length : 0f };
 		}
 
@@ -70,6 +80,7 @@ namespace UnityEngine
 		void Evaluate()
 		{
 			if (!enabled) return;
+			if (current == null) current = controller.first;
 			foreach (var t in transitions)
 			{
 				if (t.from != null && (current == null || current.name != t.from)) continue;
@@ -86,6 +97,7 @@ namespace UnityEngine
 		// Advanced by the player loop after Update.
 		internal void Tick()
 		{
+			if (current == null) current = controller.first;
 			if (!enabled || current == null) return;
 			Evaluate();
 			timeInState += Time.deltaTime * speed;
