@@ -157,9 +157,21 @@ public static class Commands
 	{
 		ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 		Converters = { new UnityObjectConverter(), new Newtonsoft.Json.Converters.StringEnumConverter() },
+		ContractResolver = new NoDelegates(),
 		Error = (s, e) => e.ErrorContext.Handled = true,
 	};
 	static string ToJson(object value) { return JsonConvert.SerializeObject(value, jsonSettings); }
+
+	// Delegates (the code's callbacks) are left out, as the inspector leaves them out.
+	class NoDelegates : Newtonsoft.Json.Serialization.DefaultContractResolver
+	{
+		protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+		{
+			var p = base.CreateProperty(member, ms);
+			if (typeof(Delegate).IsAssignableFrom(p.PropertyType)) p.Ignored = true;
+			return p;
+		}
+	}
 
 	// A Unity object is shown by its path, as the inspector shows a reference.
 	class UnityObjectConverter : JsonConverter

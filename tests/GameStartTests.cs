@@ -1,0 +1,52 @@
+// A new game from the title, saving on quit, and continuing the saved game in a fresh run.
+using System.IO;
+using Xunit;
+
+public class GameStartTests
+{
+	const string Dynamic = "get GameDataCenter/BribelixData BribelixDataCenter bribelixDynamic";
+	const string BodyCount = "get UIRoot/Bribelix/BodyParts BodyController bodyCount";
+	const string Running = "get FeedSpawnController FeedSpawnController isRunning";
+
+	[Fact]
+	public void NewGameRunsThePlayFieldWithTheTypedName()
+	{
+		using (var s = new Session())
+		{
+			var output = s.Run(Flows.NewGame("Wiggles").Then("show Opening", Dynamic, Running, "wait 60"));
+			Assert.DoesNotContain("LengthLabel", output);
+			Assert.Contains("\"Name\":\"Wiggles\"", output);
+			Assert.Contains("true", output);
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
+	[Fact]
+	public void QuitSavesAndContinueRestoresNameCoinsAndBodies()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame("Wiggles").Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 2", "wait 10", Dynamic, BodyCount, "quit"));
+			var before = s.Output.Trim().Split('\n');
+			Assert.True(File.Exists(s.SaveFile));
+
+			var after = s.Run(Flows.Continue.Then(Dynamic, BodyCount, Running, "wait 60")).Trim().Split('\n');
+			Assert.Equal(before[0], after[0]);
+			Assert.Equal("2", before[1].Trim());
+			Assert.Equal(before[1], after[1]);
+			Assert.Equal("true", after[2].Trim());
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
+	[Fact]
+	public void ContinueWithoutSaveStartsTheOpeningInstead()
+	{
+		using (var s = new Session())
+		{
+			var output = s.Run(Flows.Continue.Then(Running, "show Opening"));
+			Assert.Equal("false", output.Trim().Split('\n')[0].Trim());
+			Assert.Contains("Opening/Opening/Sprite/0:", output);
+		}
+	}
+}
