@@ -16,4 +16,10 @@ public class NotificationAndroid : MonoBehaviour {
 		_nativeObj = new AndroidJavaObject("com.zenvafen.notification.AlarmReceiver", new object[0]);
 		_nativeObj.CallStatic("startAlarm", "BribelixTest", "Test notification", "Hello world~", 10);
 	}
+
+	public void LocalPop(NotificationSetting setting)
+	{
+		_nativeObj = new AndroidJavaObject("com.zenvafen.notification.AlarmReceiver", new object[0]);
+		_nativeObj.CallStatic("startAlarm", setting.title, setting.title, setting.message, (int)setting.delay);
+	}
 }
