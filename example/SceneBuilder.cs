@@ -15,8 +15,14 @@ public static partial class SceneBuilder
 		BuildPrefabs();
 		BuildTitle();
 		BuildGame();
+		BuildGrowth();
+		BuildFeed();
 		BuildData();
 		BuildSheetFetcher();
+		BuildMenuParts();
+		BuildSocial();
+		BuildTouch();
+		BuildCut();
 		foreach (var root in roots) root.SetActive(true);
 	}
 

@@ -112,8 +112,9 @@ public static partial class SceneBuilder
 		Add<EatCollider>(head + "/EatCollider");
 		var hit = Add<BoxCollider>(head + "/FoodHitCollider");
 		hit.isTrigger = true;
-		hit.size = new Vector3(200, 200, 0);
-		Add<FoodHitCollider>(head + "/FoodHitCollider");
+		hit.size = new Vector3(200, 90, 0);
+		Obj(head + "/FoodHitCollider").transform.localPosition = new Vector3(0, 15, 0);
+		Add<FoodHitCollider>(head + "/FoodHitCollider").isEnabledDuringOpeningMouth = false;
 		var bombText = act.Head.bombFlyingText = Label(head + "/BombText");
 		Tween<TweenPosition>(bombText.gameObject).onFinished.Add(new EventDelegate(act.Head, "OnBombTextFinished"));
 		Obj(head + "/BombText").SetActive(false);
@@ -128,7 +129,7 @@ public static partial class SceneBuilder
 		Add<BribelixHeadSFX>(head + "/SFX");
 		Add<IceSFX>(head + "/SFX/ICE");
 		Add<ParticleSystem>(head + "/SFX/ICE/Sfx_IceEffect");
-		Obj(head + "/SFX/ICE/Ice_Feet");
+		Add<SpriteRenderer>(head + "/SFX/ICE/Ice_Feet").sprite = Blank("Ice_Feet", 200, 40);
 		var equip = Add<BribelixEquip>(head + "/Equip");
 		equip.hatDock = Obj(head + "/Equip/HatDock");
 		equip.glassDock = Obj(head + "/Equip/GlassDock");
@@ -150,10 +151,12 @@ public static partial class SceneBuilder
 		act.Cutter = Add<CutController>("UIRoot/Bribelix/Cutter");
 		act.Cutter.uiCamera = Get<Camera>("UIRoot/Camera");
 
-		// Food crosses the band between FlyBound's markers, above the head.
+		// Food crosses the band between FlyBound's markers, from the mouth's height up: the lower half of the band meets
+		// the head (the open mouth's trigger, 50 high at y 30, eats; the closed mouth's hit box bounces), the upper half
+		// flies over it.
 		Add<FeedController>("UIRoot/Bribelix/Feed");
-		Obj("UIRoot/Bribelix/Feed/FlyBound/MinY").transform.localPosition = new Vector3(0, 100, 0);
-		Obj("UIRoot/Bribelix/Feed/FlyBound/MaxY").transform.localPosition = new Vector3(0, 400, 0);
+		Obj("UIRoot/Bribelix/Feed/FlyBound/MinY").transform.localPosition = new Vector3(0, -10, 0);
+		Obj("UIRoot/Bribelix/Feed/FlyBound/MaxY").transform.localPosition = new Vector3(0, 150, 0);
 		Obj("UIRoot/Bribelix/Feed/FlyBound/MinX").transform.localPosition = new Vector3(-Screen.width / 2 - 100, 0, 0);
 		Obj("UIRoot/Bribelix/Feed/FlyBound/MaxX").transform.localPosition = new Vector3(Screen.width / 2 + 100, 0, 0);
 		Add<FoodPoolController>("UIRoot/Bribelix/FoodPool");
@@ -183,9 +186,10 @@ public static partial class SceneBuilder
 		var ground = Add<GroundController>("UIRoot/Ground");
 		Obj("UIRoot/Ground").transform.localPosition = new Vector3(0, GroundTopY, 0);
 		ground.CameraBound = Add<UIWidget>("UIRoot/Ground/CameraBound");
-		// The bound reaches from the top of the play field to below the last soil piece (two 50-unit pieces a level row).
+		// The bound reaches from the top of the screen (at the camera's rest) to below the last soil piece (two 50-unit
+		// pieces a level row): CameraMover.ScrollToBottom lines the screen's bottom up with its bottom.
 		int rows = JArray.Parse(DataLoader.ReadSheet("LevelData")).Count;
-		ground.CameraBound.height = -(int)GroundTopY + rows * 2 * 50;
+		ground.CameraBound.height = Screen.height / 2 - (int)GroundTopY + rows * 2 * 50;
 		ground.fbFakeIcon = new System.Collections.Generic.List<Sprite>();
 		Add<SpriteRenderer>("UIRoot/Ground/SoilCap");
 		Add<BestIndicatorController>("UIRoot/Ground/BestIndicator");
@@ -258,7 +262,8 @@ public static partial class SceneBuilder
 		const string menu = "UIRoot/Camera/BottomMenu";
 		var press = Add<PressMenuController>(menu);
 		var hide = Tween<TweenPosition>(menu);
-		hide.to = new Vector3(0, -200, 0);
+		hide.from = new Vector3(0, -Screen.height / 2 + 60, 0);
+		hide.to = new Vector3(0, -Screen.height / 2 - 200, 0);
 		hide.duration = 0.3f;
 		Button(hud + "/LeaderboardButton", Get<GameCenter>("GameCenter"), "SetLeaderboard");
 		Button(menu + "/UIGeneralMain_Bribelix", press, "OnBribelixButtonClicked");

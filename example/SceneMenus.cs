@@ -193,6 +193,7 @@ public static partial class SceneBuilder
 		Button("UIRoot/Camera/RateReminder/Root/OK", rate, "OnOKButtonClicked");
 		Button("UIRoot/Camera/RateReminder/Root/No", rate, "OnNoButtonClicked");
 		Button("UIRoot/Camera/RateReminder/Root/Background", rate, "OnBackgroundClicked");
+		Label("UIRoot/Camera/RateReminder/Root/Message", "Enjoying your creature? Rate us!");
 		rate._root.SetActive(false);
 
 		// NewBodyPage: the discovery and detail page of a body.
@@ -205,7 +206,7 @@ public static partial class SceneBuilder
 		// gone by the time the closing slide ends and raises onPageHidden again.
 		bodySlide.duration = 0.5f;
 		bodySlide.onFinished.Add(new EventDelegate(newBodyPage, "HideAfterTween"));
-		for (int i = 1; i <= 5; i++) Add<UI2DSprite>(bodyPage + "/Rarity/" + i);
+		for (int i = 1; i <= 5; i++) Add<UI2DSprite>(bodyPage + "/Rarity/" + i).sprite2D = Blank("Star", 30, 30);
 		foreach (var label in new[] { "Price", "BodyDescription", "BodyName", "Depth" }) Label(bodyPage + "/" + label);
 		Add<UI2DSprite>(bodyPage + "/BodyBG");
 		Add<UI2DSprite>(bodyPage + "/Body/BodySprite");
@@ -244,7 +245,7 @@ public static partial class SceneBuilder
 		Obj(detail + "/BG").SetActive(false);
 
 		// The social parts: the leaderboard's friends, a friend's card, the mailbox and the superball count.
-		Add<FacebookLeaderBoardFriendUI>("UIRoot/Camera/FacebookFriends");
+		Add<FacebookLeaderBoardFriendUI>("UIRoot/FacebookFriends");
 		Add<FacebookUserInfoDetailPanel>("UIRoot/Camera/FacebookUserInfo");
 		Obj("UIRoot/Camera/FacebookUserInfo/BG").SetActive(false);
 		var mail = Add<MailBoxController>("UIRoot/Camera/MailBox");

@@ -106,7 +106,9 @@ public static partial class SceneBuilder
 			Add<UI2DSprite>(p, "BG");
 			Label(p, "NewLabel", "NEW");
 			cell.tweenNewLabel = Tween<TweenScale>(Obj(p, "NewLabel"));
-			for (int i = 1; i <= 5; i++) Add<UI2DSprite>(p, "Rarity/" + i);
+			cell.tweenNewLabel.to = new Vector3(1.2f, 1.2f, 1f);
+			cell.tweenNewLabel.style = UITweener.Style.PingPong;
+			for (int i = 1; i <= 5; i++) Add<UI2DSprite>(p, "Rarity/" + i).sprite2D = Blank("Star", 30, 30);
 		});
 
 		// The legacy shop's grid button (ShopButtonController, ShopItemButton) and the food-pack list's button.

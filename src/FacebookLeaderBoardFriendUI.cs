@@ -75,12 +75,11 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
 
     public void UpdateMyScore()
     {
-        // Does nothing until a leaderboard result and the player's own profile have both arrived.
-        if (resultCache == null || LeaderboardSync.Instance.myFacebookResult == null)
+        // Does nothing until the player's own profile and a leaderboard result holding their record have both arrived.
+        if (resultCache == null || LeaderboardSync.Instance.myFacebookResult == null || !resultCache.ContainsKey(LeaderboardSync.Instance.myFacebookResult.id))
         {
             return;
         }
-        // Throws if the player's id is not a key in the cached result.
         resultCache[LeaderboardSync.Instance.myFacebookResult.id].record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()] = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord;
         SetUserData(resultCache);
     }

@@ -43,6 +43,8 @@ public class HudController : MonoBehaviour
         // The grow bar sits under a sibling ScorePanel, so this object must be parented next to it
         // or the lookup throws.
         growBarGauge = transform.parent.FindChild("ScorePanel").FindChild("GrowBarPanel").gameObject.GetComponent<gaugeUI>();
+        _bodyCDStatus = GetComponentInChildren<BodyCDStatus>();
+        _growUpCD = GetComponentInChildren<GrowUpCD>();
     }
     #endregion
 
@@ -62,38 +64,46 @@ public class HudController : MonoBehaviour
 
     public void SetMaxSlotCount(int count)
     {
+        _bodyCDStatus.SetMaxCDSlot(count);
+        _growUpCD.SetMaxCDSlot(count);
     }
 
-	/// <summary>
-	/// CD is not used; only the index is passed on.
-	/// </summary>
 	public void PushGrowUPCD(int index, float CD)
 	{
+		_growUpCD.PushCD(index, CD);
 		GrowUPCDStart (index);
 	}
 
 	public void DeleteGrowUPCD(int index)
 	{
+		GrowUPCDFinish(index);
 	}
 
     public void AddGrowUpCDSlot(int count)
     {
+        _bodyCDStatus.AddMaxCDSlot(count);
+        _growUpCD.AddMaxCDSlot(count);
     }
 
 	public void GrowUPCDStart(int index)
 	{
+		_bodyCDStatus.SetSlotState(index, true);
 	}
 
 	public void GrowUPCDFinish(int index)
     {
+        _growUpCD.RemoveCD(index);
+        _bodyCDStatus.SetSlotState(index, false);
     }
 
     public void ShowClock()
     {
+        _bodyCDStatus.ShowClock();
     }
 
     public void HideClock()
     {
+        _bodyCDStatus.HideClock();
     }
 
     [HideInInspector]
@@ -104,5 +114,7 @@ public class HudController : MonoBehaviour
     public gaugeUI growBarGauge;
 
     private EatenHudController _eatenHud;
+    private BodyCDStatus _bodyCDStatus;
+    private GrowUpCD _growUpCD;
     #endregion
 }

@@ -84,6 +84,7 @@ public class LengthLabelLevelUpTween : MonoBehaviour
 
     public void Play()
     {
+        RefreshLength();
         isPlaying = true;
 
         _tweener.Play(true);

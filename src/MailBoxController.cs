@@ -78,10 +78,8 @@ public class MailBoxController : MonoBehaviour {
 			
 			switch (inMailList[i].type) {
 				case SocialMail.EMailType.USER_GIFT_REQ:
-					// The condition is negated: a row is marked done when the ID is absent from
-					// the sent list, and stays pressable when it is already there.
 					if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.GIFT_SEND) &&
-						!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(inMailList[i].fbID)) {
+						ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(inMailList[i].fbID)) {
 						ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET].Remove(inMailList[i].fbID);
 						controller.buttonSprite.sprite2D = controller.buttonPressedSprite;
 						controller.isActionDone = true;
@@ -103,7 +101,7 @@ public class MailBoxController : MonoBehaviour {
 					break;
 				case SocialMail.EMailType.USER_POKE:
 					if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.POKE_SEND) &&
-						!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(inMailList[i].fbID)) {
+						ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(inMailList[i].fbID)) {
 						ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_GET].Remove(inMailList[i].fbID);
 						controller.buttonSprite.sprite2D = controller.buttonPressedSprite;
 						controller.isActionDone = true;
@@ -119,8 +117,7 @@ public class MailBoxController : MonoBehaviour {
 						isFriendList = true;
 					}
 					
-					// Unlike the cases above, this is not negated: an ID already in GIFT_REQ_SEND
-					// is shown as done.
+					// An ID already in GIFT_REQ_SEND is shown as done.
 					if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.GIFT_REQ_SEND) &&
 						ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_SEND].Contains(inMailList[i].fbID)) {
 						controller.buttonSprite.sprite2D = controller.buttonPressedSprite;

@@ -161,6 +161,7 @@ public class MenuController : MonoBehaviour {
 		
 		// Set now, though the tween is still moving.
 		_currentPageIndex = targetIndex;
+		pageIndicator.SetPage(targetIndex + 1);
 	}
 	
 	public void OnScrollFinish(){

@@ -108,6 +108,11 @@ public class PopupCutBody : MonoBehaviour {
 			newCollection = CollectionController.Instance.CheckIsNewCollection(_currentBody);
 		}
 		
+		if( newCollection ){
+			EventDelegate.Remove(_bodyDock.gameObject.GetComponent<UIPlayTween>().onFinished, new EventDelegate.Callback(PlayDiscoverEffect) );
+			EventDelegate.Add(_bodyDock.gameObject.GetComponent<UIPlayTween>().onFinished, new EventDelegate.Callback(PlayNewBodyPostEffect));
+		}
+		
 		bodyObj.GetComponent<Body>().bodyAnimatorController.SetDrawingOrder(50);
 		
 		//Get cash value from body. Growing and Rotten will use different value from BodyData
@@ -250,6 +255,7 @@ public class PopupCutBody : MonoBehaviour {
 	}
 
 	public void Finish_AfterNewbodyPageHidden(){
+		_newBodyPage.onPageHidden -= Finish_AfterNewbodyPageHidden;
 		ResultScreenController.Instance.ResetCamera();
 		ResultScreenController.Instance.SingleBodyPopupFinished();
 	}

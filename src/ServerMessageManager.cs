@@ -172,6 +172,7 @@ public class ServerMessageManager : MonoBehaviour {
 		else{
 			Debug.Log("Empty poke get!");
 		}
+		messageIDDictionary[EMessageType.POKE_SEND] = new List<string>();
 
 
 		// The badge is shown on any non-null record, including one with zero messages.
@@ -245,6 +246,7 @@ public class ServerMessageManager : MonoBehaviour {
 		if( messageIDDictionary[EMessageType.GIFT_REQ_GET].Contains(targetId) ){
 			messageIDDictionary[EMessageType.GIFT_REQ_GET].Remove(targetId);
 		}
+		messageIDDictionary[EMessageType.GIFT_SEND].Add(targetId);
 	}
 
 	public void OnSendGiftSuccess(List<GiftRecord> Results){
@@ -263,6 +265,7 @@ public class ServerMessageManager : MonoBehaviour {
 		if( messageIDDictionary[EMessageType.POKE_GET].Contains(targetID) ){
 			messageIDDictionary[EMessageType.POKE_GET].Remove(targetID);
 		}
+		messageIDDictionary[EMessageType.POKE_SEND].Add(targetID);
 	}
 	
 	public void OnPokeSuccess(bool isSuccess){

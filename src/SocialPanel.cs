@@ -356,7 +356,7 @@ public class SocialPanel : MonoBehaviour
 		{
 			string senderID = ServerMessageManager.Instance.cachedRecord.pokeGet[i].sender;
 			// check if user click on this, 
-			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_GET].Contains(senderID))
+			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_GET].Contains(senderID) || !LeaderboardSync.Instance.facebookLeaderboardUserDict.ContainsKey(senderID))
 			{
 				Debug.Log("already read poke from " + senderID);
 				continue;
@@ -365,7 +365,6 @@ public class SocialPanel : MonoBehaviour
 			SocialMail mail = new SocialMail();
 			mail.type = SocialMail.EMailType.USER_POKE;
 			mail.fbID = senderID;
-			// Every sender must be a key in the leaderboard dictionary or this lookup throws.
 			mail.fbName = LeaderboardSync.Instance.facebookLeaderboardUserDict[mail.fbID].userData.name;
 			mail.info = "" + ServerMessageManager.Instance.cachedRecord.pokeGet[i].content;
 			
@@ -379,7 +378,7 @@ public class SocialPanel : MonoBehaviour
 			string senderID = ServerMessageManager.Instance.cachedRecord.giftGet[i].sender;
 			
 			// check if user click on this, if not, don't display any
-			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_GET].Contains(senderID))
+			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_GET].Contains(senderID) || !LeaderboardSync.Instance.facebookLeaderboardUserDict.ContainsKey(senderID))
 			{
 				Debug.Log("already read gift from " + senderID);
 				continue;
@@ -404,7 +403,7 @@ public class SocialPanel : MonoBehaviour
 		{
 			string senderID = ServerMessageManager.Instance.cachedRecord.giftReqGet[i].sender;
 			// check if user click on this
-			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET].Contains(senderID))
+			if (!ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_REQ_GET].Contains(senderID) || !LeaderboardSync.Instance.facebookLeaderboardUserDict.ContainsKey(senderID))
 			{
 				Debug.Log("already read gift req from " + senderID);
 				continue;

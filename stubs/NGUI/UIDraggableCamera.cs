@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIDraggableCamera and UIDragCamera: a drag moves the camera, which then coasts on its momentum.
+// Stand-in for NGUI's UIDraggableCamera and UIDragCamera: a drag moves the camera, which then coasts on its momentum;
+// UIDragCamera only names the camera and is switched on and off (the game's TouchDetect passes the touches on).
 using UnityEngine;
 
 public class UIDraggableCamera : MonoBehaviour
@@ -56,15 +57,5 @@ public class UIDragCamera : MonoBehaviour
 	void Awake()
 	{
 		if (draggableCamera == null) draggableCamera = NGUITools.FindInParents<UIDraggableCamera>(gameObject);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && gameObject.activeInHierarchy && draggableCamera != null) draggableCamera.Press(isPressed);
-	}
-
-	void OnDrag(Vector2 delta)
-	{
-		if (enabled && gameObject.activeInHierarchy && draggableCamera != null) draggableCamera.Drag(delta);
 	}
 }

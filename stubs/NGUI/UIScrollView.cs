@@ -32,6 +32,14 @@ public class UIDragScrollView : MonoBehaviour
 	public UIScrollView scrollView;
 }
 
+// Moves its target by each drag's delta, along dragMovement, while enabled.
 public class UIDragObject : MonoBehaviour
 {
+	public Transform target;
+	public Vector3 dragMovement = Vector3.one;
+
+	void OnDrag(Vector2 delta)
+	{
+		if (enabled && target != null) target.localPosition += Vector3.Scale(new Vector3(delta.x, delta.y, 0), dragMovement);
+	}
 }

@@ -2,9 +2,11 @@
 // Signed in only when env FACEBOOK_PROFILE names a JSON file of this form (any other "me" fields may be added, e.g. "gender", "locale"):
 //   {"id": "100", "name": "Ann", "email": "ann@example.com", "friends": [{"id": "200", "name": "Bob"}]}
 // Graph "me" answers the file without "friends"; "me/friends" answers {"data": [the friends]}. Answers arrive on the next frame.
+// The picture host (https://graph.facebook.com/<id>/picture?width=W&height=H, through WWW) answers a blank PNG of that size.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using P31RestKit;
 
@@ -143,5 +145,24 @@ public class Facebook
 		Console.Error.WriteLine("Facebook: " + what);
 		if (completionHandler != null)
 			P31Dispatcher.Later(() => completionHandler(FacebookAndroid.profile == null ? "session is not open" : null, null));
+	}
+}
+
+static class FacebookPictureHost
+{
+	[ModuleInitializer]
+	internal static void Register() { UnityEngine.WWW.RegisterHost("graph.facebook.com", Picture); }
+
+	static byte[] Picture(string url)
+	{
+		var uri = new Uri(url);
+		if (!Regex.IsMatch(uri.AbsolutePath, @"^/[^/]+/picture$")) return null;
+		return new UnityEngine.Texture2D(Size(uri.Query, "width"), Size(uri.Query, "height")).EncodeToPNG();
+	}
+
+	static int Size(string query, string name)
+	{
+		var m = Regex.Match(query, "[?&]" + name + @"=(\d+)");
+		return m.Success ? int.Parse(m.Groups[1].Value) : 50;
 	}
 }

@@ -31,9 +31,7 @@ public static class GoogleIAB
 	static readonly Dictionary<string, string> prices = new Dictionary<string, string>
 	{
 		{ "revivenow", "$0.99" },
-		{ "gems01", "$1.99" },
-		{ "gems02", "$4.99" },
-		{ "gems03", "$9.99" },
+		{ "coin_pack_500", "$1.99" },
 	};
 	static bool succeedNextPurchase;
 

@@ -155,8 +155,19 @@ namespace UnityEngine
 		public RenderTexture targetTexture;
 		public Color backgroundColor = Color.black;
 		public void Render() { }
-		public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+		// An orthographic view 2 * orthographicSize world units high, centred on the camera, over the screen's pixels
+		// (bottom left 0,0).
+		float PixelsPerUnit { get { return Screen.height / (2f * orthographicSize); } }
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			Vector3 c = transform.position;
+			return new Vector3((p.x - Screen.width / 2f) / PixelsPerUnit + c.x, (p.y - Screen.height / 2f) / PixelsPerUnit + c.y, p.z + c.z);
+		}
 	}
 
 	public class TextMesh : Component

@@ -44,8 +44,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		// The stand-in world has internet unless a test says otherwise.
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// The stand-in world has internet unless the setting INTERNET is "off".
+		public static NetworkReachability internetReachability = Environment.GetEnvironmentVariable("INTERNET") == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isEditor { get { return false; } }
 		public static string persistentDataPath
@@ -123,6 +123,15 @@ namespace UnityEngine
 		{
 			if (prefabs.TryGetValue(path, out var go)) return type.IsAssignableFrom(typeof(GameObject)) ? go : null;
 			if (type == typeof(Object)) type = placeholders.Where(p => path.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault() ?? type;
+			// One asset a path, as Unity hands out the same object on each load.
+			if (assets.TryGetValue((path, type), out var asset)) return asset;
+			asset = Placeholder(path, type);
+			if (asset != null) assets[(path, type)] = asset;
+			return asset;
+		}
+		static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
+		static Object Placeholder(string path, Type type)
+		{
 			if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(64, 64) { name = path }, new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f), 100f, path);
 			if (type == typeof(AudioClip)) return new AudioClip { name = path };
 			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(64, 64) { name = path };
