@@ -23,6 +23,7 @@ public static partial class SceneBuilder
 		BuildSocial();
 		BuildTouch();
 		BuildCut();
+		BuildShopParts();
 		foreach (var root in roots) root.SetActive(true);
 	}
 

@@ -43,7 +43,6 @@ public static partial class SceneBuilder
 	{
 		const string result = "UIRoot/Result";
 		const string pot = result + "/BG/Pot";
-		var screen = Get<ResultScreenController>(result);
 		var thePot = Get<Pot>(pot);
 
 		// The result screen sits beside the play field (its BG was made after UIRoot/Result moved, keeping its world
@@ -96,9 +95,8 @@ public static partial class SceneBuilder
 			boosters.boosterButtonList.Add(Obj(path));
 		}
 
-		// The result camera zooms to a new body and back (PlayNewbodyCameraTween, ResetCamera).
+		// The result camera's zoom to a new body, which ResetCamera stops when the discovery page closes.
 		Tween<TweenPosition>(result + "/Camera").to = new Vector3(0, 200, 0);
-		screen.mainCameraObject = Obj("UIRoot/Camera");
 	}
 
 	// The popping bodies (PopupCutBody): BodyDock jumps a body out of the pot (its UIPlayTween plays the jump, whose

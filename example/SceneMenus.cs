@@ -48,7 +48,7 @@ public static partial class SceneBuilder
 		foreach (var button in new[] { "ButtonUpgrade", "ButtonBuyable", "ButtonUsable", "ItemInCD", "ButtonDock/Center", "ButtonDock/Right", "ButtonDock/Left" })
 			Obj(info + "/buttonGroup/" + button);
 		Obj(info + "/locked");
-		Obj(shop + "/DetailPage").SetActive(false);
+		Obj(info).SetActive(false);
 		Get<PressMenuController>("UIRoot/Camera/BottomMenu").shopMainPageTweenSync = mainSync;
 
 		// The legacy shop (ShopController): its purchases' receivers under Function, the item grid and the food-pack list.

@@ -8,7 +8,8 @@ public static partial class SceneBuilder
 	static void BuildSocial()
 	{
 		// The social panel (SocialPanel) on the result pot: the login button; after the sign-in, the friends' cells
-		// "1".."4" (FacebookFriendUI) and the functions: the mailbox button with the message badge (ServerMessageManager).
+		// "1".."4" (FacebookFriendUI; no collider: RefreshFriendUI does not give a cell the user data that a press opens the card
+		// with) and the functions: the mailbox button with the message badge (ServerMessageManager).
 		const string panel = "UIRoot/Result/BG/Pot/SocialPanel";
 		var social = Get<SocialPanel>(panel);
 		Button(panel + "/Login", social, "OnLoginButtonPressed");

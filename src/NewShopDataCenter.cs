@@ -154,8 +154,9 @@ public class NewShopDataCenter : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// timeDiff is taken off every remaining rental time; entries at or below 0 are dropped.
-	/// Example: 30 left and timeDiff 45 gives -15, so the item is removed.
+	/// timeDiff is taken off every expiry, moving it from the saved run's clock onto this run's; entries
+	/// at or below 0 are dropped. Example: expiry 100, saved at 70, 45 s away, loaded at 2: timeDiff 113
+	/// gives -13, so the item is removed.
 	/// </summary>
 	public void ParseShopItemRentingRecord(float timeDiff) {
 		Debug.Log("ParseShopItemRentingRecord");
@@ -180,6 +181,10 @@ public class NewShopDataCenter : MonoBehaviour {
 		for (int i=indexToRemove.Count-1; i>=0 ; i--) {
 			GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.RemoveAt(indexToRemove[i]);
 			GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime.RemoveAt(indexToRemove[i]);
+		}
+
+		if (!ItemEffectManager.Instance.IsInvoking("CheckItemExpiration")) {
+			ItemEffectManager.Instance.InvokeRepeating("CheckItemExpiration", 0, 1);
 		}
 	}
 

@@ -182,6 +182,7 @@ public class SaveDataCenter : MonoBehaviour {
 		// Stored so the next load can compute how many seconds passed offline; DelayedLoad casts
 		// this entry straight to DateTime.
 		_saveDataTable["TimeStamp"] = System.DateTime.Now;
+		_saveDataTable["RealtimeSinceStartup"] = Time.realtimeSinceStartup;
 		
 		string path = Application.persistentDataPath + SAVE_FILENAME;
 		// Loops are ignored so objects referring back to their owner do not make serialization
@@ -354,7 +355,7 @@ public class SaveDataCenter : MonoBehaviour {
 		
 		// cali shop record back
 		GameDataCenter.Instance.NewShopData.ParseShopBoughtItemRecord();
-		GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(_timeDifferenceToSave);
+		GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(_timeDifferenceToSave + System.Convert.ToSingle(_saveDataTable["RealtimeSinceStartup"]) - Time.realtimeSinceStartup);
 		
 		
 		return true;

@@ -32,11 +32,11 @@ public class CutTests
 		using (var s = new Session())
 		{
 			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 220 618 420 618", "wait 4", BodyCount,
-				"get UIRoot/Bribelix/BodyParts BodyController GrowingBodyList", "show UIRoot/Result/BG/WholeBodyRoot")));
+				"get UIRoot/Bribelix/BodyParts BodyController GrowingBodyList", "show UIRoot/Bribelix/BodyParts/BodyToBeRemoved")));
 			Assert.Equal("1", lines[0]);
 			Assert.Equal("[\"UIRoot/Bribelix/BodyParts/Body/0\"]", lines[1]);
-			Assert.Contains(lines, l => l.StartsWith("UIRoot/Result/BG/WholeBodyRoot/1/"));
-			Assert.DoesNotContain(lines, l => l.StartsWith("UIRoot/Result/BG/WholeBodyRoot/0/"));
+			Assert.Contains(lines, l => l.StartsWith("UIRoot/Bribelix/BodyParts/BodyToBeRemoved/1/"));
+			Assert.DoesNotContain(lines, l => l.StartsWith("UIRoot/Bribelix/BodyParts/BodyToBeRemoved/0/"));
 			Assert.Contains("ShowSlash: 1", s.Log);
 			Assert.DoesNotContain("exception", s.Log);
 		}
@@ -100,7 +100,7 @@ public class CutTests
 		using (var s = new Session())
 		{
 			// Down across the body's x; across, but beside the body; across, but below the last segment.
-			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 300 718 340 518", "swipe 400 618 600 618", "swipe 220 100 420 100", "wait 4", BodyCount)));
+			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 300 818 340 618", "swipe 400 618 600 618", "swipe 220 100 420 100", "wait 4", BodyCount)));
 			Assert.Equal("2", lines[0]);
 			Assert.DoesNotContain("ShowSlash", s.Log);
 		}

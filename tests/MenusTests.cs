@@ -141,9 +141,13 @@ public class MenusTests
 		{
 			var lines = Lines(s.Run(Flows.NewGame().Then(
 				"call UIRoot/Shop NewShopController BuyItem Costume_Crown_G1", "wait 0.5", "show " + Box, "get UIRoot/Camera/HUD/MaskPanel Mask isVisible",
-				"tap " + Box + "TWO_BUTTONS/NoButton", "wait 0.5", "show " + Box, "get UIRoot/Camera/HUD/MaskPanel Mask isVisible", Coins)));
-			Assert.Equal(new[] { Box + "TWO_BUTTONS/Title: Not enough coins", Box + "TWO_BUTTONS/Message: Not enough coins for Crown. Get more coins?", "true", "false", CoinLabel + "100" }, lines);
+				"tap " + Box + "TWO_BUTTONS/NoButton", "wait 0.5", "show " + Box, "get UIRoot/Camera/HUD/MaskPanel Mask isVisible", Coins,
+				"call UIRoot/Shop NewShopController BuyItem Costume_Crown_G1", "wait 0.5", "tap " + Box + "TWO_BUTTONS/OKButton", "wait 0.5",
+				"show " + Box, "get UIRoot/Shop NewShopController currentPage")));
+			Assert.Equal(new[] { Box + "TWO_BUTTONS/Title: Not enough coins", Box + "TWO_BUTTONS/Message: Not enough coins for Crown. Get more coins?", "true", "false",
+				CoinLabel + "100", "\"IAP\"" }, lines);
 			Assert.Contains("Flurry: logEvent Shop_Redirect_Action {Decision=No}", s.Log);
+			Assert.Contains("Flurry: logEvent Shop_Redirect_Action {Decision=Yes}", s.Log);
 			Assert.DoesNotContain("exception", s.Log);
 		}
 	}

@@ -129,10 +129,10 @@ public class SocialTests
 	{
 		using (var p = new Players())
 		{
-			// Bob's best is 2: his row says so, and Ann ranks under him.
+			// Bob's best is 2: his row says so, and Ann ranks under him. Ann, without a row yet, then makes a new record.
 			Run(p.B, Flows.NewGame().Then(Grow2).Then(SignIn));
 			var output = Run(p.A, SignedIn("show " + Panel + "Friends", "get UIRoot/FacebookFriends/200 UnityEngine.Transform position",
-				"call UIRoot/Ground GroundController GetGroundY 3", "get UIRoot/FacebookFriends FacebookLeaderBoardFriendUI fbProfilePicCache"));
+				"call UIRoot/Ground GroundController GetGroundY 3", "get UIRoot/FacebookFriends FacebookLeaderBoardFriendUI fbProfilePicCache").Then(Back).Then(Grow2, "wait 1"));
 			string Cell(int i) { return Panel + "Friends/" + i + "/"; }
 			Assert.Contains(Cell(1) + "Rank: 1", output);
 			Assert.Contains(Cell(1) + "UserName: Bob", output);
@@ -156,7 +156,7 @@ public class SocialTests
 		using (var p = new Players())
 		{
 			Run(p.A, SignedIn());
-			Run(p.B, SignedIn(CardOf("100", "Gift", "Poke")).Then(Back).Then("tap " + Superball, "wait 1", "tap " + Row + "Action"));
+			Run(p.B, SignedIn(CardOf("100", "Gift", "Poke")).Then(Back).Then("tap " + Superball, "wait 1", "tap " + Row + "Action", "wait 0.5"));
 			Assert.Contains(Badge + "3", Run(p.A, SignedIn("show " + Panel + "Functions")));
 		}
 	}
@@ -173,7 +173,7 @@ public class SocialTests
 			Assert.Contains(Row + "Description: Super ball get!", output);
 			Assert.Contains(Row + "Action/Label: Claim", output);
 			Assert.Contains(Superball + "/Count: 1", output);
-			Assert.Single(output.Split('\n').Where(l => l.StartsWith(Superball)));
+			Assert.Single(output.Split('\n'), l => l.StartsWith(Superball));
 			Assert.True((bool)p.Read()["Neu_User"].Single(m => (string)m["type"] == "Gift")["done"]);
 		}
 	}
@@ -239,7 +239,7 @@ public class SocialTests
 			var lines = output.Replace("\r", "").Split('\n');
 			Assert.Equal(new[] { "Friend400", "Bob", "Ann" }, lines.Where(l => l.StartsWith(Panel + "Friends/") && l.Contains("/UserName: ")).Select(l => l.Split(": ")[1]));
 			Assert.Contains(Badge + "2", output);
-			Assert.Single(lines.Where(l => l.StartsWith(Row + "Description: Super ball get!")));
+			Assert.Single(lines, l => l.StartsWith(Row + "Description: Super ball get!"));
 			Assert.DoesNotContain(Row + "Description: [FF0000]Poke!", output);
 			// The friends to ask for a superball: Bob, asked already, is marked done; Friend400 can be asked.
 			var asking = lines.SkipWhile(l => !l.EndsWith("Title: REQUEST SUPERBALL")).Where(l => l.StartsWith(Row + "UserName: ") || l.StartsWith(Row + "Action: "));

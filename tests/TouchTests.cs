@@ -17,8 +17,13 @@ public class TouchTests
 	// A drag down past CameraSnap's threshold and its release: the camera goes to Soil and scrolls to the earth top.
 	static readonly string[] IntoSoil = { "press " + Field, "drag " + Field + " 0 300", "drag " + Field + " 0 100", "release " + Field, "wait 1" };
 
-	// The printed lines; a vector's y for the position lines.
-	static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
+	// Runs the commands and gives the printed lines, checking that nothing threw; a vector's y for the position lines.
+	static string[] Run(Session s, string[] commands)
+	{
+		var output = s.Run(commands);
+		Assert.DoesNotContain("xception", s.Log);
+		return output.Trim().Split('\n').Select(l => l.Trim()).ToArray();
+	}
 	static float Number(string line)
 	{
 		var y = Regex.Match(line, "\"y\":(-?[0-9.E+-]+)");
@@ -30,14 +35,13 @@ public class TouchTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(Flows.NewGame().Then(Ratio, "press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 1.5", Ratio,
-				"press UIRoot/Bribelix/HeadParts/EatCollider", "wait 0.5", Ratio, "release UIRoot/Bribelix/HeadParts/EatCollider", "wait 1.5", Ratio)));
+			var o = Run(s, Flows.NewGame().Then(Ratio, "press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 1.5", Ratio,
+				"press UIRoot/Bribelix/HeadParts/EatCollider", "wait 0.5", Ratio, "release UIRoot/Bribelix/HeadParts/EatCollider", "wait 1.5", Ratio));
 			Assert.Equal(0f, Number(o[0]));
 			Assert.True(Number(o[1]) > 0.3f);
 			Assert.Equal(0f, Number(o[2]));
 			Assert.True(Number(o[3]) > 0.3f);
 			Assert.Equal(0f, Number(o[4]));
-			Assert.DoesNotContain("xception", s.Log);
 		}
 	}
 
@@ -48,9 +52,8 @@ public class TouchTests
 		{
 			// maxOpenDuration 5 s, restingTimeForOpeningOverMax 3 s (data/BribelixDataCenter.json). The food stops first
 			// (the spawner paused from the inspector, the flying ones gone), so that no meal grows the body meanwhile.
-			var o = s.Run(Flows.NewGame().Then("call FeedSpawnController FeedSpawnController Pause", "wait 4", "press " + Field, "wait 4.5", Ratio, "wait 1.5", Ratio, Warning, "release " + Field,
-				"press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 2", Warning, "press " + Field, "wait 0.5", Ratio));
-			var lines = Lines(o);
+			var lines = Run(s, Flows.NewGame().Then("call FeedSpawnController FeedSpawnController Pause", "wait 4",
+				"press " + Field, "wait 4.5", Ratio, "wait 1.5", Ratio, Warning, "release " + Field, "press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 2", Warning, "press " + Field, "wait 0.5", Ratio));
 			Assert.True(Number(lines[0]) > 0.7f);
 			Assert.True(Number(lines[1]) < 0.7f);
 			Assert.StartsWith("UIRoot/Camera/HUD/Warning/Label: I'm tired,", lines[2]);
@@ -66,9 +69,9 @@ public class TouchTests
 		using (var s = new Session())
 		{
 			var up = Enumerable.Range(0, 5).SelectMany(i => new[] { "drag " + Field + " 0 -100", "wait 0.2" }).ToArray();
-			var o = Lines(s.Run(Flows.NewGame().Then(IntoSoil).Then(Mode, CameraY, "get UIRoot/Camera/BottomMenu UnityEngine.Transform localPosition",
+			var o = Run(s, Flows.NewGame().Then(IntoSoil).Then(Mode, CameraY, "get UIRoot/Camera/BottomMenu UnityEngine.Transform localPosition",
 				"get UIRoot/Camera/SoilModeMask UIPanel alpha", "get UIRoot/Camera/FastScrollPanel FastScrollPanel isEnabled", "press " + Field)
-				.Then(up).Then("release " + Field, "wait 1", Mode, CameraY)));
+				.Then(up).Then("release " + Field, "wait 1", Mode, CameraY));
 			Assert.Equal("\"Soil\"", o[0]);
 			Assert.Equal(GroundTopY, Number(o[1]));
 			Assert.True(Number(o[2]) < -600f);
@@ -85,8 +88,8 @@ public class TouchTests
 		using (var s = new Session())
 		{
 			// The bottom: the screen's bottom on the ground's (CameraBound) bottom, 1132 below the top.
-			var o = Lines(s.Run(Flows.NewGame().Then(IntoSoil).Then("press " + Field, "drag " + Field + " 0 150", "drag " + Field + " 0 150",
-				"release " + Field, "get " + Field + " CameraMover isScrolling", "wait 1", CameraY, Mode)));
+			var o = Run(s, Flows.NewGame().Then(IntoSoil).Then("press " + Field, "drag " + Field + " 0 150", "drag " + Field + " 0 150",
+				"release " + Field, "get " + Field + " CameraMover isScrolling", "wait 1", CameraY, Mode));
 			Assert.Equal("true", o[0]);
 			Assert.True(Number(o[1]) <= -1132f);
 			Assert.Equal("\"Soil\"", o[2]);
@@ -99,10 +102,10 @@ public class TouchTests
 		using (var s = new Session())
 		{
 			// Three growing bodies fill the stomach (its icon: the slot hint); the cap hint shows over the head at the cap.
-			var o = Lines(s.Run(Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 8",
+			var o = Run(s, Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 8",
 				"set UIRoot/Bribelix/HeadParts HeadController IsCapReached true", "tap UIRoot/Bribelix/HeadParts/Hint/CAP",
 				"get " + Field + " CameraMover isScrolling", "wait 0.5", CameraY, "get " + Field + " CameraMover isScrolling",
-				"tap UIRoot/Camera/HUD/Warning/Icons/Slot", "wait 0.5", CameraY, "get UIRoot/Bribelix/BodyParts/Body/0 UnityEngine.Transform position", Mode)));
+				"tap UIRoot/Camera/HUD/Warning/Icons/Slot", "wait 0.5", CameraY, "get UIRoot/Bribelix/BodyParts/Body/0 UnityEngine.Transform position", Mode));
 			Assert.Equal("true", o[0]);
 			Assert.Equal(-1132f, Number(o[1]), 2);
 			Assert.Equal("false", o[2]);
@@ -117,9 +120,9 @@ public class TouchTests
 		using (var s = new Session())
 		{
 			const string animator = "UIRoot/Bribelix/HeadParts/RootScale/RootAnimator MouthRatioAnimator";
-			var o = Lines(s.Run(Flows.NewGame().Then("set " + animator + " targetHeadRatio 0.5", "set " + animator + " enabled true", "wait 0.2",
+			var o = Run(s, Flows.NewGame().Then("set " + animator + " targetHeadRatio 0.5", "set " + animator + " enabled true", "wait 0.2",
 				Ratio, "press " + Field, "wait 0.5", Ratio, "release " + Field, "set " + animator + " enabled false",
-				"press " + Field, "wait 0.5", Ratio)));
+				"press " + Field, "wait 0.5", Ratio));
 			Assert.Equal(0.5f, Number(o[0]), 2);
 			Assert.Equal(0.5f, Number(o[1]), 2);
 			Assert.True(Number(o[2]) > 0.7f);
@@ -132,14 +135,14 @@ public class TouchTests
 		using (var s = new Session())
 		{
 			// In the soil: neither the play field nor the head opens it.
-			var o = Lines(s.Run(Flows.NewGame().Then(IntoSoil).Then("press " + Field, "wait 0.5", Ratio, "release " + Field,
-				"press UIRoot/Bribelix/HeadParts/EatCollider", "wait 0.5", Ratio, "release UIRoot/Bribelix/HeadParts/EatCollider")));
+			var o = Run(s, Flows.NewGame().Then(IntoSoil).Then("press " + Field, "wait 0.5", Ratio, "release " + Field,
+				"press UIRoot/Bribelix/HeadParts/EatCollider", "wait 0.5", Ratio, "release UIRoot/Bribelix/HeadParts/EatCollider"));
 			Assert.Equal(0f, Number(o[0]));
 			Assert.Equal(0f, Number(o[1]));
 
 			// With the stomach full, back in Eating: the warning tells why.
-			o = Lines(s.Run(Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 8",
-				"call " + Field + " CameraMover ScrollToTop", "wait 1", Mode, "press " + Field, "wait 0.5", Ratio, Warning)));
+			o = Run(s, Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 8",
+				"call " + Field + " CameraMover ScrollToTop", "wait 1", Mode, "press " + Field, "wait 0.5", Ratio, Warning));
 			Assert.Equal("\"Eating\"", o[0]);
 			Assert.Equal(0f, Number(o[1]));
 			Assert.Equal("UIRoot/Camera/HUD/Warning/Label: Stomach full!", o[2]);
@@ -153,14 +156,14 @@ public class TouchTests
 		{
 			// Continuing a game locks input for 2 s.
 			s.Run(Flows.NewGame().Then("quit"));
-			var o = Lines(s.Run(Flows.Continue.Then("press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 2",
-				"press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 1.5")));
+			var o = Run(s, Flows.Continue.Then("press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 2",
+				"press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 1.5"));
 			Assert.Equal(0f, Number(o[0]));
 			Assert.True(Number(o[1]) > 0.3f);
 
 			// In Eating a small drag keeps the mouth open and the camera still; past the threshold it closes the mouth and moves.
-			o = Lines(s.Run(Flows.NewGame().Then("press " + Field, "drag " + Field + " 0 30", "wait 0.5", Ratio, CameraY,
-				"drag " + Field + " 0 30", CameraY, "wait 0.5", Ratio)));
+			o = Run(s, Flows.NewGame().Then("press " + Field, "drag " + Field + " 0 30", "wait 0.5", Ratio, CameraY,
+				"drag " + Field + " 0 30", CameraY, "wait 0.5", Ratio));
 			Assert.True(Number(o[0]) > 0.3f);
 			Assert.Equal(0f, Number(o[1]));
 			Assert.Equal(-30f, Number(o[2]));
@@ -173,8 +176,8 @@ public class TouchTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(Flows.NewGame().Then(IntoSoil).Then("press " + Field, "drag " + Field + " 0 -90", "drag " + Field + " 0 -90",
-				"release " + Field, "press " + Field, "get " + Field + " CameraMover isScrolling", CameraY, "wait 0.5", CameraY)));
+			var o = Run(s, Flows.NewGame().Then(IntoSoil).Then("press " + Field, "drag " + Field + " 0 -90", "drag " + Field + " 0 -90",
+				"release " + Field, "press " + Field, "get " + Field + " CameraMover isScrolling", CameraY, "wait 0.5", CameraY));
 			Assert.Equal("false", o[0]);
 			Assert.Equal(Number(o[1]), Number(o[2]), 2);
 			Assert.True(Number(o[2]) < -100f);
@@ -188,8 +191,8 @@ public class TouchTests
 		{
 			// The tutorial's first popup keeps the hint off until its pages are tapped through.
 			const string hint = "UIRoot/Camera/PlayField/IdleHint/Label", page = "tap UIRoot/Camera/Tutorial/Popup/BG";
-			var o = s.Run(Flows.NewGame().Then("wait 6", "show " + hint, page, "wait 1", page, "wait 1", page, "wait 1",
-				"show " + hint, "wait 5", "show " + hint, Mode, "tap " + Field, "show " + hint));
+			var o = string.Join("\n", Run(s, Flows.NewGame().Then("wait 6", "show " + hint, page, "wait 1", page, "wait 1", page, "wait 1",
+				"show " + hint, "wait 5", "show " + hint, Mode, "tap " + Field, "show " + hint)));
 			var parts = o.Split("\"Eating\"");
 			Assert.Equal(hint + ": Hold to eat!", parts[0].Trim());
 			Assert.DoesNotContain(hint, parts[1]);

@@ -39,7 +39,9 @@ public class UILabel : UIWidget
 public class UI2DSprite : UIWidget
 {
 	public Sprite sprite2D;
-	public float fillAmount = 1f;
+	// The filled part, kept within 0..1 as NGUI keeps it.
+	float fill = 1f;
+	public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 
 	// Sizes the widget to its sprite's pixels.
 	public void MakePixelPerfect()

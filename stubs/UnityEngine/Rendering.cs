@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's rendering types: nothing is drawn; renderers, sprites, textures, cameras and particles keep their state.
+// Stand-in for UnityEngine's rendering types: nothing is drawn; renderers, sprites, textures, cameras and particles keep their state;
+// a camera maps world points to screen pixels as an orthographic view does.
 using System;
 using System.IO;
 using System.IO.Compression;
