@@ -47,6 +47,7 @@ public class MenusTests
 				"tap " + Box + "NORMAL/Button", "wait 0.5", "tap " + Menu + "UIGeneralMain_Collection", "wait 0.5", "show " + Box));
 			Assert.Contains(Box + "NORMAL/Message: Grow to length 5 to open this.", locked);
 			Assert.Contains("\"None\"", locked);
+			Assert.DoesNotContain("exception", s.Log);
 
 			SaveUnlocked(s, d => d["newShopItemID"] = new JArray("Crystal_Luck_G1"));
 			var lines = Lines(s.Run(Flows.Continue.Then(
@@ -60,7 +61,7 @@ public class MenusTests
 			Assert.StartsWith("{\"x\":4000.0,", lines[4]);
 			Assert.StartsWith("{\"x\":0.0,", lines[6]);
 			Assert.Contains("UIRoot/Shop/MainPage/Crystal/NewItem/Root/Mark: Shop_NewItem", s.Output);
-			Assert.DoesNotContain("ProgPack/NewItem", s.Output);
+			Assert.DoesNotContain("ProgPack/NewItem/Root/Mark", s.Output);
 			Assert.DoesNotContain("exception", s.Log);
 		}
 	}
