@@ -24,6 +24,7 @@ public static partial class SceneBuilder
 		BuildTouch();
 		BuildCut();
 		BuildShopParts();
+		BuildPlatform();
 		foreach (var root in roots) root.SetActive(true);
 	}
 

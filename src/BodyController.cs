@@ -180,6 +180,8 @@ public class BodyController : MonoBehaviour
 
     void RegisterDelegate()
     {
+        ShopController.Instance.onItemBought -= OnItemBought;
+        ShopController.Instance.onItemBought += OnItemBought;
     }
 
     #region Actions

@@ -28,7 +28,7 @@ public class BodyMatureNowButton : MonoBehaviour
     {
         if (!isPress && _rootBody != null)
         {
-            _rootBody.BuyMatureNow();
+            _rootBody.ShowMatureNow();
         }
     }
 

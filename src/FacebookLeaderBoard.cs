@@ -62,6 +62,9 @@ public class FacebookLeaderBoard : MonoBehaviour
 		
 		// hide UI and warn connection error after 30 seconds
 		Invoke("SyncFailedPostProcess", MAX_RETRY_TIME);
+		LeaderboardSync.Instance.onLeaderBoardCommitFinished += OnCommitFinished;
+		LeaderboardSync.Instance.onLeaderBoardGetFinished += OnGetFinished;
+		LeaderboardSync.Instance.UploadScore();
 	}
 	
 	/// <summary>
@@ -96,6 +99,7 @@ public class FacebookLeaderBoard : MonoBehaviour
 	public void OnCommitFinished(bool isSuccess)
 	{
 		DebugLabel.Instance.Append("OnCommitFinished: "  + isSuccess);
+		LeaderboardSync.Instance.onLeaderBoardCommitFinished -= OnCommitFinished;
 		
 		GetMaxLengthBoard();
 	}
@@ -107,6 +111,7 @@ public class FacebookLeaderBoard : MonoBehaviour
 	public void OnGetFinished(string error, Dictionary<string, FacebookLeaderboardUser> result)
 	{
 		CancelInvoke("SyncFailedPostProcess");
+		LeaderboardSync.Instance.onLeaderBoardGetFinished -= OnGetFinished;
 		
 		DebugLabel.Instance.Append("OnGetFinished");
 		

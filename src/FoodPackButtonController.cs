@@ -27,8 +27,8 @@ public class FoodPackButtonController : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        ShopController.Instance.onFoodpackBought -= OnFoodpackBought;
-        ShopController.Instance.onFoodpackBought += OnFoodpackBought;
+        NewShopController.Instance.onFoodpackBought -= OnFoodpackBought;
+        NewShopController.Instance.onFoodpackBought += OnFoodpackBought;
         ScanButtons();
     }
 
@@ -79,9 +79,9 @@ public class FoodPackButtonController : MonoBehaviour {
         _grid.Reposition();
     }
 
-    public void OnFoodpackBought(FeedPackData data, ShopController.EBuyResult result)
+    public void OnFoodpackBought(FeedPackData data, NewShopController.EBuyResult result)
     {
-        if (ShopController.IsPurchaseSuccess(result))
+        if (NewShopController.IsPurchaseSuccess(result))
         {
             // A successful purchase equips the pack right away, and the rescan then marks it.
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFeedPackID = data.id;

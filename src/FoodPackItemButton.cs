@@ -61,8 +61,8 @@ public class FoodPackItemButton : MonoBehaviour
 	void Start()
 	{
 		// Removing before adding keeps a single subscription.
-		ShopController.Instance.onFoodpackBought -= OnFoodpackBought;
-		ShopController.Instance.onFoodpackBought += OnFoodpackBought;
+		NewShopController.Instance.onFoodpackBought -= OnFoodpackBought;
+		NewShopController.Instance.onFoodpackBought += OnFoodpackBought;
 
 		// Looked up once at Start; reparenting later does not change it.
 		if(NGUITools.FindInParents<ForbidCrossDrag>(transform) != null)
@@ -150,10 +150,10 @@ public class FoodPackItemButton : MonoBehaviour
 		ShopItemDetailBox.Instance.Show(packData);
 	}
 
-	public void OnFoodpackBought(FeedPackData data, ShopController.EBuyResult result)
+	public void OnFoodpackBought(FeedPackData data, NewShopController.EBuyResult result)
 	{
 		// Every subscribed button receives every purchase event, whichever pack was bought.
-		if(ShopController.IsPurchaseSuccess(result))
+		if(NewShopController.IsPurchaseSuccess(result))
 		{ 
 			Debug.Log("Buy foodpack success: " + data.id);
 			

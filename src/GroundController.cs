@@ -121,6 +121,8 @@ public class GroundController : MonoBehaviour {
 		// Removing before adding keeps a second Start from registering the handler twice.
 		BodyController.Instance.onBodyTailed -= OnBodyTailed;
 		BodyController.Instance.onBodyTailed += OnBodyTailed;
+		ShopController.Instance.onItemBought -= OnItemBought;
+		ShopController.Instance.onItemBought += OnItemBought;
 	}
 	
 	/// <summary>

@@ -101,8 +101,6 @@ public class MessageBox : MonoBehaviour
 
     public void Hide()
     {
-        // A mature-now bought straight from its button hides with no box shown yet.
-        if (_boxRoot == null) return;
         _boxRoot.GetComponent<TweenPosition>().PlayReverse();
     }
 

@@ -355,7 +355,7 @@ public class SaveDataCenter : MonoBehaviour {
 		
 		// cali shop record back
 		GameDataCenter.Instance.NewShopData.ParseShopBoughtItemRecord();
-		GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(_timeDifferenceToSave);
+		GameDataCenter.Instance.NewShopData.ParseShopItemRentingRecord(_timeDifferenceToSave + System.Convert.ToSingle(_saveDataTable["RealtimeSinceStartup"]) - Time.realtimeSinceStartup);
 		
 		
 		return true;

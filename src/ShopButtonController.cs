@@ -61,8 +61,8 @@ public class ShopButtonController : MonoBehaviour {
 
 	private bool CheckPrice(Transform target)
 	{
-		int coinReq = 0;
-		int gemReq = 0;
+		int coinReq = target.GetComponent<ShopItemButton>().itemData.price;
+		int gemReq = target.GetComponent<ShopItemButton>().itemData.gemPrice;
 		int coin = GameDataCenter.Instance.BribelixData.bribelixDynamic.totalCoin;
 		int gem = GameDataCenter.Instance.BribelixData.bribelixDynamic.totalGem;
 		if (coinReq == 0 && gemReq == 0)

@@ -138,7 +138,9 @@ public class ShopItemDetailBox : MonoBehaviour {
 			result = ShopController.Instance.Buy(_currentShopItemData);
 		}
 		else if(_currentFeedPackData != null){
-			result = ShopController.Instance.BuyFoodPack(_currentFeedPackData);	
+			NewShopController.Instance.BuyItem(_currentFeedPackData.id);
+			Hide();
+			return;
 		}
 		
 		MessageBoxSetting setting = new MessageBoxSetting();

@@ -61,6 +61,8 @@ public class WarningController : MonoBehaviour {
 		BodyController.Instance.onBodyCut += this.OnBodyCut;
 		BodyController.Instance.onBodyGrownUp -= this.OnBodyGrownUp;
 		BodyController.Instance.onBodyGrownUp += this.OnBodyGrownUp;
+		ShopController.Instance.onItemBought -= this.OnItemBought;
+		ShopController.Instance.onItemBought += this.OnItemBought;
 	}
 	
 	public void Clear ()

@@ -48,7 +48,7 @@ public class GrowthTests
 	{
 		using (var s = new Session())
 		{
-			var now = Enumerable.Range(0, 3).Select(i => "tap " + Body + i + "/GrowUpNOWButton/Button");
+			var now = Enumerable.Range(0, 3).SelectMany(i => new[] { "tap " + Body + i + "/GrowUpNOWButton/Button", "wait 0.5", "tap UIRoot/Camera/MessageBox/NORMAL/Button", "wait 0.5" });
 			var o = Lines(s.Run(Flows.NewGame().Then(Grow + "3", "wait 1").Then(now.ToArray()).Then("wait 0.5",
 				Growing(0), Growing(1), Growing(2), "show UIRoot/Camera/TotalBodyScore/gemScoreLabel", "show " + Slots + "Warning")));
 			Assert.Equal(new[] { "false", "false", "true", "UIRoot/Camera/TotalBodyScore/gemScoreLabel: 5",

@@ -13,6 +13,9 @@ public class TouchTests
 	const string Mode = "get " + Field + " CameraMover cameraMode";
 	const string Warning = "show UIRoot/Camera/HUD/Warning/Label";
 	const float GroundTopY = -600f;
+	// CameraMover.ScrollToBottom's place: the screen's bottom (1136 high) on the ground's bottom, CameraBound's.
+	const string BoundHeight = "get UIRoot/Ground/CameraBound UIWidget height";
+	static float Bottom(string height) { return 1136f - Number(height); }
 
 	// A drag down past CameraSnap's threshold and its release: the camera goes to Soil and scrolls to the earth top.
 	static readonly string[] IntoSoil = { "press " + Field, "drag " + Field + " 0 300", "drag " + Field + " 0 100", "release " + Field, "wait 1" };
@@ -87,11 +90,10 @@ public class TouchTests
 	{
 		using (var s = new Session())
 		{
-			// The bottom: the screen's bottom on the ground's (CameraBound) bottom, 1132 below the top.
 			var o = Run(s, Flows.NewGame().Then(IntoSoil).Then("press " + Field, "drag " + Field + " 0 150", "drag " + Field + " 0 150",
-				"release " + Field, "get " + Field + " CameraMover isScrolling", "wait 1", CameraY, Mode));
+				"release " + Field, "get " + Field + " CameraMover isScrolling", "wait 1", CameraY, Mode, BoundHeight));
 			Assert.Equal("true", o[0]);
-			Assert.True(Number(o[1]) <= -1132f);
+			Assert.True(Number(o[1]) <= Bottom(o[3]));
 			Assert.Equal("\"Soil\"", o[2]);
 		}
 	}
@@ -105,9 +107,9 @@ public class TouchTests
 			var o = Run(s, Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 8",
 				"set UIRoot/Bribelix/HeadParts HeadController IsCapReached true", "tap UIRoot/Bribelix/HeadParts/Hint/CAP",
 				"get " + Field + " CameraMover isScrolling", "wait 0.5", CameraY, "get " + Field + " CameraMover isScrolling",
-				"tap UIRoot/Camera/HUD/Warning/Icons/Slot", "wait 0.5", CameraY, "get UIRoot/Bribelix/BodyParts/Body/0 UnityEngine.Transform position", Mode));
+				"tap UIRoot/Camera/HUD/Warning/Icons/Slot", "wait 0.5", CameraY, "get UIRoot/Bribelix/BodyParts/Body/0 UnityEngine.Transform position", Mode, BoundHeight));
 			Assert.Equal("true", o[0]);
-			Assert.Equal(-1132f, Number(o[1]), 2);
+			Assert.Equal(Bottom(o[6]), Number(o[1]), 2);
 			Assert.Equal("false", o[2]);
 			Assert.Equal(Number(o[4]), Number(o[3]), 2);
 			Assert.Equal("\"Soil\"", o[5]);

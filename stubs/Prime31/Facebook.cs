@@ -140,11 +140,13 @@ public class Facebook
 		Post("postMessageWithLink " + link + " " + linkName + ": " + message, completionHandler);
 	}
 
+	// A post needs the sign-in: signed out, the line says it failed and the completion gets the error.
 	void Post(string what, Action<string, object> completionHandler)
 	{
-		Console.Error.WriteLine("Facebook: " + what);
+		string error = FacebookAndroid.profile == null ? "session is not open" : null;
+		Console.Error.WriteLine("Facebook: " + what + (error == null ? "" : " failed: " + error));
 		if (completionHandler != null)
-			P31Dispatcher.Later(() => completionHandler(FacebookAndroid.profile == null ? "session is not open" : null, null));
+			P31Dispatcher.Later(() => completionHandler(error, null));
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms.ILocalUser: the local player signs in, scores are kept in memory (best per board), and the boards are printed on standard output when shown.
+// Stand-in for UnityEngine.Social and UnityEngine.SocialPlatforms.ILocalUser: the local player signs in (not without internet), scores are kept in memory (best per board), and the boards are printed on standard output when shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -23,9 +23,9 @@ namespace UnityEngine
 			public bool authenticated { get; private set; }
 			public void Authenticate(Action<bool> callback)
 			{
-				authenticated = true;
-				userName = Environment.UserName;
-				callback(true);
+				authenticated = Application.internetReachability != NetworkReachability.NotReachable;
+				if (authenticated) userName = Environment.UserName;
+				callback(authenticated);
 			}
 		}
 
