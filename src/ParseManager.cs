@@ -256,6 +256,27 @@ public class ParseManager : Singleton<ParseManager>
 
 	public void RequestOurGames(string table, Action<List<OurGamesRecord>> done)
 	{
+		// Handed back where the query finishes, which may be off the game's thread: OurGamesController builds its pages in
+		// Update. A failed query answers nothing, so the next Show asks again.
+		ParseObject.GetQuery(table).FindAsync().ContinueWith(find =>
+		{
+			if (find.IsFaulted)
+			{
+				Debug.LogError("RequestOurGames failed: " + find.Exception.GetBaseException().Message);
+				return;
+			}
+			List<OurGamesRecord> result = new List<OurGamesRecord>();
+			foreach (ParseObject row in find.Result.OrderBy(r => r.Get<int>("Order")))
+			{
+				OurGamesRecord record = new OurGamesRecord();
+				record.Title = row.Get<string>("Title");
+				record.Order = row.Get<int>("Order");
+				record.Link = row.Get<string>("Link");
+				record.Pic = row.Get<string>("Pic");
+				result.Add(record);
+			}
+			done(result);
+		}, TaskContinuationOptions.ExecuteSynchronously);
 	}
 
 	/// <summary>
