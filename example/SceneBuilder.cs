@@ -25,6 +25,7 @@ public static partial class SceneBuilder
 		BuildCut();
 		BuildShopParts();
 		BuildPlatform();
+		BuildTools();
 		foreach (var root in roots) root.SetActive(true);
 	}
 

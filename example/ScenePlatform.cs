@@ -41,7 +41,9 @@ public static partial class SceneBuilder
 
 		// "Our games": the title's button shows the pages, built from the prefab, one a record: the picture (its tap opens
 		// the record's link; UrlImageLoader loads it), the title, and the back, next and close buttons.
+		// The main UI camera goes off while the pages show; the title's buttons stay, and close the pages first.
 		var ourGames = Get<OurGamesController>("OurGames");
+		ourGames.uiCamera = Get<UICamera>("UIRoot/Camera");
 		Button("Opening/TitleCamera/TitlePage/OurGamesButton", ourGames, "Show");
 		Button("OurGames/Mask", ourGames, "Mask");
 		Prefab("Prefabs/OurGamesElement", p =>

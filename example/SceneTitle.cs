@@ -84,8 +84,8 @@ public static partial class SceneBuilder
 		opening.whiteMask = Add<SpriteRenderer>("Opening/WhiteMask");
 
 		// The "our games" pages that the title's buttons close first.
+		// (Its uiCamera, the main UI camera, is linked in ScenePlatform.cs.)
 		var ourGames = Add<OurGamesController>("OurGames");
-		ourGames.uiCamera = opening.titleCamera.GetComponent<UICamera>();
 		ourGames.maskObject = Obj("OurGames/Mask");
 		Obj("OurGames/root");
 		ourGames.inTarget = Obj("OurGames/InTarget").transform;
