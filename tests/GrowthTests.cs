@@ -131,7 +131,7 @@ public class GrowthTests
 		{
 			const string full = "get UIRoot/Bribelix/HeadParts HeadController IsStomachFull";
 			var o = Lines(s.Run(Flows.NewGame().Then("show " + Slots + "SlotLabel", Grow + "3", "wait 0.5", "show " + Slots, full,
-				"tap " + Body + "0/GrowUpNOWButton/Button", "show " + Slots + "SlotLabel", full)));
+				"tap " + Body + "0/GrowUpNOWButton/Button", "wait 0.5", "tap UIRoot/Camera/MessageBox/NORMAL/Button", "show " + Slots + "SlotLabel", full)));
 			Assert.Equal(Slots + "SlotLabel: 0/3", o[0]);
 			Assert.Equal(3, o.Count(l => l.EndsWith(": UIGameSlot_On")));
 			Assert.Contains(Slots + "SlotLabel: 3/3", o);
