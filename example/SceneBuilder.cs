@@ -49,7 +49,7 @@ public static partial class SceneBuilder
 			if (child == null)
 			{
 				child = new GameObject(name).transform;
-				child.parent = t;
+				child.SetParent(t, false);
 			}
 			t = child;
 		}
@@ -90,7 +90,7 @@ public static partial class SceneBuilder
 			if (child == null)
 			{
 				child = new GameObject(name).transform;
-				child.parent = t;
+				child.SetParent(t, false);
 			}
 			t = child;
 		}
