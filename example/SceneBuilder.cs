@@ -83,18 +83,7 @@ public static partial class SceneBuilder
 			root.SetActive(false);
 			roots.Add(root);
 		}
-		var t = root.transform;
-		foreach (var name in parts.Skip(1))
-		{
-			var child = t.Find(name);
-			if (child == null)
-			{
-				child = new GameObject(name).transform;
-				child.SetParent(t, false);
-			}
-			t = child;
-		}
-		return t.gameObject;
+		return Obj(root, string.Join("/", parts.Skip(1)));
 	}
 
 	public static T Add<T>(string path) where T : Component { return Obj(path).AddComponent<T>(); }

@@ -252,7 +252,6 @@ public class MenusTests
 			+ "{\"Order\":2,\"UIPrefab\":\"Popup_Text\",\"TriggerTiming\":\"GROWING_EFFECT_FINISHED\",\"CompleteCondition\":\"Length>=2,Length<=3,Length=3\","
 			+ "\"CompleteFunction\":\"ShowClickMask\",\"DoneOnClick\":\"PLAYFIELD_BUTTON_PRESSED\",\"GiftType\":\"Gem\",\"GiftParam\":\"5\"},"
 			+ "{\"Order\":3,\"UIPrefab\":\"Popup_Text\",\"CompleteFunction\":\"LockShop\"}]";
-		const string Mask = "get UIRoot/Camera/Tutorial/ClickMask UnityEngine.Transform childCount";
 		using (var s = new Session())
 		{
 			var lines = Lines(s.Run(new[] { "set GameDataCenter/TutorialData TutorialDataCenter rawDataList " + Rows, "call GameDataCenter/TutorialData TutorialDataCenter ProcessRawData" }
