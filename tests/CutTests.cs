@@ -24,14 +24,13 @@ public class CutTests
 		return Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 4", ClosePage, "wait 2", ClosePage, "wait 20");
 	}
 
-	static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
 
 	[Fact]
 	public void SwipeCutsTheBodyAtTheSwipedSegment()
 	{
 		using (var s = new Session())
 		{
-			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 220 618 420 618", "wait 4", BodyCount,
+			var lines = Flows.Lines(s.Run(TwoGrowingSegments().Then("swipe 220 618 420 618", "wait 4", BodyCount,
 				"get UIRoot/Bribelix/BodyParts BodyController GrowingBodyList", "show UIRoot/Bribelix/BodyParts/BodyToBeRemoved")));
 			Assert.Equal("1", lines[0]);
 			Assert.Equal("[\"UIRoot/Bribelix/BodyParts/Body/0\"]", lines[1]);
@@ -47,7 +46,7 @@ public class CutTests
 	{
 		using (var s = new Session())
 		{
-			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 220 718 420 718", "wait 10",
+			var lines = Flows.Lines(s.Run(TwoGrowingSegments().Then("swipe 220 718 420 718", "wait 10",
 				"get UIRoot/Camera/NewBodyPage NewBodyPage data", ClosePage, "wait 5",
 				"show " + Pot + "ScorePanel/LengthLabel", Dynamic, "show " + Pot + "LengthBooster/Mask",
 				"tap " + Pot + "ScorePanel/NextButton", "wait 1", "tap " + Pot + "PlayButton", "wait 2", BodyCount, "show UIRoot/Result")));
@@ -69,7 +68,7 @@ public class CutTests
 	{
 		using (var s = new Session())
 		{
-			var lines = Lines(s.Run(Flows.NewGame().Then("show UIRoot/Camera/HUD/MoneyLabel",
+			var lines = Flows.Lines(s.Run(Flows.NewGame().Then("show UIRoot/Camera/HUD/MoneyLabel",
 				"call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 1", "wait 5", "show UIRoot/Camera/HUD/MoneyLabel", Dynamic)));
 			// The leaf body sells for 20.
 			Assert.Equal("UIRoot/Camera/HUD/MoneyLabel: 100", lines[0]);
@@ -84,7 +83,7 @@ public class CutTests
 	{
 		using (var s = new Session())
 		{
-			var lines = Lines(s.Run(ThreeMatureSegments().Then("swipe 220 818 420 818", "wait 10", BodyCount,
+			var lines = Flows.Lines(s.Run(ThreeMatureSegments().Then("swipe 220 818 420 818", "wait 10", BodyCount,
 				"tap " + Pot + "LengthBooster/Booster1", "wait 6", BodyCount, Dynamic)));
 			Assert.Equal("0", lines[0]);
 			Assert.Equal("1", lines[1]);
@@ -100,7 +99,7 @@ public class CutTests
 		using (var s = new Session())
 		{
 			// Down across the body's x; across, but beside the body; across, but below the last segment.
-			var lines = Lines(s.Run(TwoGrowingSegments().Then("swipe 300 818 340 618", "swipe 400 618 600 618", "swipe 220 100 420 100", "wait 4", BodyCount)));
+			var lines = Flows.Lines(s.Run(TwoGrowingSegments().Then("swipe 300 818 340 618", "swipe 400 618 600 618", "swipe 220 100 420 100", "wait 4", BodyCount)));
 			Assert.Equal("2", lines[0]);
 			Assert.DoesNotContain("ShowSlash", s.Log);
 		}
@@ -112,7 +111,7 @@ public class CutTests
 		using (var s = new Session())
 		{
 			// Two bodies give two tokens; the first booster costs three.
-			var lines = Lines(s.Run(ThreeMatureSegments().Then("swipe 220 718 420 718", "wait 10",
+			var lines = Flows.Lines(s.Run(ThreeMatureSegments().Then("swipe 220 718 420 718", "wait 10",
 				"tap " + Pot + "LengthBooster/Booster1", "wait 6", BodyCount, "show " + Pot + "ScorePanel/LengthLabel", Dynamic)));
 			Assert.Equal("1", lines[0]);
 			Assert.Equal("UIRoot/Result/BG/Pot/ScorePanel/LengthLabel/Number: 2", lines[1]);

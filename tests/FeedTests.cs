@@ -25,7 +25,6 @@ public class FeedTests
 	// (data/FoodPackPattern.json: Line_Low, Wave), each under maxOpenDuration.
 	static readonly string[] EatTwo = { "press " + Field, "wait 4.5", "release " + Field, "press " + Field, "wait 4.5", "release " + Field };
 
-	static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
 	static float Number(string json, string name = null)
 	{
 		string text = name == null ? json : Regex.Match(json, "\"" + name + "\":(-?[0-9.E+-]+)").Groups[1].Value;
@@ -41,7 +40,7 @@ public class FeedTests
 			// The level's first pattern row (data/FoodPackPattern.json) sends a low fly, which the closed mouth bounces,
 			// and a high one (0.8 of the band: y 118) that flies over the head. With the spawner held from the inspector,
 			// only those two are out; each crosses from MinX (-420) toward MaxX (420) at 168 a second, for 5 s.
-			var o = Lines(s.Run(Flows.NewGame().Then("call " + Spawner + " Pause", "show " + Pool, FlyPosition, "wait 3.5", FlyPosition, "wait 1.5", "show " + Pool)));
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("call " + Spawner + " Pause", "show " + Pool, FlyPosition, "wait 3.5", FlyPosition, "wait 1.5", "show " + Pool)));
 			Assert.Equal(new[] { Pool + "/Food_Fly: Food_Fly", Pool + "/Food_Fly: Food_Fly" }, o.Take(2));
 			Assert.InRange(Number(o[2], "x"), -420f, -200f);
 			Assert.Contains(Number(o[2], "y"), new[] { 22f, 38f });
@@ -58,7 +57,7 @@ public class FeedTests
 		using (var s = new Session())
 		{
 			// The first fly reaches the mouth 1.9 s after the start; the next one is at least 1.2 s behind it.
-			var o = Lines(s.Run(Flows.NewGame().Then("press " + Field, "wait 1.5", Dynamic, Eaten,
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("press " + Field, "wait 1.5", Dynamic, Eaten,
 				"get UIRoot/Camera/ScorePanel/GrowBarPanel/Gauge UI2DSprite fillAmount", "get UIRoot/Camera/HUD/EatGauge EatGauge currentEatingCount")));
 			Assert.Equal(1f, Number(o[0], "eatenPoint"));
 			Assert.Equal(1f, Number(o[1], "Food_Fly"));
@@ -75,7 +74,7 @@ public class FeedTests
 		{
 			// The fly meets the head's hit box 1.8 s after its start: it drops back left, and is in the pool long before
 			// its 5 s flight would end.
-			var o = Lines(s.Run(Flows.NewGame().Then(FlyPosition, "wait 1.3", FlyPosition, "wait 0.7", "show " + Pool, Dynamic, Eaten)));
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(FlyPosition, "wait 1.3", FlyPosition, "wait 0.7", "show " + Pool, Dynamic, Eaten)));
 			Assert.True(Number(o[1], "x") < -120f);
 			Assert.True(Number(o[1], "y") < Number(o[0], "y"));
 			Assert.Contains(Pool + "/FlypoolItem: Food_Fly", o);
@@ -95,7 +94,7 @@ public class FeedTests
 				CloseBodyPage, "wait 1", "drag " + Field + " 0 -3000", "wait 2", "show UIRoot/Camera/TotalBodyScore/LengthPanel",
 				NoMutation, "call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 1", "wait 8", "show UIRoot/Camera/NewBodyPage",
 				"get UIRoot/Bribelix/BodyParts BodyController bodyCount"));
-			var o = Lines(output);
+			var o = Flows.Lines(output);
 			Assert.Contains("UIRoot/Camera/NewBodyPage/NewBody/BodyName: Leaf body", o);
 			Assert.Contains("UIRoot/Camera/NewBodyPage/NewBody/NewTag: NEW", o);
 			var dynamic = o.First(l => l.Contains("newCollectionID"));
@@ -119,7 +118,7 @@ public class FeedTests
 		{
 			// maxFoodCapacity 10, one back every 10 s (data/BribelixDataCenter.json): with 10 counted, the next meal makes
 			// 11, full for one or two recoveries.
-			var o = Lines(s.Run(Flows.NewGame().Then("set UIRoot/Camera/HUD/EatGauge EatGauge currentEatingCount 10", "press " + Field, "wait 1.5",
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("set UIRoot/Camera/HUD/EatGauge EatGauge currentEatingCount 10", "press " + Field, "wait 1.5",
 				"get " + Head + " HeadController IsEatGaugeFull", "get UIRoot/Camera/HUD/EatGauge/Gauge UI2DSprite fillAmount",
 				"release " + Field, "wait 2", "press " + Field, "wait 0.5", Ratio, "release " + Field,
 				"wait 20", "get " + Head + " HeadController IsEatGaugeFull", "get UIRoot/Camera/HUD/EatGauge/Gauge UI2DSprite fillAmount",
@@ -151,7 +150,7 @@ public class FeedTests
 			// Loaded, the input waits 2 s. The Leaf body found opens its page; the shop's LENGTH_UP clears the cap at once,
 			// the body's maturing (10 s) the stomach.
 			const string flags = "get " + Head + " HeadController ";
-			var o = Lines(s.Run(Flows.Continue.Then("wait 2.5").Then(EatTwo).Then("wait 3",
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("wait 2.5").Then(EatTwo).Then("wait 3",
 				flags + "IsStomachFull", flags + "IsCapReached", "show " + Head + "/Hint", Ratio,
 				"tap UIRoot/LegacyShop/ItemList/Grid/2ITEM_LENGTH_UP_1", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK",
 				flags + "IsCapReached", "show " + Head + "/Hint", CloseBodyPage, "wait 12", flags + "IsStomachFull")));
@@ -179,7 +178,7 @@ public class FeedTests
 				"call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence " + count, "wait 8", CloseBodyPage, "wait 6",
 				"drag " + Field + " 0 -3000", "wait 12", hint,
 			};
-			var o = Lines(s.Run(Flows.NewGame().Then(NoMutation, hint).Then(grow(2)).Then("show " + Head + "/Hint", "wait 10").Then(grow(3))));
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(NoMutation, hint).Then(grow(2)).Then("show " + Head + "/Hint", "wait 10").Then(grow(3))));
 			Assert.Equal(new[] { "false", "true", Head + "/Hint/NEED_NEW_FOOD/Sprite: Hint_NeedNewFood", "false" }, o);
 			Assert.Contains("actual progression level: 6", s.Log);
 			NoException(s);
@@ -198,7 +197,7 @@ public class FeedTests
 				+ "{\"Level\":2,\"GrowingTime\":10,\"Soil\":\"Soil_Grass\",\"Body\":\"Body_Common04_Leaf\",\"MutationBodyA\":\"Body_Rare01_Star\",\"MutationRateA\":100,\"MutationBodyB\":\"Body_Rare02_Moon\",\"MutationRateB\":100},"
 				+ "{\"Level\":3,\"GrowingTime\":10,\"Soil\":\"Soil_Grass\",\"Body\":\"Body_Common05_Stripe\",\"MutationBodyA\":\"Body_Rare01_Star\",\"MutationRateA\":0}]}";
 			const string body = "call UIRoot/Bribelix/BodyParts BodyController ";
-			var o = Lines(s.Run(Flows.NewGame().Then("set GameDataCenter/BribelixData BribelixDataCenter bribelixLevel " + rows,
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("set GameDataCenter/BribelixData BribelixDataCenter bribelixLevel " + rows,
 				body + "GrowBodySequence 3", body + "ToDynamicList", "show UIRoot/Ground",
 				"wait 8", CloseBodyPage, "wait 4", CloseBodyPage, "wait 4", CloseBodyPage, "wait 10",
 				body + "GrowBodySequence 1", body + "ToDynamicList", "show UIRoot/Ground")));

@@ -1,4 +1,6 @@
 // Command sequences that several tests share: a user starting a new game, or continuing the saved one, from the title.
+using System.Linq;
+
 public static class Flows
 {
 	public const string Title = "Opening/TitleCamera/TitlePage/StartGamePanel/";
@@ -16,6 +18,11 @@ public static class Flows
 	}
 
 	public static readonly string[] Continue = { "wait 1", "tap " + Title + "LoadButton", "wait 1" };
+
+	// The output's lines, each trimmed.
+	public static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
+
+	public static void NoException(Session s) { Xunit.Assert.DoesNotContain("exception", s.Log); }
 
 	public static string[] Then(this string[] first, params string[] more)
 	{

@@ -13,20 +13,18 @@ public class GrowthTests
 	static string[] OneGrowing() { return Flows.NewGame().Then(Grow + "1", "wait 4", CloseBodyPage, "wait 1.5"); }
 	static string Left(int body) { return "get " + Body + body + " Body _growingTimeLeft"; }
 	static string Growing(int body) { return "get " + Body + body + " Body IsGrowing"; }
-	static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
-	static void NoException(Session s) { Assert.DoesNotContain("exception", s.Log); }
 
 	[Fact]
 	public void SegmentCountsDownAndMaturesAfterItsGrowingTime()
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(OneGrowing().Then("show " + Body + "0/CDLabel", "get " + Body + "0/CDGauge UI2DSprite fillAmount",
+			var o = Flows.Lines(s.Run(OneGrowing().Then("show " + Body + "0/CDLabel", "get " + Body + "0/CDGauge UI2DSprite fillAmount",
 				"wait 10", "show " + Body + "0/CDLabel", "show " + Body + "0/GrowUpNOWButton", Growing(0), "show " + Slots + "SlotLabel")));
 			Assert.Equal(Body + "0/CDLabel: 00:06", o[0]);
 			Assert.True(float.Parse(o[1]) > 0.3f);
 			Assert.Equal(new[] { Body + "0/CDLabel:", "false", Slots + "SlotLabel: 0/3" }, o.Skip(2));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -36,10 +34,10 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			var tap = "tap " + Body + "0";
-			var o = Lines(s.Run(OneGrowing().Then(Left(0), tap, Left(0), tap, Left(0), "wait 0.3", tap, Left(0))));
+			var o = Flows.Lines(s.Run(OneGrowing().Then(Left(0), tap, Left(0), tap, Left(0), "wait 0.3", tap, Left(0))));
 			var left = o.Skip(o.Length - 4).Select(float.Parse).ToArray();
 			Assert.Equal(new[] { left[0], left[0] - 1, left[0] - 1, left[0] - 2 }, left);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -49,11 +47,11 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			var now = Enumerable.Range(0, 3).SelectMany(i => new[] { "tap " + Body + i + "/GrowUpNOWButton/Button", "wait 0.5", "tap UIRoot/Camera/MessageBox/NORMAL/Button", "wait 0.5" });
-			var o = Lines(s.Run(Flows.NewGame().Then(Grow + "3", "wait 1").Then(now.ToArray()).Then("wait 0.5",
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "3", "wait 1").Then(now.ToArray()).Then("wait 0.5",
 				Growing(0), Growing(1), Growing(2), "show UIRoot/Camera/TotalBodyScore/gemScoreLabel", "show " + Slots + "Warning")));
 			Assert.Equal(new[] { "false", "false", "true", "UIRoot/Camera/TotalBodyScore/gemScoreLabel: 5",
 				Slots + "Warning/Label: Need more coin/gem!" }, o.Skip(o.Length - 5));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -62,7 +60,7 @@ public class GrowthTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(Flows.NewGame().Then("show UIRoot/Ground", "get UIRoot/Ground/20 Soil data",
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("show UIRoot/Ground", "get UIRoot/Ground/20 Soil data",
 				"get UIRoot/Ground/SoilCap UnityEngine.Transform localPosition")));
 			Assert.Equal(21, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
 			Assert.Contains("UIRoot/Ground/3: Ground/Stage1Soil_1", o);
@@ -71,7 +69,7 @@ public class GrowthTests
 			Assert.Equal(Enumerable.Range(1, 10).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[o.Length - 2]);
 			Assert.StartsWith("{\"x\":0.0,\"y\":-1199.0", o[o.Length - 1]);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -81,7 +79,7 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			const string best = "get UIRoot/Ground/BestIndicator UnityEngine.Transform position";
-			var o = Lines(s.Run(OneGrowing().Then("wait 1", "get UIRoot/Ground/2 Soil body", best, "get UIRoot/Ground/4 UnityEngine.Transform position",
+			var o = Flows.Lines(s.Run(OneGrowing().Then("wait 1", "get UIRoot/Ground/2 Soil body", best, "get UIRoot/Ground/4 UnityEngine.Transform position",
 				"call UIRoot/Ground GroundController ExtendGround 9", "show UIRoot/Ground/22", "get UIRoot/Ground/22 Soil data", "quit")));
 			Assert.Equal("\"" + Body + "0 (Body)\"", o[0]);
 			Assert.Equal(o[2], o[1]);
@@ -89,9 +87,9 @@ public class GrowthTests
 			Assert.Equal(new[] { "UIRoot/Ground/22: Ground/Stage4Soil_1", "UIRoot/Ground/22/CutLinePanel/DepthLabel: 110mm" }, o.Skip(3).Take(2));
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[5]);
 
-			var loaded = Lines(s.Run(Flows.Continue.Then(best)));
+			var loaded = Flows.Lines(s.Run(Flows.Continue.Then(best)));
 			Assert.Equal(o[2], loaded[loaded.Length - 1]);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -101,13 +99,13 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			const string soil = "tap UIRoot/Ground/2", molding = "get UIRoot/Ground/2 Soil isMolding";
-			var o = Lines(s.Run(OneGrowing().Then("wait 38", "show UIRoot/Ground/2/MonsterDock", soil, soil, molding, soil, molding,
+			var o = Flows.Lines(s.Run(OneGrowing().Then("wait 38", "show UIRoot/Ground/2/MonsterDock", soil, soil, molding, soil, molding,
 				"wait 3", "show UIRoot/Ground/2/MonsterDock", "get " + Body + "0 Body IsRotten", "wait 72", "get " + Body + "0 Body IsRotten", "show " + Body + "0")));
 			Assert.Equal("UIRoot/Ground/2/MonsterDock/MonsterTemp(Clone): MonsterTemp", o[0]);
 			Assert.Equal(new[] { "true", "false", "false" }, o.Skip(1).Take(3));
 			Assert.Equal("true", o[4]);
 			Assert.Contains(o, l => l.EndsWith("RootAnimator/RootScale/Body: Body_Common03_Dead"));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -116,11 +114,11 @@ public class GrowthTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(OneGrowing().Then(Left(0), "pause", "wait 3", "resume", Left(0),
+			var o = Flows.Lines(s.Run(OneGrowing().Then(Left(0), "pause", "wait 3", "resume", Left(0),
 				"pause", "wait 10", "resume", Growing(0), "show " + Slots + "SlotLabel")));
 			Assert.Equal(float.Parse(o[0]) - 3, float.Parse(o[1]));
 			Assert.Equal(new[] { "false", Slots + "SlotLabel: 0/3" }, o.Skip(2));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -130,7 +128,7 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			const string full = "get UIRoot/Bribelix/HeadParts HeadController IsStomachFull";
-			var o = Lines(s.Run(Flows.NewGame().Then("show " + Slots + "SlotLabel", Grow + "3", "wait 0.5", "show " + Slots, full,
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("show " + Slots + "SlotLabel", Grow + "3", "wait 0.5", "show " + Slots, full,
 				"tap " + Body + "0/GrowUpNOWButton/Button", "wait 0.5", "tap UIRoot/Camera/MessageBox/NORMAL/Button", "show " + Slots + "SlotLabel", full)));
 			Assert.Equal(Slots + "SlotLabel: 0/3", o[0]);
 			Assert.Equal(3, o.Count(l => l.EndsWith(": UIGameSlot_On")));
@@ -138,7 +136,7 @@ public class GrowthTests
 			Assert.Contains(o, l => l.StartsWith(Slots + "Clock/Label: ") && l.Length > (Slots + "Clock/Label: ").Length);
 			Assert.Equal(3, o.Count(l => l.StartsWith(Slots + "GrowUpCD/") && float.Parse(l.Split(": ")[1]) > 5));
 			Assert.Equal(new[] { "true", Slots + "SlotLabel: 2/3", "false" }, o.Skip(o.Length - 3));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -148,7 +146,7 @@ public class GrowthTests
 		using (var s = new Session())
 		{
 			const string label = "DebugLabel/Label";
-			var o = Lines(s.Run("add " + label + " TimeFormatText", "call " + label + " TimeFormatText SetTimeInSecond 75", "show DebugLabel",
+			var o = Flows.Lines(s.Run("add " + label + " TimeFormatText", "call " + label + " TimeFormatText SetTimeInSecond 75", "show DebugLabel",
 				"set " + label + " TimeFormatText isAutoCountDown true", "call " + label + " TimeFormatText SetTimeInSecond 3725", "wait 2.1", "show DebugLabel",
 				"call " + label + " TimeFormatText SetTimeInSecond 1", "wait 3", "show DebugLabel", "call " + label + " TimeFormatText Clear", "show DebugLabel"));
 			Assert.Equal(new[] { label + ": 01:15", label + ": 1:02:03", label + ": 00:00", label + ":" }, o);

@@ -32,22 +32,20 @@ public class ItemShopTests
 		return Flows.Continue;
 	}
 
-	static string[] Lines(string output) { return output.Trim().Split('\n').Select(l => l.Trim()).ToArray(); }
 	static JToken Data(string line) { return JObject.Parse(line)["data"]; }
-	static void NoException(Session s) { Assert.DoesNotContain("exception", s.Log); }
 
 	[Fact]
 	public void LengthBoughtAtTheCapRaisesTheMaxClearsTheCapAndExtendsTheGround()
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(SaveWith(s, 500).Then(GrowToCap, "wait 1", Cap, Ground, Money, CapHint,
+			var o = Flows.Lines(s.Run(SaveWith(s, 500).Then(GrowToCap, "wait 1", Cap, Ground, Money, CapHint,
 				"show UIRoot/Camera/ShopItemDetailBox/BG/Name", OK, Result, Money, Dynamic, Cap, Ground, "show UIRoot/Camera/HUD/Warning/Label")));
 			Assert.Equal(new[] { "true", "21", "UIRoot/Camera/HUD/MoneyLabel: 500", "UIRoot/Camera/ShopItemDetailBox/BG/Name: More soil",
 				"UIRoot/Camera/MessageBox/NORMAL/Message: PAY_COIN", "UIRoot/Camera/HUD/MoneyLabel: 300" }, o.Take(6));
 			Assert.Equal(7, (int)Data(o[6])["maxBodyLength"]);
 			Assert.Equal(new[] { "false", "31", "UIRoot/Camera/HUD/Warning/Label: Can be longer now!" }, o.Skip(7));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -57,12 +55,12 @@ public class ItemShopTests
 		using (var s = new Session())
 		{
 			const string full = "get UIRoot/Bribelix/HeadParts HeadController IsStomachFull";
-			var o = Lines(s.Run(Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 1", full,
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3", "wait 1", full,
 				"tap " + Grid + "2ITEM_SLOT_UP_1", OK, Result, Dynamic, full, "show UIRoot/Camera/HUD/SlotLabel")));
 			Assert.Equal(new[] { "true", "UIRoot/Camera/MessageBox/NORMAL/Message: PAY_COIN" }, o.Take(2));
 			Assert.Equal(4, (int)Data(o[2])["maxGrowingBody"]);
 			Assert.Equal(new[] { "false", "UIRoot/Camera/HUD/SlotLabel: 3/4" }, o.Skip(3));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -73,7 +71,7 @@ public class ItemShopTests
 		{
 			const string rows = "show " + Grid;
 			// SLOT_UP_1 closes itself and opens SLOT_UP_2, which closes itself and opens nothing (data/ShopDataCenter.json).
-			var o = Lines(s.Run(SaveWith(s, 600).Then(Count, "tap " + Grid + "2ITEM_SLOT_UP_1", OK, rows, Count,
+			var o = Flows.Lines(s.Run(SaveWith(s, 600).Then(Count, "tap " + Grid + "2ITEM_SLOT_UP_1", OK, rows, Count,
 				"tap " + Grid + "2ITEM_SLOT_UP_2", OK, rows, Count)));
 			Assert.Equal(new[]
 			{
@@ -83,7 +81,7 @@ public class ItemShopTests
 				Grid + "2ITEM_LENGTH_UP_1/CoinPriceLabel: 200",
 				"UIRoot/Camera/HUD/EnterShopButton/ItemCountLabel: 1",
 			}, o.Skip(o.Length - 6));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -92,7 +90,7 @@ public class ItemShopTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(Flows.NewGame().Then("tap " + Packs + "1FOODPACK_Pack_Fruit", "show UIRoot/Camera/ShopItemDetailBox/BG/Name", OK,
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("tap " + Packs + "1FOODPACK_Pack_Fruit", "show UIRoot/Camera/ShopItemDetailBox/BG/Name", OK,
 				Result, "show " + Packs, Dynamic, "get UIRoot/Bribelix/HeadParts HeadController FeedEatenCountDict")));
 			Assert.Equal(new[] { "UIRoot/Camera/ShopItemDetailBox/BG/Name: Fruit pack", "UIRoot/Camera/MessageBox/NORMAL/Message: PAY_COIN" }, o.Take(2));
 			Assert.Contains(Packs + "1FOODPACK_Pack_Fruit/CoinPriceLabel: EQUIPPED", o);
@@ -102,7 +100,7 @@ public class ItemShopTests
 			Assert.Equal(0, (int)data["totalCoin"]);
 			Assert.Contains("\"Food_Ruby\":0", o[o.Length - 1]);
 			Assert.Contains("Buy foodpack success: Pack_Fruit", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -111,7 +109,7 @@ public class ItemShopTests
 	{
 		using (var s = new Session())
 		{
-			var o = Lines(s.Run(SaveWith(s, 150).Then(Count, GrowToCap, "wait 1", CapHint, OK, Result, "show UIRoot/Camera/HUD/Warning/Label",
+			var o = Flows.Lines(s.Run(SaveWith(s, 150).Then(Count, GrowToCap, "wait 1", CapHint, OK, Result, "show UIRoot/Camera/HUD/Warning/Label",
 				Money, Dynamic, Cap, Ground)));
 			// Of SLOT_UP_1 (100) and LENGTH_UP_1 (200), 150 coins buy one.
 			Assert.Equal(new[] { "UIRoot/Camera/HUD/EnterShopButton/ItemCountLabel: 1",
@@ -119,7 +117,7 @@ public class ItemShopTests
 				"UIRoot/Camera/HUD/MoneyLabel: 150" }, o.Take(4));
 			Assert.Equal(2, (int)Data(o[4])["maxBodyLength"]);
 			Assert.Equal(new[] { "true", "21" }, o.Skip(5));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 }

@@ -42,7 +42,6 @@ public class SpecialFoodTests
 
 	static string Field(string json, string name) { return Regex.Match(json, "\"" + name + "\":([^,}]*)").Groups[1].Value; }
 
-	static void NoException(Session s) { Assert.DoesNotContain("exception", s.Log); }
 
 	[Fact]
 	public void IceSlowsTheHeadWithTheIceEffectForItsDuration()
@@ -55,7 +54,7 @@ public class SpecialFoodTests
 			Assert.Equal("1.0", Field(lines[2], "currentHeadSpeedFactor"));
 			Assert.Equal(3, lines.Length);
 			Assert.Contains("EatFunctionFood: HeadSpeed, 0.5", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -72,7 +71,7 @@ public class SpecialFoodTests
 			Assert.Equal("1.0", Field(lines[2], "currentHeadSpeedFactor"));
 			Assert.Equal("1.0", Field(lines[2], "currentFoodSpeedFactor"));
 			Assert.DoesNotContain("StartIce", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -84,7 +83,7 @@ public class SpecialFoodTests
 			var lines = s.Run(Flows.NewGame().Then(Eat("Special_Wind")).Then(Dynamic, "wait 8", Dynamic)).Trim().Split('\n');
 			Assert.Equal("2.0", Field(lines[0], "currentFoodSpeedFactor"));
 			Assert.Equal("1.0", Field(lines[1], "currentFoodSpeedFactor"));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -96,7 +95,7 @@ public class SpecialFoodTests
 			var output = s.Run(Flows.NewGame().Then(Eat("Special_Ruby")).Then("wait 3", BodyCount));
 			Assert.Equal("2", output.Trim());
 			Assert.Contains("Growbody: 2", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -109,7 +108,7 @@ public class SpecialFoodTests
 			var lines = s.Run(Flows.NewGame().Then(Eat("Special_Star")).Then(pattern, "wait 11", pattern)).Trim().Split('\n');
 			Assert.Equal("\"Special_Ruby\"", Field(lines[0], "FoodPack"));
 			Assert.Equal("\"FoodPack_Basic1\"", Field(lines[1], "FoodPack"));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -122,7 +121,7 @@ public class SpecialFoodTests
 			var lines = s.Run(Flows.NewGame().Then(Eat("Special_Box")).Then(pack, "wait 11", pack)).Trim().Split('\n');
 			Assert.Equal("\"Pack_Fruit\"", Field(lines[0], "id"));
 			Assert.Equal("null", lines[1].Trim());
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -137,7 +136,7 @@ public class SpecialFoodTests
 			var lines = output.Trim().Split('\n');
 			Assert.Equal(new[] { "1", "true" }, new[] { lines[3].Trim(), lines[4].Trim() });
 			Assert.Equal("\"\"", Field(lines[5], "isWaitingBombDecisionOfParam"));
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -151,7 +150,7 @@ public class SpecialFoodTests
 			Assert.Equal("UIRoot/Bribelix/HeadParts/BombText: -2mm", lines[0]);
 			Assert.Equal("1", lines[1].Trim());
 			Assert.Contains("Bomb: Cut to 1", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -167,7 +166,7 @@ public class SpecialFoodTests
 			Assert.Equal("2", lines[lines.Length - 1].Trim());
 			Assert.Equal(5, lines.Length);
 			Assert.Contains("AdNetwork: video watched", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -183,7 +182,7 @@ public class SpecialFoodTests
 			Assert.Equal("\"2\"", Field(lines[2], "isWaitingBombDecisionOfParam"));
 			Assert.Contains("GoogleIAB: purchaseProduct", s.Log);
 			Assert.Contains("OnPurchaseFailed", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -197,7 +196,7 @@ public class SpecialFoodTests
 			Assert.Contains(Revive + "Condition: Revive for free", output);
 			Assert.Contains("BombAfterRestart", s.Log);
 			Assert.Equal("0", output.Trim().Split('\n')[^1].Trim());
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -214,7 +213,7 @@ public class SpecialFoodTests
 			Assert.Equal("\"\"", Field(lines[2], "isWaitingBombDecisionOfParam"));
 			Assert.Equal(3, lines.Length);
 			Assert.Contains("Karma?True; damage: 1", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 
@@ -229,7 +228,7 @@ public class SpecialFoodTests
 			Assert.Equal(Revive + "Condition: Watch a video to revive", lines[0]);
 			Assert.StartsWith("UIRoot/Camera/MessageBox/NORMAL/Message: ", lines[1]);
 			Assert.DoesNotContain("AdNetwork: playVideo", s.Log);
-			NoException(s);
+			Flows.NoException(s);
 		}
 	}
 }
