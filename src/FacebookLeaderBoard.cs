@@ -137,6 +137,8 @@ public class FacebookLeaderBoard : MonoBehaviour
 		{
 			facebookLeaderboardCache = result;
 			FacebookLeaderBoardFriendUI.Instance.SetUserData(facebookLeaderboardCache);
+			LeaderboardSync.Instance.OnGetFriendScores(error, result);
+			ServerMessageManager.Instance.GetMessageList();
 		}
     }
 	

@@ -469,6 +469,10 @@ public class FacebookSync : MonoBehaviour{
             Debug.Log("call LeaderboardSync delegate");
             LeaderboardSync.Instance.onReauthComplete(true);
         }
+        else
+        {
+            OnGetMe(error, result);
+        }
     }
 
     public void OnGetMeProfile(string error, FacebookMeResult mer)

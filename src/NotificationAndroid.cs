@@ -22,4 +22,10 @@ public class NotificationAndroid : MonoBehaviour {
 		_nativeObj = new AndroidJavaObject("com.zenvafen.notification.AlarmReceiver", new object[0]);
 		_nativeObj.CallStatic("startAlarm", setting.title, setting.title, setting.message, (int)setting.delay);
 	}
+
+	public void ClearLocalPop()
+	{
+		_nativeObj = new AndroidJavaObject("com.zenvafen.notification.AlarmReceiver", new object[0]);
+		_nativeObj.CallStatic("cancelAlarm");
+	}
 }

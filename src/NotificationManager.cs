@@ -80,6 +80,7 @@ public class NotificationManager : MonoBehaviour {
 
 	public void ClearNotification()
 	{
+		BroadcastMessage("ClearLocalPop", SendMessageOptions.DontRequireReceiver);
 	}
 }
 

@@ -171,6 +171,20 @@ public class PlatformTests
 		}
 	}
 
+	// `resume` cancels what `pause` queued, so a second pause leaves three reminders, not six.
+	[Fact]
+	public void ResumeCancelsTheQueuedReminders()
+	{
+		using (var s = new Session())
+		{
+			Run(s, Flows.NewGame().Then("pause", "resume", "pause", "wait 1"));
+			const string alarm = "Android: com.zenvafen.notification.AlarmReceiver.";
+			var calls = s.Log.Replace("\r", "").Split('\n').Where(l => l.StartsWith(alarm) && !l.EndsWith(".new()")).Select(l => l.Substring(alarm.Length).Split('(')[0]);
+			string[] three = { "startAlarm", "startAlarm", "startAlarm" };
+			Assert.Equal(new[] { "cancelAlarm" }.Concat(three).Append("cancelAlarm").Concat(three), calls);
+		}
+	}
+
 	// Two records in the store's "OurGames" table: a page each, the one with Order 1 first with its picture from a file.
 	static Session OurGamesPlayer()
 	{
@@ -245,6 +259,17 @@ public class PlatformTests
 		{
 			Run(s, Flows.NewGame().Then("add LeaderboardSync/FacebookSync FacebookLeaderBoardAndroid").Then(SignIn));
 			Assert.Contains("Facebook: showDialog stream.publish {link=http://prime31.com", s.Log);
+		}
+	}
+
+	// LeaderboardTest's Sync Facebook signs in with no re-auth handler waiting, so the player's own result reaches its handler.
+	[Fact]
+	public void SyncFacebookRaisesMyFacebookResult()
+	{
+		using (var s = SignedInPlayer())
+		{
+			var output = Run(s, Flows.NewGame().Then("add LeaderboardSync LeaderboardTest", "gui Sync Facebook", "wait 1", "get LeaderboardSync LeaderboardTest fbIDString"));
+			Assert.Equal("\"100\"", Flows.Lines(output).Last());
 		}
 	}
 

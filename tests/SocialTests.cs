@@ -222,6 +222,21 @@ public class SocialTests
 		}
 	}
 
+	// The old sync from the HUD fills the card's cache and the sent lists as the panel's sign-in does.
+	[Fact]
+	public void CardAfterTheOldSyncShowsTheFriendAndSends()
+	{
+		using (var p = new Players())
+		{
+			Seed(p, new JObject { ["Neu"] = new JArray(Score("200", 3, 2)) });
+			var card = Run(p.A, Flows.NewGame().Then("tap UIRoot/Camera/HUD/FacebookSyncButton", "wait 1", "tap UIRoot/Camera/MessageBox/NORMAL/Button", "wait 0.5")
+				.Then(CardOf("200", "Gift", "Poke")).Then("show " + Card));
+			Assert.Equal(new[] { "UserName: Bob", "Title: Gardener", "Length: 3 mm", "Gift: Card_Disabled", "Poke: Card_Disabled" },
+				Flows.Lines(card).Where(l => l.StartsWith(Card)).Select(l => l.Substring(Card.Length)));
+			Assert.Equal(new[] { "Gift", "Poke" }, p.Read()["Neu_User"].Where(m => (string)m["receiver"] == "200").Select(m => (string)m["type"]));
+		}
+	}
+
 	// The server's answers for several players: the scores of Ann and her friends who have a row (not of others), and Ann's
 	// open messages (not the ones acted on); a message from someone who is not among her ranked friends is counted but not listed.
 	[Fact]
