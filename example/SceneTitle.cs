@@ -66,7 +66,7 @@ public static partial class SceneBuilder
 		Label("Opening/Opening/SkipText", "");
 		Add<LocalizedText>("Opening/Opening/SkipText").TextID = "Opening_Skip";
 		opening.skipButton = Obj("Opening/Opening/SkipButton");
-		Button("Opening/Opening/SkipButton", opening, "EndOpening");
+		Button("Opening/Opening/SkipButton", opening, "BackFromAnimation");
 		Inactive("Opening/Opening/SkipText");
 		Inactive("Opening/Opening/SkipButton");
 		Inactive("Opening/Opening");

@@ -16,6 +16,11 @@ public class FastScrollPanel : MonoBehaviour
 		set
 		{
 			_isEnabled = value;
+			// Callers undo a Pause() by enabling the panel again, so enabling ends the pause too.
+			if (value)
+			{
+				_isPaused = false;
+			}
 			Refresh();
 		}
 	}

@@ -73,7 +73,7 @@ public class SaveDataCenter : MonoBehaviour {
 	
 	void OnApplicationQuit()
 	{
-		Save();
+		CheckAndSave();
 	}
 	
 	void OnApplicationPause()

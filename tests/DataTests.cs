@@ -58,4 +58,16 @@ public class DataTests
 			Assert.Contains("SheetService: SetData sheet=Tutorial", s.Log);
 		}
 	}
+
+	[Fact]
+	public void ChineseNewGameRunsItsTutorialWithText()
+	{
+		foreach (var (locale, hungry) in new[] { ("zh_TW", "餓"), ("zh_CN", "饿") })
+			using (var s = new Session())
+			{
+				s.Env["DEVICE_LOCALE"] = locale;
+				Assert.Contains("/Text: 嗨！我是 Wiggles，我好" + hungry + "。", s.Run(Flows.NewGame().Then("wait 3", "show UIRoot/Camera/Tutorial/Popup")));
+				Flows.NoException(s);
+			}
+	}
 }

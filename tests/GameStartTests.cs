@@ -49,4 +49,31 @@ public class GameStartTests
 			Assert.Contains("Opening/Opening/Sprite/0:", output);
 		}
 	}
+
+	[Fact]
+	public void SkippedOpeningAsksTheNameAndTheGameContinues()
+	{
+		using (var s = new Session())
+		{
+			// A tap in the opening shows the skip button; skipping goes back to the title, where a tap asks the name.
+			s.Run("tap " + Flows.Title + "StartButton", "wait 0.5", "tap Opening", "tap Opening/Opening/SkipButton", "wait 1",
+				"tap Opening", "wait 0.5", "type Opening/NamingPanel/Input Skipper", "tap Opening/NamingPanel/OK", "wait 1", "quit");
+			var output = s.Run(Flows.Continue.Then(Dynamic, Running));
+			Assert.Contains("\"Name\":\"Skipper\"", output);
+			Assert.Equal("true", Flows.Lines(output)[1]);
+		}
+	}
+
+	[Fact]
+	public void QuitOnTheTitleKeepsTheSavedGame()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame("Wiggles").Then("quit"));
+			var saved = File.ReadAllText(s.SaveFile);
+			s.Run("wait 1", "quit");
+			Assert.Equal(saved, File.ReadAllText(s.SaveFile));
+			Assert.Contains("LengthLabel: Best 1mm", s.Run("show Opening"));
+		}
+	}
 }

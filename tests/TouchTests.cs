@@ -200,4 +200,17 @@ public class TouchTests
 			Assert.DoesNotContain(hint, parts[1]);
 		}
 	}
+
+	[Fact]
+	public void TheFastScrollPanelShowsInTheSoilOnceTheTutorialPopupIsGone()
+	{
+		using (var s = new Session())
+		{
+			const string page = "tap UIRoot/Camera/Tutorial/Popup/BG", alpha = "get UIRoot/Camera/FastScrollPanel UIPanel alpha";
+			var o = Run(s, Flows.NewGame().Then("wait 3", alpha, page, "wait 1.5", page, "wait 1.5").Then(IntoSoil).Then(Mode, alpha));
+			Assert.Equal(0f, Number(o[0]));
+			Assert.Equal("\"Soil\"", o[1]);
+			Assert.Equal(1f, Number(o[2]));
+		}
+	}
 }
