@@ -49,21 +49,15 @@ public class ItemEffectManager : MonoBehaviour {
         Debug.Log("Item effect: " + itemData.id);
         ItemData data = GameDataCenter.Instance.CommonItemData.itemDataDict[itemData.id];
         Debug.Log("call func: " + data.Function);
-        // Items with a time are rentals: no message is sent here, and only the once-per-second
-        // expiry check is started.
-        if (data.Time > 0)
+        // Items with a time are rentals: they also start the once-per-second expiry check, which
+        // takes the effect off again.
+        if (data.Time > 0 && !IsInvoking("CheckItemExpiration"))
         {
-            if (!IsInvoking("CheckItemExpiration"))
-            {
-                InvokeRepeating("CheckItemExpiration", 0, 1);
-            }
+            InvokeRepeating("CheckItemExpiration", 0, 1);
         }
-        else
-        {
-            // Calls the method whose name equals Function, passing the item; an unknown name is
-            // silently ignored.
-            gameObject.SendMessage(data.Function, data, SendMessageOptions.DontRequireReceiver);
-        }
+        // Calls the method whose name equals Function, passing the item; an unknown name is
+        // silently ignored.
+        gameObject.SendMessage(data.Function, data, SendMessageOptions.DontRequireReceiver);
     }
 
     public void OnItemLoseEffect(ItemData _commonItemData)
@@ -76,8 +70,8 @@ public class ItemEffectManager : MonoBehaviour {
             {
                 return;
             }
-            // Ending a rental sets its expiry to now so the next check removes it and fires the
-            // expire callback.
+            // Ending a rental sets its expiry to now so the next check removes it, sends its
+            // "_Unequipped" message and fires the expire callback.
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime[index] = Time.realtimeSinceStartup;
             if (!IsInvoking("CheckItemExpiration"))
             {
@@ -112,9 +106,10 @@ public class ItemEffectManager : MonoBehaviour {
                 string itemID = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID[i];
                 GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime.RemoveAt(i);
                 GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.RemoveAt(i);
+                ItemData data = GameDataCenter.Instance.CommonItemData.itemDataDict[itemID];
+                gameObject.SendMessage(data.Function + "_Unequipped", data, SendMessageOptions.DontRequireReceiver);
                 if (onItemExpireEffect != null)
                 {
-                    ItemData data = GameDataCenter.Instance.CommonItemData.itemDataDict[itemID];
                     onItemExpireEffect(data);
                 }
             }

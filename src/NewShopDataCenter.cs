@@ -183,6 +183,11 @@ public class NewShopDataCenter : MonoBehaviour {
 			GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime.RemoveAt(indexToRemove[i]);
 		}
 
+		//rentals still running get their effect back
+		for (int i=0; i<GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.Count; i++) {
+			ItemEffectManager.Instance.OnItemEffect(_shopDataDict[GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID[i]], NewShopController.EBuyResult.REEQUIPPED);
+		}
+
 		if (!ItemEffectManager.Instance.IsInvoking("CheckItemExpiration")) {
 			ItemEffectManager.Instance.InvokeRepeating("CheckItemExpiration", 0, 1);
 		}

@@ -172,10 +172,21 @@ public class PressMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// The title index is not used; hints refresh five seconds after any title change.
+    /// The unbought items that the new title unlocks become new; hints refresh five seconds later.
     /// </summary>
     public void OnTitleChanged(int newIndex)
     {
+        List<string> unlocked;
+        if (GameDataCenter.Instance.NewShopData._shopItemUnlockTitleDict.TryGetValue(newIndex, out unlocked))
+        {
+            foreach (string id in unlocked)
+            {
+                if (!GameDataCenter.Instance.BribelixData.bribelixDynamic.data.boughtShopItemID.Contains(id) && !GameDataCenter.Instance.BribelixData.bribelixDynamic.data.newShopItemID.Contains(id))
+                {
+                    GameDataCenter.Instance.BribelixData.bribelixDynamic.data.newShopItemID.Add(id);
+                }
+            }
+        }
         Invoke("RefreshButtonHint", 5);
     }
 

@@ -1,5 +1,5 @@
 // The research shop: its tabs and rows, buying and equipping, renting, the restore on a continue, the IAP page, the
-// free coins, the badges, and the legacy lists' drag (ForbidCrossDrag).
+// free coins, the badges and the new marks, and the drag on a lab row (UIDragScrollView) or a legacy one (ForbidCrossDrag).
 using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -112,19 +112,23 @@ public class ShopTests
 		{
 			SaveWithCoins(s, 1000);
 			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "Crystal", "wait 0.5", Row("Crystal_Luck_G1"), "wait 0.5",
-				Dynamic, "wait 62", Dynamic, "show " + Grid + "Crystal_Luck_G1/Buttons",
+				Dynamic, Effects, "wait 62", Dynamic, Effects, "show " + Grid + "Crystal_Luck_G1/Buttons",
 				Row("Crystal_Luck_G1"), "wait 40", "quit"));
 			var lines = output.Split('\n');
 			Assert.Contains("\"rentingShopItemID\":[\"Crystal_Luck_G1\"]", lines[0]);
 			Assert.Contains("\"totalCoin\":950,", lines[0]);
-			Assert.Contains("\"rentingShopItemID\":[]", lines[1]);
+			Assert.StartsWith("{\"mutationRateDicePlus\":20,", lines[1]);
+			Assert.Contains("\"rentingShopItemID\":[]", lines[2]);
+			Assert.StartsWith("{\"mutationRateDicePlus\":0,", lines[3]);
 			Assert.Contains(Grid + "Crystal_Luck_G1/Buttons/Buy: Buy", output);
 			Assert.Contains("OnItemExpire: Crystal_Luck_G1", s.Log);
 
-			// Rented again with 20 s left at the quit: after the continue it is still held, and gone 25 s later.
-			lines = s.Run(Flows.Continue.Then(Dynamic, "wait 25", Dynamic)).Split('\n');
+			// Rented again with 20 s left at the quit: after the continue it is still held with its effect, and gone 25 s later.
+			lines = s.Run(Flows.Continue.Then(Dynamic, Effects, "wait 25", Dynamic, Effects)).Split('\n');
 			Assert.Contains("\"rentingShopItemID\":[\"Crystal_Luck_G1\"]", lines[0]);
-			Assert.Contains("\"rentingShopItemID\":[]", lines[1]);
+			Assert.StartsWith("{\"mutationRateDicePlus\":20,", lines[1]);
+			Assert.Contains("\"rentingShopItemID\":[]", lines[2]);
+			Assert.StartsWith("{\"mutationRateDicePlus\":0,", lines[3]);
 			Assert.DoesNotContain("exception:", s.Log);
 		}
 	}
@@ -212,6 +216,40 @@ public class ShopTests
 			Assert.DoesNotContain(Tabs + "Necklace/NewItemHint", after);
 			Assert.Contains(Tabs + "Costume/NewItem/Root/Mark: Shop_NewItem", after);
 			Assert.DoesNotContain(Tabs + "Crystal/NewItem/Root/Mark", after);
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
+	public void TitleChangeMarksTheItemsItUnlocksAsNewUntilBought()
+	{
+		using (var s = new Session())
+		{
+			const string Mark = "UIRoot/Shop/MainPage/Costume/NewItem/Root/Mark";
+			SaveWithCoins(s, 1000, d => d.Root["Collection"] = new JArray("Body_Common01_Bribelix", "Body_Common02_Bad", "Body_Common03_Dead"));
+			var output = s.Run(Flows.Continue.Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 1", "wait 6",
+				Lab, "wait 0.5", "show " + Mark, Tab + "Costume", "wait 0.5", "get " + Grid + "Costume_Crown_G1 ShopListButton isNew",
+				Row("Costume_Crown_G1"), "wait 0.5", Lab, "wait 0.5", "show " + Mark, "quit"));
+
+			Assert.Equal(new[] { Mark + ": Shop_NewItem", "true" }, Flows.Lines(output));
+			Assert.Empty(Saved(s)["newShopItemID"]);
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
+	public void DragOnALabRowScrollsTheListAndBuysNothing()
+	{
+		using (var s = new Session())
+		{
+			const string Item = Grid + "Crystal_Mutation_G1";
+			SaveWithCoins(s, 1000);
+			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "Crystal", "wait 0.5",
+				"press " + Item, "drag " + Item + " 0 -120", "release " + Item, "wait 0.5",
+				"get UIRoot/Shop/SubPage/ScrollView/Grid UnityEngine.Transform localPosition", Money, "tap " + Item, "wait 0.5", Money));
+
+			Assert.Contains("{\"x\":0.0,\"y\":-120.0,\"z\":0.0,", output);
+			Assert.EndsWith("}\n" + MoneyIs + "1000\n" + MoneyIs + "900\n", output);
 			Assert.DoesNotContain("exception:", s.Log);
 		}
 	}

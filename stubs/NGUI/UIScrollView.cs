@@ -4,6 +4,7 @@ using UnityEngine;
 public class UIScrollView : MonoBehaviour
 {
 	bool mHasStart;
+	bool mPressed;
 	Vector3 mStartPosition;
 
 	void Awake()
@@ -25,11 +26,30 @@ public class UIScrollView : MonoBehaviour
 	{
 		if (mHasStart) MoveRelative(mStartPosition - transform.localPosition);
 	}
+
+	// A touch on a UIDragScrollView: while pressed, each drag moves the view by its delta.
+	public void Press(bool pressed) { mPressed = pressed; }
+
+	public void Drag(Vector2 delta)
+	{
+		if (mPressed) MoveRelative(new Vector3(delta.x, delta.y, 0));
+	}
 }
 
+// Passes the press and the drag on its object to its scroll view.
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView != null && enabled) scrollView.Press(pressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (scrollView != null && enabled) scrollView.Drag(delta);
+	}
 }
 
 // Moves its target by each drag's delta, along dragMovement, while enabled.
