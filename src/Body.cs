@@ -546,6 +546,9 @@ public class Body : MonoBehaviour , IPauseable
         CancelInvoke();
         bodyAnimatorController.Set("Body_Common03_Dead");
 		cdLabel.Clear ();
+        // A body still growing frees its slot and leaves the growing list, as FinishGrowing does.
+        if (IsGrowing)
+            BodyController.Instance.BodyGrowingFinish(name);
         IsGrowing = false;
         IsRotten = true;
     }

@@ -88,10 +88,12 @@ public class BodyCDStatus : MonoBehaviour {
 		
 		// Clear the existing slots
 		for (int i = transform.childCount - 1; i >= 0; i--) {
-			// Destroy is deferred to frame end, and _slotList and the other lists are not cleared
-			// here.
+			// Destroy is deferred to frame end, so the lists are cleared below.
 			Destroy(transform.GetChild(i).gameObject);
 		}
+		_slotList.Clear();
+		_emptySlotList.Clear();
+		_slotNameToObjDict.Clear();
 		
 		AddMaxCDSlot(maxSlot);
 	}
@@ -109,8 +111,7 @@ public class BodyCDStatus : MonoBehaviour {
 		for (int i = 0; i < count; i++) {
 			slotObj = InstantiateSlot();
 		
-			// Names continue from the existing count, so OnSlotPressed can parse them as slot
-			// indices.
+			// Names continue from the existing count, so each slot's name is its own.
 			slotObj.name = "" + (i + prevCount);
 			
 			slotObj.GetComponent<StomachSlot>().Controller = this;
@@ -140,8 +141,11 @@ public class BodyCDStatus : MonoBehaviour {
 		// If we want to set the slot to ON
 		if (isOn) {
 
-			// The slot taken is always the last empty one; with no empty slots this throws, and
-			// reusing an index overwrites its mapping.
+			// The slot taken is always the last empty one, and none when none is empty; reusing an
+			// index overwrites its mapping.
+			if (_emptySlotList.Count == 0) {
+				return;
+			}
 			_slotNameToObjDict[index] = _emptySlotList[_emptySlotList.Count-1];
 			
 			TurnSlot(_slotNameToObjDict[index], true);
@@ -256,8 +260,12 @@ public class BodyCDStatus : MonoBehaviour {
 		
 		Debug.Log("OnSlotPressed: " + slotName);
 		
-		// Make the mount move to 
-		CameraMover.Instance.ScrollToGrowingBody(int.Parse(slotName));
+		// Make the mount move to the growing body that SetSlotState gave this slot
+		foreach (KeyValuePair<int, GameObject> pair in _slotNameToObjDict) {
+			if (pair.Value.name == slotName) {
+				CameraMover.Instance.ScrollToGrowingBody(BodyController.Instance.GrowingBodyList.IndexOf(BodyController.Instance.GetBodyPosition(pair.Key).gameObject));
+			}
+		}
 	}
 	
 	public void UpdateClock() {

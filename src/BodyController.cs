@@ -752,6 +752,7 @@ public class BodyController : MonoBehaviour
     public void LoadFromDynamicList(List<BodyDynamicData> dataList, float timeOffset)
     {
         Reset();
+        HudController.Instance.SetMaxSlotCount(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxGrowingBody);
         
         for (int i = 0; i < dataList.Count; i++)
         {

@@ -36,6 +36,7 @@ public class GrowUpCD : MonoBehaviour
 			// frame.
 			Destroy(transform.GetChild(i).gameObject);
 		}
+		_availableCDLabelList.Clear();
 
 		// Create label in fixed line
 		Vector3 lastPos = Vector3.zero;

@@ -1,5 +1,7 @@
 // Growing bodies: the countdown, tap to hurry, mature now for gems, the ground, mold, pause and resume, the slot HUD.
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class GrowthTests
@@ -136,6 +138,62 @@ public class GrowthTests
 			Assert.Contains(o, l => l.StartsWith(Slots + "Clock/Label: ") && l.Length > (Slots + "Clock/Label: ").Length);
 			Assert.Equal(3, o.Count(l => l.StartsWith(Slots + "GrowUpCD/") && float.Parse(l.Split(": ")[1]) > 5));
 			Assert.Equal(new[] { "true", Slots + "SlotLabel: 2/3", "false" }, o.Skip(o.Length - 3));
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void MoreSegmentsThanFreeSlotsAllGrowWithTheirDiscoveryPage()
+	{
+		using (var s = new Session())
+		{
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", Grow + "2", "wait 4",
+				"show UIRoot/Camera/NewBodyPage/NewBody/BodyName", "get UIRoot/Bribelix/BodyParts BodyController bodyCount", "show " + Slots + "SlotLabel")));
+			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "4", Slots + "SlotLabel: 3/3" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ABoughtSlotIsOnTheHudAfterAContinue()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame().Then("tap UIRoot/LegacyShop/ItemList/Grid/2ITEM_SLOT_UP_1", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK", "quit"));
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("show " + Slots + "SlotLabel", Grow + "4", "wait 1", "show " + Slots + "SlotLabel")));
+			Assert.Equal(new[] { Slots + "SlotLabel: 0/4", Slots + "SlotLabel: 4/4" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ASegmentRottingWhileGrowingFreesItsSlot()
+	{
+		using (var s = new Session())
+		{
+			s.Run(OneGrowing().Then("quit"));
+			// Saved while its soil molds, a second before the rot.
+			var save = JObject.Parse(File.ReadAllText(s.SaveFile));
+			save["Body"][0]["moldStatus"] = 1;
+			save["Body"][0]["rottenTimeLeft"] = 1;
+			File.WriteAllText(s.SaveFile, save.ToString());
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("wait 1", Growing(0), "get " + Body + "0 Body IsRotten", "show " + Slots + "SlotLabel",
+				"get UIRoot/Bribelix/BodyParts BodyController growingCount")));
+			Assert.Equal(new[] { "false", "true", Slots + "SlotLabel: 0/3", "0" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ALitSlotScrollsToTheSegmentItStandsFor()
+	{
+		using (var s = new Session())
+		{
+			// The first segment takes the last slot, 2; the camera rests at the second segment after the growth.
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", "tap " + Slots + "StomachSlots/2", "wait 2",
+				"get UIRoot/Camera UnityEngine.Transform localPosition", "get " + Body + "0 UnityEngine.Transform position", "get UIRoot/Camera/PlayField CameraMover isScrolling")));
+			Assert.Equal(o[1], o[0]);
+			Assert.Equal("false", o[2]);
 			Flows.NoException(s);
 		}
 	}
