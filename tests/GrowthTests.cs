@@ -64,13 +64,13 @@ public class GrowthTests
 		{
 			var o = Flows.Lines(s.Run(Flows.NewGame().Then("show UIRoot/Ground", "get UIRoot/Ground/20 Soil data",
 				"get UIRoot/Ground/SoilCap UnityEngine.Transform localPosition")));
-			Assert.Equal(21, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
+			Assert.Equal(43, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
 			Assert.Contains("UIRoot/Ground/3: Ground/Stage1Soil_1", o);
 			Assert.Contains("UIRoot/Ground/21: Ground/Stage4Soil_1", o);
 			var cuts = o.Where(l => l.Contains("DepthLabel")).ToArray();
-			Assert.Equal(Enumerable.Range(1, 10).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
+			Assert.Equal(Enumerable.Range(1, 21).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[o.Length - 2]);
-			Assert.StartsWith("{\"x\":0.0,\"y\":-1199.0", o[o.Length - 1]);
+			Assert.StartsWith("{\"x\":0.0,\"y\":-2299.0", o[o.Length - 1]);
 			Flows.NoException(s);
 		}
 	}
@@ -82,11 +82,11 @@ public class GrowthTests
 		{
 			const string best = "get UIRoot/Ground/BestIndicator UnityEngine.Transform position";
 			var o = Flows.Lines(s.Run(OneGrowing().Then("wait 1", "get UIRoot/Ground/2 Soil body", best, "get UIRoot/Ground/4 UnityEngine.Transform position",
-				"call UIRoot/Ground GroundController ExtendGround 9", "show UIRoot/Ground/22", "get UIRoot/Ground/22 Soil data", "quit")));
+				"call UIRoot/Ground GroundController ExtendGround 9", "show UIRoot/Ground/44", "get UIRoot/Ground/44 Soil data", "quit")));
 			Assert.Equal("\"" + Body + "0 (Body)\"", o[0]);
 			Assert.Equal(o[2], o[1]);
 			Assert.StartsWith("{\"x\":0.0,\"y\":-749.0", o[1]);
-			Assert.Equal(new[] { "UIRoot/Ground/22: Ground/Stage4Soil_1", "UIRoot/Ground/22/CutLinePanel/DepthLabel: 110mm" }, o.Skip(3).Take(2));
+			Assert.Equal(new[] { "UIRoot/Ground/44: Ground/Stage4Soil_1", "UIRoot/Ground/44/CutLinePanel/DepthLabel: 220mm" }, o.Skip(3).Take(2));
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[5]);
 
 			var loaded = Flows.Lines(s.Run(Flows.Continue.Then(best)));
@@ -194,6 +194,22 @@ public class GrowthTests
 				"get UIRoot/Camera UnityEngine.Transform localPosition", "get " + Body + "0 UnityEngine.Transform position", "get UIRoot/Camera/PlayField CameraMover isScrolling")));
 			Assert.Equal(o[1], o[0]);
 			Assert.Equal("false", o[2]);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void TheRecordLineAtTheCapAndASegmentPastABoughtLengthFindTheirSoil()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame().Then(Grow + "10", "wait 1", "quit"));
+			Flows.NoException(s);
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("wait 0.5", "get UIRoot/Ground/BestIndicator UnityEngine.Transform position", "get UIRoot/Ground/22 UnityEngine.Transform position",
+				"call UIRoot/Cheat CheatManager OnMoneyPlus1000Button", "tap UIRoot/Ground/UndergroundCapHint", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK", Grow + "1", "wait 1",
+				"get UIRoot/Ground/22 Soil body")));
+			Assert.Equal(o[1], o[0]);
+			Assert.Equal("\"" + Body + "10 (Body)\"", o[o.Length - 1]);
 			Flows.NoException(s);
 		}
 	}
