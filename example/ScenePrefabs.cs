@@ -73,6 +73,7 @@ public static partial class SceneBuilder
 			Label(p, "GrowUpNOWButton/Price");
 			Add<BodyMatureNowButton>(p, "GrowUpNOWButton/Button");
 			Add<BoxCollider>(p, "GrowUpNOWButton/Button");
+			body.BUY_MATURE_NOW = "Let it grow up now?";
 		});
 
 		// A soil piece (GroundController): 50 units high, two to a body length, with its cut line and the mold's dock.

@@ -169,6 +169,7 @@ public class Body : MonoBehaviour , IPauseable
         bodyAnimatorController = transform.FindChild("Sprite").gameObject.GetComponent<AnimatedBodyController>();
         
         _matureNowRoot = transform.FindChild("GrowUpNOWButton").gameObject;
+        _matureNowButton = _matureNowRoot.transform.FindChild("Button").gameObject.GetComponent<BodyMatureNowButton>();
         cdGauge.SetActive(false);
         
         _tweener = _spriteRenderer.gameObject.GetComponent<TweenScale> ();
@@ -211,6 +212,7 @@ public class Body : MonoBehaviour , IPauseable
     
     private void SetMatureNowPrice()
     {
+        _matureNowButton.SetPrice(GameDataCenter.Instance.BribelixData.bribelixData.defaultMatureNowGemPrice);
     }
     
     public void StartGrowing(int index, BodyData data)

@@ -215,6 +215,18 @@ public class GrowthTests
 	}
 
 	[Fact]
+	public void MatureNowShowsItsPriceAndAsksWithAMessage()
+	{
+		using (var s = new Session())
+		{
+			var o = Flows.Lines(s.Run(OneGrowing().Then("show " + Body + "0/GrowUpNOWButton/Price", "tap " + Body + "0/GrowUpNOWButton/Button", "wait 0.5",
+				"show UIRoot/Camera/MessageBox/NORMAL/Message")));
+			Assert.Equal(new[] { Body + "0/GrowUpNOWButton/Price: 10", "UIRoot/Camera/MessageBox/NORMAL/Message: Let it grow up now?" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void TimeFormatTextShowsHoursMinutesSecondsAndCountsDownToZeroByItself()
 	{
 		using (var s = new Session())
