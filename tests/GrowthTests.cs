@@ -1,5 +1,7 @@
 // Growing bodies: the countdown, tap to hurry, mature now for gems, the ground, mold, pause and resume, the slot HUD.
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class GrowthTests
@@ -62,13 +64,13 @@ public class GrowthTests
 		{
 			var o = Flows.Lines(s.Run(Flows.NewGame().Then("show UIRoot/Ground", "get UIRoot/Ground/20 Soil data",
 				"get UIRoot/Ground/SoilCap UnityEngine.Transform localPosition")));
-			Assert.Equal(21, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
+			Assert.Equal(43, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
 			Assert.Contains("UIRoot/Ground/3: Ground/Stage1Soil_1", o);
 			Assert.Contains("UIRoot/Ground/21: Ground/Stage4Soil_1", o);
 			var cuts = o.Where(l => l.Contains("DepthLabel")).ToArray();
-			Assert.Equal(Enumerable.Range(1, 10).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
+			Assert.Equal(Enumerable.Range(1, 21).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[o.Length - 2]);
-			Assert.StartsWith("{\"x\":0.0,\"y\":-1199.0", o[o.Length - 1]);
+			Assert.StartsWith("{\"x\":0.0,\"y\":-2299.0", o[o.Length - 1]);
 			Flows.NoException(s);
 		}
 	}
@@ -80,11 +82,11 @@ public class GrowthTests
 		{
 			const string best = "get UIRoot/Ground/BestIndicator UnityEngine.Transform position";
 			var o = Flows.Lines(s.Run(OneGrowing().Then("wait 1", "get UIRoot/Ground/2 Soil body", best, "get UIRoot/Ground/4 UnityEngine.Transform position",
-				"call UIRoot/Ground GroundController ExtendGround 9", "show UIRoot/Ground/22", "get UIRoot/Ground/22 Soil data", "quit")));
+				"call UIRoot/Ground GroundController ExtendGround 9", "show UIRoot/Ground/44", "get UIRoot/Ground/44 Soil data", "quit")));
 			Assert.Equal("\"" + Body + "0 (Body)\"", o[0]);
 			Assert.Equal(o[2], o[1]);
 			Assert.StartsWith("{\"x\":0.0,\"y\":-749.0", o[1]);
-			Assert.Equal(new[] { "UIRoot/Ground/22: Ground/Stage4Soil_1", "UIRoot/Ground/22/CutLinePanel/DepthLabel: 110mm" }, o.Skip(3).Take(2));
+			Assert.Equal(new[] { "UIRoot/Ground/44: Ground/Stage4Soil_1", "UIRoot/Ground/44/CutLinePanel/DepthLabel: 220mm" }, o.Skip(3).Take(2));
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[5]);
 
 			var loaded = Flows.Lines(s.Run(Flows.Continue.Then(best)));
@@ -136,6 +138,90 @@ public class GrowthTests
 			Assert.Contains(o, l => l.StartsWith(Slots + "Clock/Label: ") && l.Length > (Slots + "Clock/Label: ").Length);
 			Assert.Equal(3, o.Count(l => l.StartsWith(Slots + "GrowUpCD/") && float.Parse(l.Split(": ")[1]) > 5));
 			Assert.Equal(new[] { "true", Slots + "SlotLabel: 2/3", "false" }, o.Skip(o.Length - 3));
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void MoreSegmentsThanFreeSlotsAllGrowWithTheirDiscoveryPage()
+	{
+		using (var s = new Session())
+		{
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", Grow + "2", "wait 4",
+				"show UIRoot/Camera/NewBodyPage/NewBody/BodyName", "get UIRoot/Bribelix/BodyParts BodyController bodyCount", "show " + Slots + "SlotLabel")));
+			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "4", Slots + "SlotLabel: 3/3" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ABoughtSlotIsOnTheHudAfterAContinue()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame().Then("tap UIRoot/LegacyShop/ItemList/Grid/2ITEM_SLOT_UP_1", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK", "quit"));
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("show " + Slots + "SlotLabel", Grow + "4", "wait 1", "show " + Slots + "SlotLabel")));
+			Assert.Equal(new[] { Slots + "SlotLabel: 0/4", Slots + "SlotLabel: 4/4" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ASegmentRottingWhileGrowingFreesItsSlot()
+	{
+		using (var s = new Session())
+		{
+			s.Run(OneGrowing().Then("quit"));
+			// Saved while its soil molds, a second before the rot.
+			var save = JObject.Parse(File.ReadAllText(s.SaveFile));
+			save["Body"][0]["moldStatus"] = 1;
+			save["Body"][0]["rottenTimeLeft"] = 1;
+			File.WriteAllText(s.SaveFile, save.ToString());
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("wait 1", Growing(0), "get " + Body + "0 Body IsRotten", "show " + Slots + "SlotLabel",
+				"get UIRoot/Bribelix/BodyParts BodyController growingCount")));
+			Assert.Equal(new[] { "false", "true", Slots + "SlotLabel: 0/3", "0" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void ALitSlotScrollsToTheSegmentItStandsFor()
+	{
+		using (var s = new Session())
+		{
+			// The first segment takes the last slot, 2; the camera rests at the second segment after the growth.
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", "tap " + Slots + "StomachSlots/2", "wait 2",
+				"get UIRoot/Camera UnityEngine.Transform localPosition", "get " + Body + "0 UnityEngine.Transform position", "get UIRoot/Camera/PlayField CameraMover isScrolling")));
+			Assert.Equal(o[1], o[0]);
+			Assert.Equal("false", o[2]);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void TheRecordLineAtTheCapAndASegmentPastABoughtLengthFindTheirSoil()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame().Then(Grow + "10", "wait 1", "quit"));
+			Flows.NoException(s);
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("wait 0.5", "get UIRoot/Ground/BestIndicator UnityEngine.Transform position", "get UIRoot/Ground/22 UnityEngine.Transform position",
+				"call UIRoot/Cheat CheatManager OnMoneyPlus1000Button", "tap UIRoot/Ground/UndergroundCapHint", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK", Grow + "1", "wait 1",
+				"get UIRoot/Ground/22 Soil body")));
+			Assert.Equal(o[1], o[0]);
+			Assert.Equal("\"" + Body + "10 (Body)\"", o[o.Length - 1]);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void MatureNowShowsItsPriceAndAsksWithAMessage()
+	{
+		using (var s = new Session())
+		{
+			var o = Flows.Lines(s.Run(OneGrowing().Then("show " + Body + "0/GrowUpNOWButton/Price", "tap " + Body + "0/GrowUpNOWButton/Button", "wait 0.5",
+				"show UIRoot/Camera/MessageBox/NORMAL/Message")));
+			Assert.Equal(new[] { Body + "0/GrowUpNOWButton/Price: 10", "UIRoot/Camera/MessageBox/NORMAL/Message: Let it grow up now?" }, o);
 			Flows.NoException(s);
 		}
 	}
