@@ -42,32 +42,14 @@ public class ParseManager : Singleton<ParseManager>
 
 	private IEnumerator UpdateScoreRoutine(string board, string fbId, Dictionary<string, float> scores, string email, Action done)
 	{
-		Task<IEnumerable<ParseObject>> find = ParseObject.GetQuery(board).WhereEqualTo(FACEBOOK_ID_KEY, fbId).FindAsync();
-		yield return StartCoroutine(WaitFor(find));
-		if (find.IsFaulted)
+		return SavePlayerRowRoutine("UpdateScore", board, fbId, record =>
 		{
-			Debug.LogError("UpdateScore failed: " + find.Exception.GetBaseException().Message);
-		}
-		else
-		{
-			ParseObject record = PlayerRow(find.Result, board, fbId);
 			foreach (KeyValuePair<string, float> pair in scores)
 			{
 				record[pair.Key] = pair.Value;
 			}
 			record[EMAIL_KEY] = email;
-			Task save = record.SaveAsync();
-			yield return StartCoroutine(WaitFor(save));
-			if (save.IsFaulted)
-			{
-				Debug.LogError("UpdateScore: save failed: " + save.Exception.GetBaseException().Message);
-			}
-		}
-
-		if (done != null)
-		{
-			done();
-		}
+		}, done);
 	}
 
 	/// <summary>
@@ -80,21 +62,30 @@ public class ParseManager : Singleton<ParseManager>
 
 	private IEnumerator SendMyDataRoutine(string table, string fbId, string json, Action done)
 	{
+		return SavePlayerRowRoutine("SendMyData", table, fbId, record => record[USER_DATA_KEY] = json, done);
+	}
+
+	/// <summary>
+	/// Finds the player's row in the table (or adds it), lets fill set its fields and saves it; a
+	/// failure is logged under the caller's name. Calls done either way.
+	/// </summary>
+	private IEnumerator SavePlayerRowRoutine(string caller, string table, string fbId, Action<ParseObject> fill, Action done)
+	{
 		Task<IEnumerable<ParseObject>> find = ParseObject.GetQuery(table).WhereEqualTo(FACEBOOK_ID_KEY, fbId).FindAsync();
 		yield return StartCoroutine(WaitFor(find));
 		if (find.IsFaulted)
 		{
-			Debug.LogError("SendMyData failed: " + find.Exception.GetBaseException().Message);
+			Debug.LogError(caller + " failed: " + find.Exception.GetBaseException().Message);
 		}
 		else
 		{
 			ParseObject record = PlayerRow(find.Result, table, fbId);
-			record[USER_DATA_KEY] = json;
+			fill(record);
 			Task save = record.SaveAsync();
 			yield return StartCoroutine(WaitFor(save));
 			if (save.IsFaulted)
 			{
-				Debug.LogError("SendMyData: save failed: " + save.Exception.GetBaseException().Message);
+				Debug.LogError(caller + ": save failed: " + save.Exception.GetBaseException().Message);
 			}
 		}
 
