@@ -51,9 +51,12 @@ public class ItemEffectManager : MonoBehaviour {
         Debug.Log("call func: " + data.Function);
         // Items with a time are rentals: they also start the once-per-second expiry check, which
         // takes the effect off again.
-        if (data.Time > 0 && !IsInvoking("CheckItemExpiration"))
+        if (data.Time > 0)
         {
-            InvokeRepeating("CheckItemExpiration", 0, 1);
+            if (!IsInvoking("CheckItemExpiration"))
+            {
+                InvokeRepeating("CheckItemExpiration", 0, 1);
+            }
         }
         // Calls the method whose name equals Function, passing the item; an unknown name is
         // silently ignored.

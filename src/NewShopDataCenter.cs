@@ -183,13 +183,9 @@ public class NewShopDataCenter : MonoBehaviour {
 			GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime.RemoveAt(indexToRemove[i]);
 		}
 
-		//rentals still running get their effect back
+		//rentals still running get their effect back, which also starts the expiry check
 		for (int i=0; i<GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.Count; i++) {
 			ItemEffectManager.Instance.OnItemEffect(_shopDataDict[GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID[i]], NewShopController.EBuyResult.REEQUIPPED);
-		}
-
-		if (!ItemEffectManager.Instance.IsInvoking("CheckItemExpiration")) {
-			ItemEffectManager.Instance.InvokeRepeating("CheckItemExpiration", 0, 1);
 		}
 	}
 
