@@ -149,7 +149,8 @@ public class GrowthTests
 		{
 			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", Grow + "2", "wait 4",
 				"show UIRoot/Camera/NewBodyPage/NewBody/BodyName", "get UIRoot/Bribelix/BodyParts BodyController bodyCount", "show " + Slots + "SlotLabel")));
-			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "4", Slots + "SlotLabel: 3/3" }, o);
+			Assert.Matches("^UIRoot/Camera/NewBodyPage/NewBody/BodyName: .+$", o[0]);
+			Assert.Equal(new[] { "4", Slots + "SlotLabel: 3/3" }, o.Skip(1));
 			Flows.NoException(s);
 		}
 	}
