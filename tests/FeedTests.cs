@@ -18,7 +18,7 @@ public class FeedTests
 	const string Eaten = "get " + Head + " HeadController FeedEatenCountDict";
 	const string FlyPosition = "get " + Pool + "/Food_Fly UnityEngine.Transform localPosition";
 	const string Ratio = "call " + Head + " HeadController GetCurrentRatio";
-	const string NoMutation = "set ItemEffectManager ItemEffectManager dynamicData {\"mutationRateDicePlus\":-100}";
+	internal const string NoMutation = "set ItemEffectManager ItemEffectManager dynamicData {\"mutationRateDicePlus\":-100}";
 	const string CloseBodyPage = "tap UIRoot/Camera/NewBodyPage/NewBody/CloseButton";
 
 	// Holds the mouth open twice for 4.5 s: long enough for the first two flies of either level-1 pattern

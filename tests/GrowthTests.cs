@@ -147,10 +147,10 @@ public class GrowthTests
 	{
 		using (var s = new Session())
 		{
-			var o = Flows.Lines(s.Run(Flows.NewGame().Then(Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", Grow + "2", "wait 4",
+			// Mutations off, so that levels 3 and 4 grow their base body.
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(FeedTests.NoMutation, Grow + "2", "wait 4", CloseBodyPage, "wait 1.5", Grow + "2", "wait 4",
 				"show UIRoot/Camera/NewBodyPage/NewBody/BodyName", "get UIRoot/Bribelix/BodyParts BodyController bodyCount", "show " + Slots + "SlotLabel")));
-			Assert.Matches("^UIRoot/Camera/NewBodyPage/NewBody/BodyName: .+$", o[0]);
-			Assert.Equal(new[] { "4", Slots + "SlotLabel: 3/3" }, o.Skip(1));
+			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "4", Slots + "SlotLabel: 3/3" }, o);
 			Flows.NoException(s);
 		}
 	}
