@@ -539,6 +539,7 @@ public class Body : MonoBehaviour , IPauseable
             soil.isMolding = false;
             soil.startMoldTimeStamp = 0;
             soil.rottenTimeStamp = 0;
+            Rotten();
             break;
         }
     }

@@ -64,13 +64,13 @@ public class GrowthTests
 		{
 			var o = Flows.Lines(s.Run(Flows.NewGame().Then("show UIRoot/Ground", "get UIRoot/Ground/20 Soil data",
 				"get UIRoot/Ground/SoilCap UnityEngine.Transform localPosition")));
-			Assert.Equal(43, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
+			Assert.Equal(51, o.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^UIRoot/Ground/\d+: ")));
 			Assert.Contains("UIRoot/Ground/3: Ground/Stage1Soil_1", o);
 			Assert.Contains("UIRoot/Ground/21: Ground/Stage4Soil_1", o);
 			var cuts = o.Where(l => l.Contains("DepthLabel")).ToArray();
-			Assert.Equal(Enumerable.Range(1, 21).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
+			Assert.Equal(Enumerable.Range(1, 25).Select(i => "UIRoot/Ground/" + 2 * i + "/CutLinePanel/DepthLabel: " + 10 * i + "mm"), cuts);
 			Assert.Contains("\"id\":\"Soil_Deep\"", o[o.Length - 2]);
-			Assert.StartsWith("{\"x\":0.0,\"y\":-2299.0", o[o.Length - 1]);
+			Assert.StartsWith("{\"x\":0.0,\"y\":-2699.0", o[o.Length - 1]);
 			Flows.NoException(s);
 		}
 	}
@@ -186,6 +186,20 @@ public class GrowthTests
 	}
 
 	[Fact]
+	public void ARottenSegmentStaysRottenAfterAContinue()
+	{
+		using (var s = new Session())
+		{
+			s.Run(OneGrowing().Then("call UIRoot/Ground/2 Soil RotBody", "quit"));
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("get " + Body + "0 Body IsRotten", Growing(0), "show " + Body + "0/CDLabel", "show " + Slots + "SlotLabel",
+				"show " + Body + "0")));
+			Assert.Equal(new[] { "true", "false", Body + "0/CDLabel:", Slots + "SlotLabel: 0/3" }, o.Take(4));
+			Assert.Contains(o, l => l.EndsWith("RootAnimator/RootScale/Body: Body_Common03_Dead"));
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void ALitSlotScrollsToTheSegmentItStandsFor()
 	{
 		using (var s = new Session())
@@ -211,6 +225,26 @@ public class GrowthTests
 				"get UIRoot/Ground/22 Soil body")));
 			Assert.Equal(o[1], o[0]);
 			Assert.Equal("\"" + Body + "10 (Body)\"", o[o.Length - 1]);
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void BothLengthUpsCapTheBodyAt20AndABoosterPastItStillFindsItsSoil()
+	{
+		using (var s = new Session())
+		{
+			const string shop = "UIRoot/LegacyShop/ItemList/Grid/", ok = "tap UIRoot/Camera/ShopItemDetailBox/BG/OK";
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("call UIRoot/Cheat CheatManager OnMoneyPlus1000Button", "tap " + shop + "2ITEM_LENGTH_UP_1", ok,
+				"tap " + shop + "2ITEM_LENGTH_UP_2", ok, "show " + shop, "get GameDataCenter/BribelixData BribelixDataCenter bribelixDynamic", Grow + "19", "wait 1", "quit")));
+			Assert.DoesNotContain(o, l => l.Contains("LENGTH_UP"));
+			Assert.Equal(20, (int)JObject.Parse(o[o.Length - 1])["data"]["maxBodyLength"]);
+			Flows.NoException(s);
+			o = Flows.Lines(s.Run(Flows.Continue.Then(Grow + "5", "wait 1", "get UIRoot/Bribelix/BodyParts BodyController bodyCount", "get " + Body + "23 Body soil", "quit")));
+			Assert.Equal(new[] { "24", "\"UIRoot/Ground/48 (Soil)\"" }, o);
+			Flows.NoException(s);
+			o = Flows.Lines(s.Run(Flows.Continue.Then("wait 0.5", "get UIRoot/Ground/BestIndicator UnityEngine.Transform position", "get UIRoot/Ground/50 UnityEngine.Transform position")));
+			Assert.Equal(o[1], o[0]);
 			Flows.NoException(s);
 		}
 	}

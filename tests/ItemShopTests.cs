@@ -41,10 +41,10 @@ public class ItemShopTests
 		{
 			var o = Flows.Lines(s.Run(SaveWith(s, 500).Then(GrowToCap, "wait 1", Cap, Ground, Money, CapHint,
 				"show UIRoot/Camera/ShopItemDetailBox/BG/Name", OK, Result, Money, Dynamic, Cap, Ground, "show UIRoot/Camera/HUD/Warning/Label")));
-			Assert.Equal(new[] { "true", "43", "UIRoot/Camera/HUD/MoneyLabel: 500", "UIRoot/Camera/ShopItemDetailBox/BG/Name: More soil",
+			Assert.Equal(new[] { "true", "51", "UIRoot/Camera/HUD/MoneyLabel: 500", "UIRoot/Camera/ShopItemDetailBox/BG/Name: More soil",
 				"UIRoot/Camera/MessageBox/NORMAL/Message: PAY_COIN", "UIRoot/Camera/HUD/MoneyLabel: 300" }, o.Take(6));
 			Assert.Equal(7, (int)Data(o[6])["maxBodyLength"]);
-			Assert.Equal(new[] { "false", "53", "UIRoot/Camera/HUD/Warning/Label: Can be longer now!" }, o.Skip(7));
+			Assert.Equal(new[] { "false", "61", "UIRoot/Camera/HUD/Warning/Label: Can be longer now!" }, o.Skip(7));
 			Flows.NoException(s);
 		}
 	}
@@ -116,7 +116,7 @@ public class ItemShopTests
 				"UIRoot/Camera/MessageBox/NORMAL/Message: FAILED_INSUFFICIENT_MONEY", "UIRoot/Camera/HUD/Warning/Label: Need more coin/gem!",
 				"UIRoot/Camera/HUD/MoneyLabel: 150" }, o.Take(4));
 			Assert.Equal(2, (int)Data(o[4])["maxBodyLength"]);
-			Assert.Equal(new[] { "true", "43" }, o.Skip(5));
+			Assert.Equal(new[] { "true", "51" }, o.Skip(5));
 			Flows.NoException(s);
 		}
 	}
