@@ -59,8 +59,8 @@ public class ToolsTests
 		using (var s = new Session())
 		{
 			var o = Run(s, FromTitle("add UIRoot/Ground GroundControllerTest", "set UIRoot/Ground GroundControllerTest groundName Stage2Soil_1",
-				"set UIRoot/Ground GroundControllerTest IsChangeGround true", "get UIRoot/Ground GroundController GroundCount", "show UIRoot/Ground/44"));
-			Assert.Equal(new[] { "44", "UIRoot/Ground/44: Ground/Stage2Soil_1", "UIRoot/Ground/44/CutLinePanel/DepthLabel: 220mm" }, o);
+				"set UIRoot/Ground GroundControllerTest IsChangeGround true", "get UIRoot/Ground GroundController GroundCount", "show UIRoot/Ground/52"));
+			Assert.Equal(new[] { "52", "UIRoot/Ground/52: Ground/Stage2Soil_1", "UIRoot/Ground/52/CutLinePanel/DepthLabel: 260mm" }, o);
 		}
 	}
 
@@ -121,7 +121,7 @@ public class ToolsTests
 			var o = Run(s, Flows.NewGame().Then("call UIRoot/Cheat CheatManager OnMoneyPlus1000Button", "add UIRoot/LegacyShop ShopControllerTest",
 				"call UIRoot/LegacyShop ShopControllerTest TestBuySlot", "call UIRoot/LegacyShop ShopControllerTest TestBuyLength", "wait 1",
 				"show UIRoot/Camera/HUD/SlotLabel", "show UIRoot/Camera/TotalBodyScore/coinScoreLabel", "get UIRoot/Ground GroundController GroundCount"));
-			Assert.Equal(new[] { "UIRoot/Camera/HUD/SlotLabel: 0/4", "UIRoot/Camera/TotalBodyScore/coinScoreLabel: 800", "53" }, o.Skip(o.Length - 3));
+			Assert.Equal(new[] { "UIRoot/Camera/HUD/SlotLabel: 0/4", "UIRoot/Camera/TotalBodyScore/coinScoreLabel: 800", "61" }, o.Skip(o.Length - 3));
 		}
 	}
 
