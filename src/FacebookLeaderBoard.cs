@@ -86,6 +86,7 @@ public class FacebookLeaderBoard : MonoBehaviour
 	
 	public void SyncFailedPostProcess()
 	{
+		CancelInvoke("SyncFailedPostProcess");
 		_isSyncing = false;
 			
 		MessageBoxSetting setting = new MessageBoxSetting();

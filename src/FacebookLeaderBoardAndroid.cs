@@ -34,6 +34,15 @@ public class FacebookLeaderBoardAndroid : MonoBehaviour
 		FacebookManager.graphRequestFailedEvent += OnGraphFailed;
 	}
 	
+	void OnDestroy()
+	{
+		FacebookManager.loginFailedEvent -= OnLoginFailed;
+		FacebookManager.preLoginSucceededEvent -= PreloginSuccess;
+		FacebookManager.sessionOpenedEvent -= TestSendLeaderScore;
+		FacebookManager.graphRequestCompletedEvent -= OnGraphSuccess;
+		FacebookManager.graphRequestFailedEvent -= OnGraphFailed;
+	}
+	
 	void Update()
 	{
 		// Inspector toggle that sends once and resets itself, for testing in the editor.

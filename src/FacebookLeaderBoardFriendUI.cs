@@ -127,10 +127,6 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
                 item.transform.localScale = Vector3.one;
                 item.name = pair.Key;
                 item.transform.localPosition = Vector3.zero;
-                // World Y is set first so the ground height applies, then the local offset is
-                // added on top.
-                item.transform.position = new Vector3(item.transform.position.x, GroundController.Instance.GetGroundY((int)height), item.transform.position.z);
-                item.transform.localPosition = new Vector3(item.transform.localPosition.x, item.transform.localPosition.y + OBJECT_Y_OFFSET, item.transform.localPosition.z);
             }
             else
             {
@@ -144,6 +140,10 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
                     RowToBeRealign.Add(item.GetComponent<FacebookFriendUI>().score);
                 }
             }
+            // World Y is set first so the ground height applies, then the local offset is
+            // added on top; a picture already shown moves to its new score's row the same way.
+            item.transform.position = new Vector3(item.transform.position.x, GroundController.Instance.GetGroundY((int)height), item.transform.position.z);
+            item.transform.localPosition = new Vector3(item.transform.localPosition.x, item.transform.localPosition.y + OBJECT_Y_OFFSET, item.transform.localPosition.z);
 
             //need to align x
             if (!RowToBeRealign.Contains((int)height))
@@ -187,7 +187,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
 
             List<GameObject> l = _depthToObjectList[RowToBeRealign[i]];
             //if this is my row, make my pic at first
-            if (RowToBeRealign[i] == rowMe)
+            if (RowToBeRealign[i] == rowMe && rowMe != rowMax)
             {
                 // Pictures start one slot to the right and slide left by one slot.
                 for (int k = 0; k < l.Count; k++)

@@ -71,8 +71,8 @@ public class FacebookSync : MonoBehaviour{
     {
         Debug.Log("PreloginSuccess");
 
-        // isReauthed is set before the request returns, so a failed re-authorization is not
-        // retried here.
+        // isReauthed is set before the request returns, so a re-authorization in flight is not
+        // asked again; a failed one clears it and is asked again on the next sign-in.
         if (!isReauthed)
         {
             Reauth();
@@ -119,7 +119,10 @@ public class FacebookSync : MonoBehaviour{
     {
         myFacebookResult = result;
 
-        GetFriendList();
+        if (result != null)
+        {
+            GetFriendList();
+        }
     }
 
 
@@ -210,7 +213,10 @@ public class FacebookSync : MonoBehaviour{
     public void SendScore_AfterGetMe(string error, FacebookMeResult result)
     {
         myFacebookResult = result;
-        ParseSendScore();
+        if (result != null)
+        {
+            ParseSendScore();
+        }
     }
 
     public void ReSendSetLeaderBoard(bool isSuccessed)
@@ -400,7 +406,7 @@ public class FacebookSync : MonoBehaviour{
                 facebookLeaderboardUserDict[result[i].FacebookID] = new FacebookLeaderboardUser();
                 facebookLeaderboardUserDict[result[i].FacebookID].userData = new FacebookFriend();
                 facebookLeaderboardUserDict[result[i].FacebookID].userData.id = result[i].FacebookID;
-                facebookLeaderboardUserDict[result[i].FacebookID].userData.name = myFacebookResult.name;
+                facebookLeaderboardUserDict[result[i].FacebookID].userData.name = myFacebookResult != null ? myFacebookResult.name : string.Empty;
             }
             facebookLeaderboardUserDict[result[i].FacebookID].record = result[i];
         }
@@ -467,7 +473,7 @@ public class FacebookSync : MonoBehaviour{
         if (LeaderboardSync.Instance.onReauthComplete != null)
         {
             Debug.Log("call LeaderboardSync delegate");
-            LeaderboardSync.Instance.onReauthComplete(true);
+            LeaderboardSync.Instance.onReauthComplete(result != null);
         }
         else
         {
@@ -496,6 +502,7 @@ public class FacebookSync : MonoBehaviour{
     private void OnReauthFailed(Prime31.P31Error error)
     {
         Debug.Log("OnReauth failed. " + error);
+        isReauthed = false;
         if (LeaderboardSync.Instance.onReauthComplete != null)
         {
             LeaderboardSync.Instance.onReauthComplete(false);

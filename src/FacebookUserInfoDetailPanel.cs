@@ -73,20 +73,27 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 			lengthRecordLabel.text = string.Empty + (int)length + " " + GameDataCenter.Instance.BribelixData.bribelixData.defaultBodyLengthMeasure;
 			collectionTitleLabel.text = GameDataCenter.Instance.TitleData.GetTitleStringFromCollectionNumber((int)collection);
 			userNameLabel.text = userData.userData.name;
+		} else {
+			// The poke and the gift still go to this ID.
+			userData = new FacebookLeaderboardUser();
+			userData.userData = new FacebookFriend();
+			userData.userData.id = id;
 		}
 		
 		userPic.mainTexture = picTexture.mainTexture;
 		
-		// Indexes the dictionary without ContainsKey, so GIFT_SEND and POKE_SEND entries must
-		// already exist when the card opens.
-		if (ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(id)) {
+		// Before the message list has loaded (or after a failed one) there are no sent lists, so
+		// both buttons start enabled.
+		if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.GIFT_SEND) &&
+			ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.GIFT_SEND].Contains(id)) {
 			GiftButtonSprite.sprite2D = disabledSprite;
 			isGiveGift = true;
 		} else {
 			isGiveGift = false;
 			GiftButtonSprite.sprite2D = normalGiftSprite;
 		}
-		if (ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(id)) {
+		if (ServerMessageManager.Instance.messageIDDictionary.ContainsKey(ServerMessageManager.EMessageType.POKE_SEND) &&
+			ServerMessageManager.Instance.messageIDDictionary[ServerMessageManager.EMessageType.POKE_SEND].Contains(id)) {
 			PokeButtonSprite.sprite2D = disabledSprite;
 			isPoked = true;
 		} else {
@@ -106,8 +113,6 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 	
 	public void Poke()
 	{
-		// The flags are set only from the sent lists in Show, so repeated taps can still send
-		// until the card is reopened.
 		if (isPoked) {
 			return;
 		}
@@ -121,6 +126,7 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 		ServerMessageManager.Instance.PokeUser(LeaderboardSync.Instance.myFacebookResult.id, userData.userData.id);
 
 		PokeButtonSprite.sprite2D = disabledSprite;
+		isPoked = true;
 	}
 	
 	public void OnPokeDone()
@@ -142,6 +148,7 @@ public class FacebookUserInfoDetailPanel : MonoBehaviour
 		ServerMessageManager.Instance.SendGiftToUser(LeaderboardSync.Instance.myFacebookResult.id, userData.userData.id);
 		
 		GiftButtonSprite.sprite2D = disabledSprite;
+		isGiveGift = true;
 	}
 	
 	public void OnGiveDone()

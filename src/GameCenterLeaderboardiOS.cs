@@ -14,6 +14,12 @@ public class GameCenterLeaderboardiOS : MonoBehaviour {
 	
 		public bool _isContinueToLeaderboard = false;
 	
+		void Awake() {
+			if (_instance == null) {
+				_instance = this;
+			}
+		}
+		
 		public void SetLeaderboard() {
 			Debug.Log("SetLeaderboard");
 			

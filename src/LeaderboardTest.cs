@@ -84,13 +84,13 @@ public class LeaderboardTest : MonoBehaviour {
 		}
 		
 		int bName = 0;
-		if (!int.TryParse(boardNameString, out bName)) {
+		if (!int.TryParse(boardNameString, out bName) || bName < 1 || bName > (int)LeaderboardSync.ELeaderboardType.MAX) {
 			return null;
 		}
 		
 		result.maxLength = score;
-		// Board numbers are 1-based, e.g. "2" becomes COLLECTION; "0" or values above 3 give a
-		// type outside the named members.
+		// Board numbers are 1-based, e.g. "2" becomes COLLECTION; "0" and values above 2 were
+		// refused above.
 		result.type = (LeaderboardSync.ELeaderboardType)(bName - 1);
 		
 		return result;

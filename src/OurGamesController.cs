@@ -140,6 +140,12 @@ public class OurGamesController : MonoBehaviour
 	{
 		Debug.Log("OnSyncFinished");
 
+		// A second request's answer (Show, close and Show again before the first came back) would
+		// build every page twice.
+		if (isSynced)
+		{
+			return;
+		}
 		isSynced = true;		
 		
 		// A copy is kept, so later changes to the caller's list do not affect it.

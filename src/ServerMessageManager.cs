@@ -194,13 +194,13 @@ public class ServerMessageManager : MonoBehaviour {
 		
 		
 		int messageCount = 0;
-		if( messageIDDictionary[EMessageType.GIFT_GET] != null ){
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_GET) ){
 			messageCount += messageIDDictionary[EMessageType.GIFT_GET].Count;
 		}
-		if( messageIDDictionary[EMessageType.POKE_GET] != null ){
+		if( messageIDDictionary.ContainsKey(EMessageType.POKE_GET) ){
 			messageCount += messageIDDictionary[EMessageType.POKE_GET].Count;
 		}
-		if( messageIDDictionary[EMessageType.GIFT_REQ_GET] != null ){
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_REQ_GET) ){
 			messageCount += messageIDDictionary[EMessageType.GIFT_REQ_GET].Count;
 		}
 		
@@ -221,7 +221,7 @@ public class ServerMessageManager : MonoBehaviour {
 	public void GetGift(string myId, string targetid){
 		Singleton<ParseManager>.Instance.GetGiftFromUser( GIFT_TABLE_NAME, myId, targetid, OnGetGift);
 		
-		if( messageIDDictionary[EMessageType.GIFT_GET].Contains(targetid) ){
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_GET) && messageIDDictionary[EMessageType.GIFT_GET].Contains(targetid) ){
 			messageIDDictionary[EMessageType.GIFT_GET].Remove(targetid);
 		}
 	}
@@ -243,10 +243,12 @@ public class ServerMessageManager : MonoBehaviour {
 		Debug.Log("SendGiftToUser: " + myId + " -> " + targetId);
 		Singleton<ParseManager>.Instance.SendGiftToUser( GIFT_TABLE_NAME, myId, targetId, OnSendGiftSuccess);
 		
-		if( messageIDDictionary[EMessageType.GIFT_REQ_GET].Contains(targetId) ){
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_REQ_GET) && messageIDDictionary[EMessageType.GIFT_REQ_GET].Contains(targetId) ){
 			messageIDDictionary[EMessageType.GIFT_REQ_GET].Remove(targetId);
 		}
-		messageIDDictionary[EMessageType.GIFT_SEND].Add(targetId);
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_SEND) ){
+			messageIDDictionary[EMessageType.GIFT_SEND].Add(targetId);
+		}
 	}
 
 	public void OnSendGiftSuccess(List<GiftRecord> Results){
@@ -262,10 +264,12 @@ public class ServerMessageManager : MonoBehaviour {
 		Debug.Log("Poke User: " + myID + " -> " + targetID);
 		Singleton<ParseManager>.Instance.PokeUser( GIFT_TABLE_NAME, myID, targetID, 9999, OnPokeSuccess);
 		
-		if( messageIDDictionary[EMessageType.POKE_GET].Contains(targetID) ){
+		if( messageIDDictionary.ContainsKey(EMessageType.POKE_GET) && messageIDDictionary[EMessageType.POKE_GET].Contains(targetID) ){
 			messageIDDictionary[EMessageType.POKE_GET].Remove(targetID);
 		}
-		messageIDDictionary[EMessageType.POKE_SEND].Add(targetID);
+		if( messageIDDictionary.ContainsKey(EMessageType.POKE_SEND) ){
+			messageIDDictionary[EMessageType.POKE_SEND].Add(targetID);
+		}
 	}
 	
 	public void OnPokeSuccess(bool isSuccess){
@@ -282,7 +286,7 @@ public class ServerMessageManager : MonoBehaviour {
 		Debug.Log("ReqGiftFromUser: " + myID + " -> " + targetID);
 		Singleton<ParseManager>.Instance.ReqGiftFromUser( GIFT_TABLE_NAME, myID, targetID, OnGiftReqDone);
 		
-		if( messageIDDictionary[EMessageType.GIFT_REQ_SEND].Contains(targetID) == false ){
+		if( messageIDDictionary.ContainsKey(EMessageType.GIFT_REQ_SEND) && messageIDDictionary[EMessageType.GIFT_REQ_SEND].Contains(targetID) == false ){
 			messageIDDictionary[EMessageType.GIFT_REQ_SEND].Add(targetID);
 		}
 	}

@@ -116,13 +116,13 @@ public class SocialPanel : MonoBehaviour
 		if (LeaderboardSync.Instance.myFacebookResult == null)
 		{
 			Debug.Log("MyData invalid");
+			return;
 		}
 		else
 		{
 			Debug.Log("MyData valid");
 		}
 		
-		// myFacebookResult is read here even when the check above logged it as invalid.
 		FacebookLeaderboardSingleData singleData = new FacebookLeaderboardSingleData();
 		singleData.email = LeaderboardSync.Instance.myFacebookResult.email;
 		singleData.maxLength = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.totalLengthRecord;
@@ -228,9 +228,8 @@ public class SocialPanel : MonoBehaviour
 		
 		onlyRecordedFriend.Add(selfData);
 		
-		// Every entry must already carry a MAX_LENGTH score; a missing key throws here before the
-		// check in the loop runs.
-		List<FacebookLeaderboardUser> descending = onlyRecordedFriend.OrderByDescending(kp => kp.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]).ToList();
+		// An entry without a record or a MAX_LENGTH score is left out of the ranking.
+		List<FacebookLeaderboardUser> descending = onlyRecordedFriend.Where(kp => kp.record != null && kp.record.scoreRecord != null && kp.record.scoreRecord.ContainsKey(LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString())).OrderByDescending(kp => kp.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]).ToList();
 		
 		FacebookFriendUI targetUI = null;
 
