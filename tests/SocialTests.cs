@@ -277,4 +277,66 @@ public class SocialTests
 			Assert.Contains(Badge + "99+", output);
 		}
 	}
+
+	// A card's gift goes out once however often it is tapped; a card opened for someone missing from the scores (a picture the
+	// FacebookLeaderBoardFriendUITest driver placed) pokes that one, not the friend whose card was open before.
+	[Fact]
+	public void CardSendsOnceAndToTheFriendItShows()
+	{
+		using (var p = new Players())
+		{
+			Seed(p, new JObject { ["Neu"] = new JArray(Score("200", 3, 2)) });
+			const string Tool = "UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest ";
+			Run(p.A, SignedIn(CardOf("200", "Gift", "Gift", "Gift", "Close")).Then("add UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest",
+				"set " + Tool + "myFacebookID 100", "set " + Tool + "testData [{\"ID\":\"300\",\"Name\":\"Cat\",\"Score\":1}]",
+				"set " + Tool + "isRefreshTestData true", "set " + Tool + "isFireTestData true", "wait 1").Then(CardOf("300", "Poke")));
+			Assert.Single(p.A.Log.Split('\n'), l => l.Contains("SendGiftToUser: 100 -> 200"));
+			Assert.Equal(new[] { "300" }, p.Read()["Neu_User"].Where(m => (string)m["type"] == "Poke").Select(m => (string)m["receiver"]));
+		}
+	}
+
+	// The ServerMessageManager's own test toggles send and claim a gift before any message list has loaded.
+	[Fact]
+	public void TestTogglesSendAndClaimAGiftBeforeTheListLoads()
+	{
+		using (var p = new Players())
+		{
+			const string Manager = "ServerMessageManager ServerMessageManager ";
+			Run(p.A, Flows.NewGame().Then("set " + Manager + "testMyID 100", "set " + Manager + "testTargetID 200", "set " + Manager + "isTestSendingGift true", "wait 0.5"));
+			var output = Run(p.B, Flows.NewGame().Then("set " + Manager + "testMyID 200", "set " + Manager + "testTargetID 100", "set " + Manager + "isTestGetGift true", "wait 0.5",
+				"show " + Superball));
+			Assert.Contains(Superball + "/Count: 1", output);
+			Assert.True((bool)p.Read()["Neu_User"].Single(m => (string)m["type"] == "Gift")["done"]);
+		}
+	}
+
+	// A leaderboard entry without a score yet (as the friends list holds until the scores come) is left out of the cells.
+	[Fact]
+	public void FriendWithoutAScoreIsLeftOutOfTheCells()
+	{
+		using (var p = new Players())
+		{
+			var output = Run(p.A, SignedIn("call " + Panel.TrimEnd('/') + " SocialPanel RefreshFriendUI " +
+				"{\"200\":{\"userData\":{\"id\":\"200\",\"name\":\"Bob\"},\"record\":{\"FacebookID\":\"200\",\"scoreRecord\":{\"MAX_LENGTH\":3}}},\"300\":{\"userData\":{\"id\":\"300\",\"name\":\"Cat\"}}}",
+				"show " + Panel + "Friends"));
+			Assert.Equal(new[] { "Bob", "Ann" }, Flows.Lines(output).Where(l => l.StartsWith(Panel + "Friends/") && l.Contains("/UserName: ")).Select(l => l.Split(": ")[1]).Distinct());
+		}
+	}
+
+	// A friend whose score changes between two results moves to the new score's depth (FacebookLeaderBoardFriendUITest driving it).
+	[Fact]
+	public void ChangedScoreMovesTheFriendsPicture()
+	{
+		using (var s = new Session())
+		{
+			const string Tool = "UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest ";
+			string[] Fire(int score) { return new[] { "set " + Tool + "testData [{\"ID\":\"200\",\"Name\":\"Bob\",\"Score\":" + score + "}]", "set " + Tool + "isRefreshTestData true", "set " + Tool + "isFireTestData true", "wait 1" }; }
+			var output = Run(s, Flows.NewGame().Then("add UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest", "set " + Tool + "myFacebookID 100").Then(Fire(2)).Then(Fire(5))
+				.Then("get UIRoot/FacebookFriends/200 UnityEngine.Transform position", "call UIRoot/Ground GroundController GetGroundY 6"));
+			var lines = Flows.Lines(output);
+			float pictureY = (float)JObject.Parse(lines.First(l => l.StartsWith("{\"x\"")))["y"];
+			float groundY = float.Parse(lines.Last(), System.Globalization.CultureInfo.InvariantCulture);
+			Assert.InRange(pictureY, groundY - 1, groundY);
+		}
+	}
 }
