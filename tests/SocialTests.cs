@@ -323,20 +323,27 @@ public class SocialTests
 		}
 	}
 
-	// A friend whose score changes between two results moves to the new score's depth (FacebookLeaderBoardFriendUITest driving it).
+	// A friend whose score changes between two results moves to the new score's depth; the player's own picture, shown (after
+	// its refresh) one length above the row it now joins, is lowered as the enlarged picture again (FacebookLeaderBoardFriendUITest
+	// driving it).
 	[Fact]
-	public void ChangedScoreMovesTheFriendsPicture()
+	public void ChangedScoreMovesThePictures()
 	{
 		using (var s = new Session())
 		{
 			const string Tool = "UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest ";
-			string[] Fire(int score) { return new[] { "set " + Tool + "testData [{\"ID\":\"200\",\"Name\":\"Bob\",\"Score\":" + score + "}]", "set " + Tool + "isRefreshTestData true", "set " + Tool + "isFireTestData true", "wait 1" }; }
-			var output = Run(s, Flows.NewGame().Then("add UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest", "set " + Tool + "myFacebookID 100").Then(Fire(2)).Then(Fire(5))
-				.Then("get UIRoot/FacebookFriends/200 UnityEngine.Transform position", "call UIRoot/Ground GroundController GetGroundY 6"));
-			var lines = Flows.Lines(output);
-			float pictureY = (float)JObject.Parse(lines.First(l => l.StartsWith("{\"x\"")))["y"];
-			float groundY = float.Parse(lines.Last(), System.Globalization.CultureInfo.InvariantCulture);
-			Assert.InRange(pictureY, groundY - 1, groundY);
+			string[] Fire(int mine, int bobs, float wait)
+			{
+				return new[] { "set " + Tool + "testData [{\"ID\":\"100\",\"Name\":\"Ann\",\"Score\":" + mine + "},{\"ID\":\"200\",\"Name\":\"Bob\",\"Score\":" + bobs + "}]",
+					"set " + Tool + "isRefreshTestData true", "set " + Tool + "isFireTestData true", "wait " + wait };
+			}
+			var output = Run(s, Flows.NewGame().Then("add UIRoot/FacebookFriends FacebookLeaderBoardFriendUITest", "set " + Tool + "myFacebookID 100").Then(Fire(5, 2, 9)).Then(Fire(4, 4, 2))
+				.Then("get UIRoot/FacebookFriends/200 UnityEngine.Transform position", "call UIRoot/Ground GroundController GetGroundY 5",
+					"get UIRoot/FacebookFriends/100 UnityEngine.Transform localPosition", "get UIRoot/FacebookFriends/200 UnityEngine.Transform localPosition"));
+			var y = Flows.Lines(output).Where(l => l.StartsWith("{\"x\"")).Select(l => (float)JObject.Parse(l)["y"]).ToArray();
+			float groundY = float.Parse(Flows.Lines(output).First(l => l.StartsWith("-")), System.Globalization.CultureInfo.InvariantCulture);
+			Assert.InRange(y[0], groundY - 1, groundY);
+			Assert.InRange(y[2] - y[1], 49, 51);
 		}
 	}
 }
