@@ -107,6 +107,11 @@ public class TotalBodyScore : MonoBehaviour {
 	
 	public void PlayTailBodyScore (GameObject newBodyObj)
 	{
+		// A sale still waiting for its credit is credited now, before this sale's price replaces it.
+		if (IsInvoking("HideCoinAnimation")) {
+			CancelInvoke("HideCoinAnimation");
+			HideCoinAnimation();
+		}
 		_currentProfit = 0;
 		// Snapshot of the shown total. The count-up builds on it, not on live data.
 		_moneyAtStart = _totalCoinScore;
@@ -129,9 +134,9 @@ public class TotalBodyScore : MonoBehaviour {
 	public void OnCoinAnimationEnd (string coinName)
 	{
 		_currentProfit++;
-		// Adds 5 per landed coin, so the label can overshoot the real sum. Starting at 100 with a
-		// price of 12, three coins show 115 while 112 is credited.
-		_coinScoreLabel.text = string.Empty + (_moneyAtStart + _currentProfit * COIN_TO_EFFECT_RATIO).ToString();
+		// Adds 5 per landed coin, up to the price. Starting at 100 with a price of 12, three coins
+		// show 105, 110 and 112, as 112 is credited.
+		_coinScoreLabel.text = string.Empty + (_moneyAtStart + Mathf.Min(_currentProfit * COIN_TO_EFFECT_RATIO, _tailPriceGained)).ToString();
 	}
 	
 	public void HideCoinAnimation ()

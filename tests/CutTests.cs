@@ -78,6 +78,20 @@ public class CutTests
 		}
 	}
 
+	// Leaf, Leaf, Stripe: the Stripe's sale starts before the second Leaf's credit, which still credits 20.
+	[Fact]
+	public void CoinsOfSegmentsGrownInARowAllReachTotalCoin()
+	{
+		using (var s = new Session())
+		{
+			var lines = Flows.Lines(s.Run(Flows.NewGame().Then(FeedTests.NoMutation, "call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3",
+				"wait 4", ClosePage, "wait 2", ClosePage, "wait 5", "show UIRoot/Camera/HUD/MoneyLabel", Dynamic)));
+			Assert.Equal("UIRoot/Camera/HUD/MoneyLabel: 180", lines[0]);
+			Assert.Contains("\"totalCoin\":180,", lines[1]);
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
 	[Fact]
 	public void BoosterBoughtWithTokensAddsItsLength()
 	{
