@@ -88,9 +88,11 @@ public class BodyCDStatus : MonoBehaviour {
 		
 		// Clear the existing slots
 		for (int i = transform.childCount - 1; i >= 0; i--) {
-			// Destroy is deferred to frame end, so the lists are cleared below.
+			// Destroy is deferred to frame end, so the lists are cleared below and the old slots
+			// detached, which the grid would otherwise still lay out before the new ones.
 			Destroy(transform.GetChild(i).gameObject);
 		}
+		transform.DetachChildren();
 		_slotList.Clear();
 		_emptySlotList.Clear();
 		_slotNameToObjDict.Clear();

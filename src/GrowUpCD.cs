@@ -37,6 +37,7 @@ public class GrowUpCD : MonoBehaviour
 			Destroy(transform.GetChild(i).gameObject);
 		}
 		_availableCDLabelList.Clear();
+		_countingCDLabelDict.Clear();
 
 		// Create label in fixed line
 		Vector3 lastPos = Vector3.zero;
@@ -61,8 +62,9 @@ public class GrowUpCD : MonoBehaviour
 	{
 		for(int i=0; i<number;i++)
 		{
-			// Added slots stay at the origin instead of continuing the line.
+			// Added slots continue the line from the slot before them.
 			GameObject label = InstantiateSlot();
+			label.transform.localPosition = transform.GetChild(transform.childCount - 2).localPosition + new Vector3(SLOT_X_OFFSET, SLOT_Y_OFFSET, 0);
 			
 			_availableCDLabelList.Add(label.GetComponent<UILabel>());
 		}
@@ -70,6 +72,9 @@ public class GrowUpCD : MonoBehaviour
 
 	public void PushCD(int index, float CDTime)
 	{
+		// An index already counting gives its label back to the pool before it takes a new one.
+		RemoveCD(index);
+		
 		if(_availableCDLabelList.Count == 0)
 		{
 			Debug.LogError("Try to push CD while no slot available!");
@@ -82,15 +87,15 @@ public class GrowUpCD : MonoBehaviour
 		
 		_availableCDLabelList[0].text = remainTime.ToString("0.0");
 		
-		// Pushing an index that is already counting overwrites its entry.
 		_countingCDLabelDict[index] = _availableCDLabelList[0];
 		
 		_availableCDLabelList.RemoveAt(0);
 		
-		// Ticking starts with the first countdown and CheckCD cancels it at zero, so only one
-		// repeat runs at a time.
+		// Ticking starts with the first countdown and CheckCD cancels it at zero; a repeat that
+		// RemoveCD left running is cancelled first, so only one repeat runs at a time.
 		if(_countingCDLabelDict.Count == 1)
 		{
+			CancelInvoke("CheckCD");
 			InvokeRepeating("CheckCD", 0f, CHECK_CD_INTERVAL);
 		}
 	}

@@ -142,6 +142,21 @@ public class GrowthTests
 		}
 	}
 
+	// Mature now ends the only countdown; a body pushed before the next tick still counts down once per interval.
+	[Fact]
+	public void CountdownPushedRightAfterMatureNowTicksOnce()
+	{
+		using (var s = new Session())
+		{
+			const string cd = "show " + Slots + "GrowUpCD";
+			var o = Flows.Lines(s.Run(OneGrowing().Then("tap " + Body + "0/GrowUpNOWButton/Button", "wait 0.5", "tap UIRoot/Camera/MessageBox/NORMAL/Button",
+				Grow + "1", cd, "wait 2", cd)));
+			var left = o.Select(l => float.Parse(l.Split(": ")[1])).Where(v => v > 0).ToArray();
+			Assert.Equal(new[] { left[0], left[0] - 2 }, left);
+			Flows.NoException(s);
+		}
+	}
+
 	[Fact]
 	public void MoreSegmentsThanFreeSlotsAllGrowWithTheirDiscoveryPage()
 	{
@@ -163,6 +178,19 @@ public class GrowthTests
 			s.Run(Flows.NewGame().Then("tap UIRoot/LegacyShop/ItemList/Grid/2ITEM_SLOT_UP_1", "tap UIRoot/Camera/ShopItemDetailBox/BG/OK", "quit"));
 			var o = Flows.Lines(s.Run(Flows.Continue.Then("show " + Slots + "SlotLabel", Grow + "4", "wait 1", "show " + Slots + "SlotLabel")));
 			Assert.Equal(new[] { Slots + "SlotLabel: 0/4", Slots + "SlotLabel: 4/4" }, o);
+			Flows.NoException(s);
+		}
+	}
+
+	// The continue lays the slots out again from the grid's start, not after the old ones.
+	[Fact]
+	public void SlotsStartAtTheGridsStartAfterAContinue()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame().Then("quit"));
+			var o = Flows.Lines(s.Run(Flows.Continue.Then("get " + Slots + "StomachSlots/0 UnityEngine.Transform localPosition")));
+			Assert.StartsWith("{\"x\":0.0,", o[0]);
 			Flows.NoException(s);
 		}
 	}
