@@ -72,7 +72,8 @@ public class CutResultPriceGrid : MonoBehaviour
 		
 		_scrollOffset = 0;
 		
-		// _grid sits on this same object, so this also undoes every Scroll.
+		// _grid sits on this same object, so this also undoes every Scroll, a running one too.
+		HOTween.Kill(_grid.transform);
 		transform.localPosition = Vector3.zero;
 	}
 	
@@ -88,6 +89,9 @@ public class CutResultPriceGrid : MonoBehaviour
 			Initialize();
 		}
 
+		// A scroll still running ends first, so its callback appends its own row before this one.
+		HOTween.Complete(_grid.transform);
+		
 		// Stored so the parameterless Append can repeat the same row after AddTag and as the
 		// scroll tween's callback.
 		_currentGridData = data;

@@ -113,6 +113,20 @@ public class ToolsTests
 		}
 	}
 
+	// Two lines a frame apart past the three cells: the second waits for the first one's scroll.
+	[Fact]
+	public void CutResultPriceGridKeepsLinesAppendedDuringAScroll()
+	{
+		using (var s = new Session())
+		{
+			const string test = "set " + Grid + " CutResultPriceGridTest ";
+			var o = Run(s, FromTitle("call " + Cut + "/Info CutResultInfo Show", "add " + Grid + " CutResultPriceGridTest")
+				.Then(Enumerable.Repeat(test + "isTestAppend true", 3).ToArray())
+				.Then(test + "appendScore 4", test + "isTestAppend true", test + "appendScore 5", test + "isTestAppend true", "wait 1", "show " + Grid));
+			Assert.Equal(new[] { Grid + "/004/Price: 4", Grid + "/005/Price: 5" }, o.Where(l => l.EndsWith("/Price: 4") || l.EndsWith("/Price: 5")));
+		}
+	}
+
 	[Fact]
 	public void ShopControllerTestBuysTheSlotAndTheLength()
 	{

@@ -253,6 +253,15 @@ namespace Holoville.HOTween
 			tweens.RemoveAll(t => ReferenceEquals(t.target, target));
 		}
 
+		// Runs the target's tweens to their end at once, calling their OnComplete; returns how many.
+		public static int Complete(object target)
+		{
+			int count = 0;
+			foreach (Tweener t in tweens.ToArray())
+				if (ReferenceEquals(t.target, target) && !t.complete && t.Advance(float.PositiveInfinity)) count++;
+			return count;
+		}
+
 		public static bool IsTweening(object target)
 		{
 			foreach (Tweener t in tweens)
