@@ -237,9 +237,11 @@ public class Body : MonoBehaviour , IPauseable
 		IsGrowing = true;
 		
 		if(this.bodyData.Image != null) {
+            // Switched first, so sprite is the still renderer; an animated set left from before goes.
+            isAnimatedBody = false;
+            bodyAnimatorController.Clear();
             this.sprite.renderer.enabled = true;
     		this.sprite.sprite = bodyData.Image;
-            isAnimatedBody = false;
 		} else {
             this.sprite.renderer.enabled = false;
             this.bodyAnimatorController.Set(data.img);
@@ -547,7 +549,10 @@ public class Body : MonoBehaviour , IPauseable
     public void Rotten() {
         // Stops the growing and finish timers so a rotten body never finishes growing.
         CancelInvoke();
+        // The dead body is an animated set, so a still image is hidden and the set is shown instead.
+        this.sprite.renderer.enabled = false;
         bodyAnimatorController.Set("Body_Common03_Dead");
+        isAnimatedBody = true;
 		cdLabel.Clear ();
         // A body still growing frees its slot and leaves the growing list, as FinishGrowing does.
         if (IsGrowing)

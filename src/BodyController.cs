@@ -317,7 +317,7 @@ public class BodyController : MonoBehaviour
             // Centers are spaced by half of each height. For example, a previous height of 25 and
             // a new height of 50 move the new center down by (25+50)/2 = 37.5.
             newBody.transform.localPosition = _bodyList[_bodyList.Count - 1].transform.localPosition
-                + new Vector3(0, -(_oldTailSize.y + sprite.sprite.bounds.size.y) / 2.0f, 0);
+                + new Vector3(0, -(_bodyList[_bodyList.Count - 1].GetComponent<Body>().sprite.sprite.bounds.size.y + sprite.sprite.bounds.size.y) / 2.0f, 0);
         }
 
         _oldTailSize = newBody.GetComponent<Body>().sprite.sprite.bounds.size;
@@ -630,7 +630,7 @@ public class BodyController : MonoBehaviour
     }
 
     /// <summary>
-    /// Nothing is done when the result is at or above Success in the enum order.
+    /// Nothing is done when the result is at or above FAILED_UNKNOWN in the enum order.
     /// </summary>
     public void OnItemBought(ShopItemData itemData, ShopController.EBuyResult result)
     {

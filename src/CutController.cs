@@ -88,9 +88,9 @@ public class CutController : MonoBehaviour {
         _cutSFX.GetComponent<Animator>().Play("Base Layer.Anim_Sfx_Cut", -1, 0);
 
         //move closeup sfx to center
-        _closeUpSfx.transform.localPosition = new Vector3(_closeUpSfx.transform.localPosition.x + closeUpOffset.x, 
+        _closeUpSfx.transform.localPosition = new Vector3(closeUpOffset.x, 
                                                             TouchDetect.Instance.ControlCamera.transform.localPosition.y + FeedController.Instance.actualResolution.y/2 + closeUpOffset.y, 
-                                                                _closeUpSfx.transform.localPosition.z + closeUpOffset.z);
+                                                                closeUpOffset.z);
         _closeUpSfx.SetActive(true);
         
         // Dragging stays off from here; DealSlash does not turn it back on.

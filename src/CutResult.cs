@@ -185,6 +185,9 @@ public class CutResult : MonoBehaviour
 			bool hasCombo = CheckCombo(index);
 			bool isNew = CheckIsNewCollection(index);
 			
+			// Set for a new body too, so a skip before its page opens bills this body.
+			_currentBody = t.gameObject.GetComponent<Body>();
+			
 			if(isNew)
 			{
 				_newBodyIndexList.Add(t.gameObject.GetComponent<Body>().bodyData.index);
@@ -195,8 +198,6 @@ public class CutResult : MonoBehaviour
 			}
 			else
 			{
-				_currentBody = t.gameObject.GetComponent<Body>();
-				
 				if(!hasCombo)
 				{
 					// Without a combo the receipt is cleared; with one, the running receipt stays

@@ -131,8 +131,8 @@ public class CutResultTotal : MonoBehaviour
 		
 		_resultRoot.GetComponent<TweenPosition>().PlayReverse();
 
-		// Only a saved order above zero is restored, and the marker is then reset to -1.
-		if(_maskOriginalOrder > 0)
+		// Only a saved order (zero or above) is restored, and the marker is then reset to -1.
+		if(_maskOriginalOrder >= 0)
 		{
 			HudController.Instance.mask.sortOrder = _maskOriginalOrder;
 			_maskOriginalOrder = -1;

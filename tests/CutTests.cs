@@ -41,6 +41,20 @@ public class CutTests
 		}
 	}
 
+	// The close-up sits at its offset on each slash, not further off with every one.
+	[Fact]
+	public void CloseUpStaysAtItsOffsetOnASecondSlash()
+	{
+		using (var s = new Session())
+		{
+			const string closeUp = "get UIRoot/Bribelix/Cutter/Sfx_CloseUp(Clone) UnityEngine.Transform localPosition";
+			var lines = Flows.Lines(s.Run(TwoGrowingSegments().Then("set UIRoot/Bribelix/Cutter CutController closeUpOffset {\"x\":30,\"y\":0,\"z\":0}",
+				"swipe 220 618 420 618", "wait 0.5", closeUp, "swipe 220 718 420 718", "wait 0.5", closeUp)));
+			Assert.Equal(new[] { 30f, 30f }, lines.Select(l => (float)Newtonsoft.Json.Linq.JObject.Parse(l)["x"]));
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
 	[Fact]
 	public void PotCountsATokenPerCutBodyAndSavesThemOnLift()
 	{
