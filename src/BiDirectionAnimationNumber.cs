@@ -46,6 +46,7 @@ public class BiDirectionAnimationNumber : MonoBehaviour
 	public void SetNumber(int newNumber)
 	{
 		CancelInvoke("SetNext");
+		CancelInvoke("SetNumberFinished");
 		
 		// prepare tweener for scaling
 		this.transform.localScale = _tweener.from;

@@ -100,8 +100,8 @@ public class BodyGrowHint : MonoBehaviour
 		else
 		{
 			// Each new item sits below the previous lowest one by the offset plus half the sprite
-			// height; with ITEM_OFFSET_Y -5 and a height of 2 the step is 5 - 1 = 4 units.
-			obj.transform.localPosition = _lowerestGroupItem.transform.localPosition + new Vector3(0f, -ITEM_OFFSET_Y - bodyData.Image.bounds.size.y / 2f, 0f);
+			// height; with ITEM_OFFSET_Y -5 and a height of 2 the step is -5 - 1 = -6 units.
+			obj.transform.localPosition = _lowerestGroupItem.transform.localPosition + new Vector3(0f, ITEM_OFFSET_Y - bodyData.Image.bounds.size.y / 2f, 0f);
 		}
 		
 		_lowerestGroupItem = obj.transform;

@@ -278,8 +278,11 @@ public class Soil : MonoBehaviour, IPauseable{
 	
 	public void RotBody() {		
 		
-		// Cancels all timers; the next mold cycle starts only when a body is set again.
+		// Cancels all timers and clears the stamps, so a resume does not rot it again; the next
+		// mold cycle starts only when a body is set again.
 		CancelInvoke();
+		startMoldTimeStamp = 0;
+		rottenTimeStamp = 0;
 		
 		// if a body exists still
 		if (body != null) {
