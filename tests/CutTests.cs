@@ -41,6 +41,20 @@ public class CutTests
 		}
 	}
 
+	// The close-up sits at its offset on each slash, not further off with every one.
+	[Fact]
+	public void CloseUpStaysAtItsOffsetOnASecondSlash()
+	{
+		using (var s = new Session())
+		{
+			const string closeUp = "get UIRoot/Bribelix/Cutter/Sfx_CloseUp(Clone) UnityEngine.Transform localPosition";
+			var lines = Flows.Lines(s.Run(TwoGrowingSegments().Then("set UIRoot/Bribelix/Cutter CutController closeUpOffset {\"x\":30,\"y\":0,\"z\":0}",
+				"swipe 220 618 420 618", "wait 0.5", closeUp, "swipe 220 718 420 718", "wait 0.5", closeUp)));
+			Assert.Equal(new[] { 30f, 30f }, lines.Select(l => (float)Newtonsoft.Json.Linq.JObject.Parse(l)["x"]));
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
 	[Fact]
 	public void PotCountsATokenPerCutBodyAndSavesThemOnLift()
 	{
@@ -74,6 +88,20 @@ public class CutTests
 			Assert.Equal("UIRoot/Camera/HUD/MoneyLabel: 100", lines[0]);
 			Assert.Equal("UIRoot/Camera/HUD/MoneyLabel: 120", lines[1]);
 			Assert.Contains("\"totalCoin\":120,", lines[2]);
+			Assert.DoesNotContain("exception", s.Log);
+		}
+	}
+
+	// Leaf, Leaf, Stripe: the Stripe's sale starts before the second Leaf's credit, which still credits 20.
+	[Fact]
+	public void CoinsOfSegmentsGrownInARowAllReachTotalCoin()
+	{
+		using (var s = new Session())
+		{
+			var lines = Flows.Lines(s.Run(Flows.NewGame().Then(FeedTests.NoMutation, "call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 3",
+				"wait 4", ClosePage, "wait 2", ClosePage, "wait 5", "show UIRoot/Camera/HUD/MoneyLabel", Dynamic)));
+			Assert.Equal("UIRoot/Camera/HUD/MoneyLabel: 180", lines[0]);
+			Assert.Contains("\"totalCoin\":180,", lines[1]);
 			Assert.DoesNotContain("exception", s.Log);
 		}
 	}
