@@ -186,15 +186,14 @@ public class CameraMover : MonoBehaviour
 	
 	public void ScrollToGrowingBody(int growingOrder)
 	{
-		isScrolling = true;
-		// Mode is set directly, skipping SetCameraMode side effects and the change callback.
-		_cameraMode = ECameraMode.Soil;
-		// On an invalid order the method returns with isScrolling still true and nothing left to
-		// clear it.
+		// An invalid order is refused before anything is locked or the mode changes.
 		if (BodyController.Instance.GrowingBodyList == null || growingOrder >= BodyController.Instance.GrowingBodyList.Count || growingOrder < 0) {
 			Debug.LogError("Invalid growing body order: " + growingOrder);
 			return;
 		}
+		isScrolling = true;
+		// Mode is set directly, skipping SetCameraMode side effects and the change callback.
+		_cameraMode = ECameraMode.Soil;
 		Transform destGrowingBodyT = BodyController.Instance.GrowingBodyList[growingOrder].transform;
 		
 		HOTween.To(_dragCamera.draggableCamera.transform, CAMERA_SCROLL_DURATION, new TweenParms().Prop("position", new Vector3(0, destGrowingBodyT.position.y, 0)).UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete(OnScrollToBottomComplete));
@@ -214,15 +213,15 @@ public class CameraMover : MonoBehaviour
 	
 	public void ScrollToNextGrowingBody()
 	{
-		isScrolling = true;
-		InputController.Instance.touchController.canPress = false;
-		InputController.Instance.touchController.canSwipe = false;
-		_cameraMode = ECameraMode.Soil;
-		// On this failure path isScrolling and the disabled input stay as set above.
+		// With no next growing body nothing is locked and the input stays as it was.
 		if (BodyController.Instance.NextGrowUpBody.Value == null) {
 			Debug.LogError("Error: try to scroll to next growing body failed.");
 			return;
 		}
+		isScrolling = true;
+		InputController.Instance.touchController.canPress = false;
+		InputController.Instance.touchController.canSwipe = false;
+		_cameraMode = ECameraMode.Soil;
 		Transform destGrowingBodyT = BodyController.Instance.NextGrowUpBody.Value.transform;
 		
 		HOTween.To(_dragCamera.draggableCamera.transform, CAMERA_SCROLL_DURATION, new TweenParms().Prop("position", new Vector3(0, destGrowingBodyT.position.y, 0)).UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete(OnScrollToBottomComplete));
@@ -234,9 +233,9 @@ public class CameraMover : MonoBehaviour
 		InputController.Instance.touchController.canPress = false;
 		InputController.Instance.touchController.canSwipe = false;
 		_cameraMode = ECameraMode.Soil;
-		// Target y is the negative ground height plus one screen height, so the view bottom lines
-		// up with the ground bottom.
-		HOTween.To(_dragCamera.draggableCamera.transform, CAMERA_SCROLL_DURATION, new TweenParms().Prop("localPosition", new Vector3(0, (float)-GroundController.Instance.CameraBound.height + Screen.currentResolution.height, 0)).UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete(OnScrollToBottomComplete));
+		// Target y is the negative ground height plus the view's height in root units, so the view
+		// bottom lines up with the ground bottom.
+		HOTween.To(_dragCamera.draggableCamera.transform, CAMERA_SCROLL_DURATION, new TweenParms().Prop("localPosition", new Vector3(0, (float)-GroundController.Instance.CameraBound.height + NGUITools.FindInParents<UIRoot>(transform).activeHeight, 0)).UpdateType(UpdateType.TimeScaleIndependentUpdate).OnComplete(OnScrollToBottomComplete));
 	}
 	
 	private void ScrollToEarthTop()

@@ -10,6 +10,7 @@ public class FoodFunctionController : MonoBehaviour {
     }
 
     private FeedData _cachedFeedData;
+    private System.Collections.Generic.Queue<FeedData> _cachedFeedQueue = new System.Collections.Generic.Queue<FeedData>();
     private int _bombDamageLength;
 
     float FUNCTION2_EFFECT_DELAY = 0.1f;
@@ -55,18 +56,19 @@ public class FoodFunctionController : MonoBehaviour {
         // runs.
         if (string.IsNullOrEmpty(fly.feedData.function2) || fly.feedData.function2.StartsWith("/")) //strike through function2
             return;
-        // Only one cached feed is kept, so eating a second two-function food within the delay
-        // makes both delayed calls use the later food's second function.
-        _cachedFeedData = fly.feedData;
+        // Each food waits in the queue, so two eaten within the delay each run their own second
+        // function.
+        _cachedFeedQueue.Enqueue(fly.feedData);
         // The second function runs after FUNCTION2_EFFECT_DELAY (0.1 s) rather than in the same
         // frame as the first.
         Invoke("EatFunction2", FUNCTION2_EFFECT_DELAY);
     }
 
     /// <summary>
-    /// Reads _cachedFeedData, so it must only run after EatFunctionFood has set it.
+    /// Takes the oldest queued feed, so it must only run after EatFunctionFood has queued it.
     /// </summary>
     public void EatFunction2() {
+        _cachedFeedData = _cachedFeedQueue.Dequeue();
         FeedFunctionParam data = new FeedFunctionParam();
         data.feedId = _cachedFeedData.id;
         data.functionName = _cachedFeedData.function2;
@@ -102,7 +104,6 @@ public class FoodFunctionController : MonoBehaviour {
         // With no body segments there is nothing to cut, so the bomb is logged but has no effect.
         if(BodyController.Instance.bodyCount == 0)
             return;  //won't get damage
-        SaveDataCenter.Instance.Save();
         TouchDetect.Instance.gameObject.collider.enabled = false;
         TouchDetect.Instance.canPress = false;
         HeadController.Instance.CloseMouth();
@@ -127,6 +128,7 @@ public class FoodFunctionController : MonoBehaviour {
             GameDataCenter.Instance.BribelixData.bribelixDynamic.data.isWaitingBombDecisionOfID = data.feedId;
             _bombDamageLength = int.Parse(data.param);
         }
+        SaveDataCenter.Instance.Save();
         Debug.Log("Karma?"+isKarmaBomb+"; damage: "+_bombDamageLength);
         if(!isKarmaBomb) {
             HeadController.Instance.onBombEffectEnd += RevivePoppup;
@@ -218,7 +220,7 @@ public class FoodFunctionController : MonoBehaviour {
         
         // Below 1.0 is treated as a slowdown and shows the ice effect; 1.0 or more plays the
         // mushroom effect.
-        float speedFactor = float.Parse(data.param);
+        float speedFactor = float.Parse(data.param, System.Globalization.CultureInfo.InvariantCulture);
         GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentHeadSpeedFactor = speedFactor;
         
         if(speedFactor < 1.0f) {
@@ -256,7 +258,7 @@ public class FoodFunctionController : MonoBehaviour {
         Invoke("OnFoodSpeedEffectFinish", data.duration);
         
         GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFoodSpeedFactor = 
-            float.Parse(data.param);
+            float.Parse(data.param, System.Globalization.CultureInfo.InvariantCulture);
     }
     
     public void OnFoodSpeedEffectFinish() {
@@ -288,8 +290,8 @@ public class FoodFunctionController : MonoBehaviour {
         }
         
         FeedSpawnController.Instance.FetchFeedPack(data2);
-        // Reverts after the duration; the Invoke is not cancelled, so overlapping pack changes can
-        // revert early.
+        // Reverts after the duration; a later pack change replaces the earlier one's revert.
+        CancelInvoke("ChangeFoodpackFinish");
         Invoke("ChangeFoodpackFinish", data.duration);
     }
 
@@ -303,8 +305,9 @@ public class FoodFunctionController : MonoBehaviour {
         Debug.LogWarning("ChangeFoodProg: "+data.param);
         AudioManager.Instance.Play(AudioManager.ESFXType.StarAte, false);
         FeedSpawnController.Instance.FetchSpecialPattern(data.param);
-        // Reverts to the level pattern after the duration; the Invoke is not cancelled, so
-        // overlapping calls each schedule their own revert.
+        // Reverts to the level pattern after the duration; a later call replaces the earlier
+        // one's revert.
+        CancelInvoke("ChangeFoodprogFinish");
         Invoke("ChangeFoodprogFinish", data.duration);
     }
     

@@ -1053,6 +1053,8 @@ public class HeadController : MonoBehaviour
 	#region Waiting Stomach
 	void WaitingStomach()
 	{
+		// The mouth closed here is not sent into the tiredness cooldown later.
+		CancelInvoke("EnterRestingCD");
 		ChangeMouthOpenRatio(0);
 	}
 

@@ -201,6 +201,19 @@ public class SpecialFoodTests
 	}
 
 	[Fact]
+	public void APendingBombIsSavedWhenEatenSoAKilledGameReplaysIt()
+	{
+		using (var s = new Session())
+		{
+			// The save on the way out is held back, as when the game is killed: only the bomb's own save is on file.
+			s.Run(EatBomb(1).Then("set SaveDataCenter SaveDataCenter _isSaveLocked true"));
+			var output = s.Run(Flows.Continue.Then("wait 3", "show " + Revive + "Condition"));
+			Assert.Equal(Revive + "Condition: Revive for free", output.Trim());
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void KarmaBombCutsWithoutThePopupAndNoBodyTakesNoDamage()
 	{
 		using (var s = new Session())

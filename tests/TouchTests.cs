@@ -67,6 +67,19 @@ public class TouchTests
 	}
 
 	[Fact]
+	public void AMouthClosedByAFullStomachDoesNotTireLater()
+	{
+		using (var s = new Session())
+		{
+			// The stomach fills 1 s into a hold: the mouth shuts then, and at maxOpenDuration (5 s) no tiredness follows.
+			var o = Run(s, Flows.NewGame().Then("call FeedSpawnController FeedSpawnController Pause", "wait 4", "press " + Field, "wait 1",
+				"set UIRoot/Bribelix/HeadParts HeadController IsStomachFull true", "wait 5.5", Ratio, "get UIRoot/Bribelix/HeadParts HeadController IsInRestingCD"));
+			Assert.Equal(0f, Number(o[0]));
+			Assert.Equal("false", o[1]);
+		}
+	}
+
+	[Fact]
 	public void DragIntoTheSoilAndComeBackToEating()
 	{
 		using (var s = new Session())
@@ -148,6 +161,21 @@ public class TouchTests
 			Assert.Equal("\"Eating\"", o[0]);
 			Assert.Equal(0f, Number(o[1]));
 			Assert.Equal("UIRoot/Camera/HUD/Warning/Label: Stomach full!", o[2]);
+		}
+	}
+
+	[Fact]
+	public void AScrollToAGrowingBodyThatIsNotThereLeavesTheInputFree()
+	{
+		using (var s = new Session())
+		{
+			// No body grows in a new game: the stomach icon (there while hidden) and a slot's order out of range scroll nowhere,
+			// and the mouth still opens and a drag still takes the view into the soil.
+			var o = Run(s, Flows.NewGame().Then("tap UIRoot/Camera/HUD/Warning/Icons/Slot", "call " + Field + " CameraMover ScrollToGrowingBody 0", "wait 1",
+				"get " + Field + " CameraMover isScrolling", Mode, "press " + Field, "wait 0.5", Ratio, "release " + Field, "wait 1.5").Then(IntoSoil).Then(Mode));
+			Assert.Equal(new[] { "false", "\"Eating\"" }, o.Take(2));
+			Assert.True(Number(o[2]) > 0.3f);
+			Assert.Equal("\"Soil\"", o[3]);
 		}
 	}
 
