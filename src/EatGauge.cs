@@ -100,12 +100,14 @@ public class EatGauge : MonoBehaviour, IPauseable
 
 	public void UpdateGauge()
 	{
+		// Every tick counts as the last update, an empty gauge's too, so the time to the next one
+		// stays right.
+		_lastUpdateTime = Time.realtimeSinceStartup;
+
 		if(currentEatingCount == 0)
 		{
 			return;
 		}
-
-		_lastUpdateTime = Time.realtimeSinceStartup;
 
 		currentEatingCount = currentEatingCount - GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount;
 
@@ -177,7 +179,9 @@ public class EatGauge : MonoBehaviour, IPauseable
 			// Set directly instead of tweened, so the gauge jumps to the caught-up value.
 			_gaugePic.fillAmount = (float) (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / (float) GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity;
 
-			InvokeRepeating("UpdateGauge", pauseDuration - _timeToNextUpdate - updateCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval , GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
+			// The last missed tick counts as the last update; the next comes a whole interval after it.
+			_lastUpdateTime = Time.realtimeSinceStartup - (pauseDuration - _timeToNextUpdate - updateCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
+			InvokeRepeating("UpdateGauge", GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - (Time.realtimeSinceStartup - _lastUpdateTime), GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
 		}
 	}
 

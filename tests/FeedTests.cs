@@ -134,6 +134,19 @@ public class FeedTests
 	}
 
 	[Fact]
+	public void APauseCatchesUpTheEatGaugeAndKeepsItsRecoveryBeat()
+	{
+		// One back every 10 s, from a gauge left empty for 30 s: 25 s paused count as they would have played.
+		const string gauge = "UIRoot/Camera/HUD/EatGauge EatGauge currentEatingCount";
+		string[] Counts(string pause, string resume)
+		{
+			using (var s = new Session())
+				return Flows.Lines(s.Run(Flows.NewGame().Then("wait 30", "set " + gauge + " 9", "wait 2", pause, "wait 25", resume, "get " + gauge, "wait 15", "get " + gauge)));
+		}
+		Assert.Equal(Counts("wait 0.02", "wait 0.02"), Counts("pause", "resume"));
+	}
+
+	[Fact]
 	public void TheStomachAndTheCapCloseTheMouthUntilTheShopOrMaturingClearsThem()
 	{
 		using (var s = new Session())
