@@ -19,6 +19,8 @@ public static partial class SceneBuilder
 				box.size = new Vector3(40, 40, 0);
 			});
 		}
+		// The pool's plain fly ("Food/Prefab/FlyBase"), which GetFly hands out.
+		Prefab(FoodPoolController.FLY_PREFAB_PATH + FoodPoolController.DEFAULT_FOOD_TYPE, p => { });
 
 		// The length cap and the better-food hints over the head (HeadHint shows and hides these children).
 		const string hint = "UIRoot/Bribelix/HeadParts/Hint/";

@@ -50,8 +50,7 @@ public class FoodPoolController : MonoBehaviour {
             }
             targetObj = InstantiateSingleFly(true);
         } else {
-            // If every pooled item is flying, targetObj stays null and the scale line below
-            // throws.
+            // If every pooled item is flying, a new one is made.
             for (int i = 0; i < _availableItemList.Count; i++) {
                 if (_availableItemList[i].GetComponent<FoodFly>() == null
                     || !_availableItemList[i].GetComponent<FoodFly>().isFlying) {
@@ -59,7 +58,10 @@ public class FoodPoolController : MonoBehaviour {
                     break;
                 }
             }
+            if (targetObj == null) targetObj = InstantiateSingleFly(true);
         }
+        // The name is the key that sends it back to this list in PutBackFly.
+        targetObj.name = DEFAULT_FOOD_TYPE;
         _availableItemList.Remove(targetObj);
         targetObj.transform.localScale = Vector3.one;
         FlyCount++;
@@ -87,6 +89,8 @@ public class FoodPoolController : MonoBehaviour {
                     break;
                 }
             }
+            // Every pooled one still flying: a new one is made.
+            if (targetObj == null) targetObj = InstantiatePrefabFly(flyData.img);
         }
         // The name is the pool key PutBackFly uses later, so it must be set before handing the
         // object out.
@@ -103,14 +107,18 @@ public class FoodPoolController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns the fly under its current name, so it must still carry the image name GetPrefabFly
-    /// gave it; ResetFly then renames it.
+    /// Returns the fly under its current name, so it must still carry the name GetFly or
+    /// GetPrefabFly gave it; GetFly's go back to the generic list. ResetFly then renames it.
     /// </summary>
     public void PutBackFly(GameObject targetFly) {
-        if (!_availableItemDict.ContainsKey(targetFly.name)) {
-            _availableItemDict[targetFly.name] = new List<GameObject>();
+        if (targetFly.name == DEFAULT_FOOD_TYPE) {
+            _availableItemList.Add(targetFly);
+        } else {
+            if (!_availableItemDict.ContainsKey(targetFly.name)) {
+                _availableItemDict[targetFly.name] = new List<GameObject>();
+            }
+            _availableItemDict[targetFly.name].Add(targetFly);
         }
-        _availableItemDict[targetFly.name].Add(targetFly);
         ResetFly(targetFly);
         FlyCount--;
     }
@@ -176,10 +184,10 @@ public class FoodPoolController : MonoBehaviour {
     }
 
     public void ResetAll() {
-        // Each call resets the name to "FlypoolItem", so a second ResetAll files items under that
-        // key.
+        // Only the flies out of the pool go back; a pooled one is already named "FlypoolItem".
         for (int i = transform.childCount; i > 0; i--) {
-            PutBackFly(transform.GetChild(i - 1).gameObject);
+            if (transform.GetChild(i - 1).name != "FlypoolItem")
+                PutBackFly(transform.GetChild(i - 1).gameObject);
         }
     }
 }

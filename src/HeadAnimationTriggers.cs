@@ -13,6 +13,8 @@ public class HeadAnimationTriggers : MonoBehaviour {
     public EaseType easeType = EaseType.EaseInElastic;
 
     private static HeadAnimationTriggers _instance = null;
+    private float _shakeBaseY;
+    private float _shakeEndTime;
 
     public static HeadAnimationTriggers Instance
     {
@@ -31,11 +33,16 @@ public class HeadAnimationTriggers : MonoBehaviour {
     {
         AudioManager.Instance.Play(AudioManager.ESFXType.BombHead, false);
         float _totalY = TouchDetect.Instance.ControlCamera.transform.localPosition.y;
+        // A shake still running keeps its base, so the camera comes back to where the first began.
+        if (Time.time < _shakeEndTime) _totalY = _shakeBaseY;
+        _shakeBaseY = _totalY;
+        _shakeEndTime = Time.time + bombDuration * loopTimes;
         Debug.Log("_totalY: " + _totalY);
         // Kills any running tween on the camera first so overlapping shakes do not fight over
         // localPosition.
         HOTween.Kill(TouchDetect.Instance.ControlCamera.transform);
-        // Yoyo loops move between the current y and y plus YAmount; x and z are set to zero.
+        TouchDetect.Instance.ControlCamera.transform.localPosition = new Vector3(0, _totalY, 0);
+        // Yoyo loops move between the base y and y plus YAmount; x and z are set to zero.
         HOTween.To(TouchDetect.Instance.ControlCamera.transform, bombDuration,
             new TweenParms().Prop("localPosition", new Vector3(0, _totalY + YAmount, 0)).Loops(loopTimes, LoopType.Yoyo).Ease(easeType));
     }

@@ -52,6 +52,25 @@ public class FeedTests
 	}
 
 	[Fact]
+	public void ThePoolTakesBackWhatItHandsOutAndResetsOnlyWhatIsOut()
+	{
+		using (var s = new Session())
+		{
+			// The spawner held and its flies back: a reset finds none out; GetFly's fly goes back to its own list and out again.
+			const string pool = Pool + " FoodPoolController ";
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("call " + Spawner + " Pause", "wait 6", "call " + pool + "ResetAll", "get " + pool + "FlyCount",
+				"call " + pool + "GetFly", "call " + pool + "PutBackFly " + Pool + "/FlyBase", "get " + pool + "AvailableCount", "call " + pool + "GetFly", "get " + pool + "FlyCount")));
+			Assert.Equal(new[] { "0", "\"" + Pool + "/FlyBase\"", "1", "\"" + Pool + "/FlyBase\"", "1" }, o);
+
+			// A reset while both first flies are out leaves them flagged flying in the pool: the next one is made new.
+			o = Flows.Lines(s.Run(Flows.NewGame().Then("call " + Spawner + " Pause", "call " + pool + "ResetAll",
+				"call UIRoot/Bribelix/Feed FeedController GenerateFly {\"img\":\"Food_Fly\",\"moveParam\":{}}", "show " + Pool)));
+			Assert.Equal(new[] { "true", Pool + "/FlypoolItem: Food_Fly", Pool + "/FlypoolItem: Food_Fly", Pool + "/Food_Fly: Food_Fly" }, o);
+			NoException(s);
+		}
+	}
+
+	[Fact]
 	public void AnOpenMouthEatsTheFoodAndTheGrowBarRises()
 	{
 		using (var s = new Session())

@@ -59,6 +59,20 @@ public class SpecialFoodTests
 	}
 
 	[Fact]
+	public void AnIceEatenDuringTheLastOnesShakeLeavesTheCameraWhereItWas()
+	{
+		using (var s = new Session())
+		{
+			// Ice comes every 2 s and its shake lasts 2.4 s; the mouth held 4 s eats two.
+			var output = s.Run(Flows.NewGame().Then("call FeedSpawnController FeedSpawnController FetchSpecialPattern Special_Ice", "wait 3",
+				"press UIRoot/Camera/PlayField", "wait 4", "release UIRoot/Camera/PlayField", "wait 4", "get UIRoot/Camera UnityEngine.Transform localPosition"));
+			Assert.Equal(2, Regex.Matches(s.Log, "CastIceEffect").Count);
+			Assert.Equal("0.0", Field(output, "y"));
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void MushroomSpeedsTheHeadWithAWarningAndThenTheFood()
 	{
 		using (var s = new Session())
