@@ -40,13 +40,15 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 	{
 		if (isPressed) {
 			// A press during a momentum scroll stops it in place instead of starting a new
-			// recording.
-			if (_isKeepMoving) {
+			// recording; after one that ended on its own the flag and the duration are reset.
+			if (_isKeepMoving && CameraMover.Instance.isScrolling) {
 				_isKeepMoving = false;
 				Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 				CameraMover.Instance.isScrolling = false;
 				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
 			} else {
+				_isKeepMoving = false;
+				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
 				StartRecordPposition();
 			}
 		} else {
