@@ -59,6 +59,20 @@ public class SpecialFoodTests
 	}
 
 	[Fact]
+	public void AnIceEatenDuringTheLastOnesShakeLeavesTheCameraWhereItWas()
+	{
+		using (var s = new Session())
+		{
+			// Ice comes every 2 s and its shake lasts 2.4 s; the mouth held 4 s eats two.
+			var output = s.Run(Flows.NewGame().Then("call FeedSpawnController FeedSpawnController FetchSpecialPattern Special_Ice", "wait 3",
+				"press UIRoot/Camera/PlayField", "wait 4", "release UIRoot/Camera/PlayField", "wait 4", "get UIRoot/Camera UnityEngine.Transform localPosition"));
+			Assert.Equal(2, Regex.Matches(s.Log, "CastIceEffect").Count);
+			Assert.Equal("0.0", Field(output, "y"));
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void MushroomSpeedsTheHeadWithAWarningAndThenTheFood()
 	{
 		using (var s = new Session())
@@ -196,6 +210,19 @@ public class SpecialFoodTests
 			Assert.Contains(Revive + "Condition: Revive for free", output);
 			Assert.Contains("BombAfterRestart", s.Log);
 			Assert.Equal("0", output.Trim().Split('\n')[^1].Trim());
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
+	public void APendingBombIsSavedWhenEatenSoAKilledGameReplaysIt()
+	{
+		using (var s = new Session())
+		{
+			// The save on the way out is held back, as when the game is killed: only the bomb's own save is on file.
+			s.Run(EatBomb(1).Then("set SaveDataCenter SaveDataCenter _isSaveLocked true"));
+			var output = s.Run(Flows.Continue.Then("wait 3", "show " + Revive + "Condition"));
+			Assert.Equal(Revive + "Condition: Revive for free", output.Trim());
 			Flows.NoException(s);
 		}
 	}
