@@ -202,8 +202,7 @@ public static partial class SceneBuilder
 		Add<UIPanel>(bodyPage).sortingOrder = 10;
 		var bodySlide = Tween<TweenPosition>(bodyPage);
 		bodySlide.from = new Vector3(0, -Screen.height, 0);
-		// Longer than the camera's scroll to the new body, as the growth sequence expects: its handler must be
-		// gone by the time the closing slide ends and raises onPageHidden again.
+		// Longer than the camera's scroll to the new body, which the growth sequence starts as the page closes.
 		bodySlide.duration = 0.5f;
 		bodySlide.onFinished.Add(new EventDelegate(newBodyPage, "HideAfterTween"));
 		for (int i = 1; i <= 5; i++) Add<UI2DSprite>(bodyPage + "/Rarity/" + i).sprite2D = Blank("Star", 30, 30);

@@ -39,6 +39,8 @@ public class AnimationNumberText : MonoBehaviour
 		_numberString = string.Empty + targetNumber;
 		_fixedString = string.Empty;
 		_fixedCount = -1;
+		// A single digit is also the leading one: it cycles below its own value.
+		_currentDigitMax = (_numberString.Length == 1) ? int.Parse(_numberString) : 10;
 		_label.text = string.Empty;
 		
 		AnimateNextNumber();

@@ -14,6 +14,11 @@ public class BestIndicatorController : MonoBehaviour {
 		SaveDataCenter.Instance.onLoadComplete += SetToNewRecord;
     }
 
+    void OnDestroy() {
+		BodyController.Instance.onBodyLengthNewRecord -= SetToNewRecord;
+		SaveDataCenter.Instance.onLoadComplete -= SetToNewRecord;
+    }
+
     void Update() {
         if (isTestSet) {
             isTestSet = false;

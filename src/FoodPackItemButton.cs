@@ -70,6 +70,11 @@ public class FoodPackItemButton : MonoBehaviour
 			_forbidCross = NGUITools.FindInParents<ForbidCrossDrag>(transform).transform;
 		}
 	}
+
+	void OnDestroy()
+	{
+		NewShopController.Instance.onFoodpackBought -= OnFoodpackBought;
+	}
 	
 	// ============================
 	// Private function

@@ -120,6 +120,8 @@ public class GoogleDocFetcher : MonoBehaviour {
 
         Debug.Log("Data: " + theWWW.text);
 
+        // A reply that is not the sheet's rows (an error page, say) reports false like a failed request.
+        try {
         switch(type) 
         {
 			case ESheetType.BodyData:
@@ -193,6 +195,11 @@ public class GoogleDocFetcher : MonoBehaviour {
                 tutorialDataCenter.ProcessRawData();
                 break;
         }
+        } catch (JsonException) {
+            if(onGetDataFinished != null)
+                onGetDataFinished(false);
+            yield break;
+        }
 
         //Once Data is Obtained
         if (onGetDataFinished != null)
@@ -225,6 +232,8 @@ public class GoogleDocFetcher : MonoBehaviour {
         }
         else
         {
+            // The walk is over, so a later single fetch does not walk on.
+            onGetDataFinished -= GetNextData;
             // Always reports true, even if some sheets failed.
             if(onGetAllDataFinished != null)
                 onGetAllDataFinished(true);

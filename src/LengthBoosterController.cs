@@ -19,6 +19,7 @@ public class LengthBoosterController : MonoBehaviour {
 	void Start () {
 		// Gives the localised lock text the unlock length through the #LOCK_LENGTH placeholder.
 		LocalizationManager.Instance.variableReplaceDict["#LOCK_LENGTH"] = LengthBoosterDataCenter.Instance.openLevel.ToString();
+		_lockString = LocalizationManager.Instance.GetText("Result_BoosterLocked").Replace("[length]", LengthBoosterDataCenter.Instance.openLevel.ToString());
 		
 	}
 	

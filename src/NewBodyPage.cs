@@ -171,6 +171,7 @@ public class NewBodyPage : MonoBehaviour
         if (newBody.Image != null)
         {
             _bodySprite.sprite2D = newBody.Image;
+            _bodySprite.enabled = true;
             _oldBodyPartRest.SetActive(true);
         }
         else
@@ -272,9 +273,6 @@ public class NewBodyPage : MonoBehaviour
             {
                 _bodyRoot.SetActive(false);
             }
-
-            if (onPageHidden != null)
-                onPageHidden();
         }
         else
         {
@@ -286,9 +284,6 @@ public class NewBodyPage : MonoBehaviour
             facebookShareButton.gameObject.SetActive(false);
             facebookShareButton.gameObject.SetActive(true);
         }
-
-        if (FastScrollPanel.Instance != null)
-            FastScrollPanel.Instance.Resume();
     }
 
     public void ShareFacebook()

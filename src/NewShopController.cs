@@ -191,7 +191,10 @@ public class NewShopController : MonoBehaviour {
 			// foodPack is special, since they are push into user's inventory
 			if (shopItem.Category == NewShopData.EShopCategory.FoodPack.ToString())
 			{
-				GameDataCenter.Instance.BribelixData.bribelixDynamic.data.boughtShopItemID.Add(shopItem.id);
+				if (!GameDataCenter.Instance.BribelixData.bribelixDynamic.data.boughtShopItemID.Contains(shopItem.id))
+				{
+					GameDataCenter.Instance.BribelixData.bribelixDynamic.data.boughtShopItemID.Add(shopItem.id);
+				}
 			}
 			else
 			{

@@ -210,6 +210,10 @@ public class OpeningController : MonoBehaviour
 	/// </summary>
     public void TurnPage()
     {
+        if (_isLocked)
+        {
+            return;
+        }
         // Running past the last named page ends the opening at once.
         if (_spriteRoot.FindChild("" + _currentIndex) == null)
         {

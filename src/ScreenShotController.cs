@@ -152,9 +152,11 @@ public class ScreenShotController : MonoBehaviour {
 		screenShot.ReadPixels(new Rect(0, 0, rw, rh), 0, 0);
 		targetCamera.targetTexture = null;
 		RenderTexture.active = null;
+		Destroy(preview.mainTexture as RenderTexture);
 		// The preview shows the render texture itself, not the Texture2D that gets saved.
 		preview.mainTexture = rt;
 		byte[] bytes = screenShot.EncodeToPNG();
+		Destroy(screenShot);
 		string filename = picName;
 		// Each capture overwrites the same file in persistent storage.
 		System.IO.File.WriteAllBytes(Application.persistentDataPath + "/" + filename, bytes);

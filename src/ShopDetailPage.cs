@@ -268,7 +268,7 @@ public class ShopDetailPage : MonoBehaviour {
 		_buttonUpgrade.SetActive(false);
 		_buttonUse.SetActive(false);
 		_itemInCD.SetActive(false);
-		_buttonUse.transform.position = _buttonCenterDock.position;
+		_buttonBuy.transform.position = _buttonCenterDock.position;
 		_buttonBuy.SetActive(true);
 		if(data.GetShopCategory() == NewShopData.EShopCategory.Costume
 			|| data.GetShopCategory() == NewShopData.EShopCategory.ProgPack

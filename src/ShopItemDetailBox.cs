@@ -88,6 +88,9 @@ public class ShopItemDetailBox : MonoBehaviour {
 	void ShowFoodpackDetail (FeedPackData packData)
 	{
 		_itemPic.sprite2D = packData.Image;
+		// A pack costs the coins of the shop item of its id, as OK buys it through NewShopController.
+		NewShopData shopData = GameDataCenter.Instance.NewShopData.GetShopItemData(packData.id);
+		_price.text = (shopData != null && shopData.Coin > 0) ? string.Empty + shopData.Coin : FREE_STRING;
 		// Food packs have no duration, so the row is hidden.
 		_duration.gameObject.SetActive(false);
 		_itemName.text = packData.TEXT_Name;

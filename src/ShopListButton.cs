@@ -166,13 +166,13 @@ public class ShopListButton : MonoBehaviour {
 				_targetButton = _waitCDButton;
 				break;
 		}
-		// The chosen button is never activated here; the loop only hides the others, so the target
-		// is expected to be active already.
+		// The loop hides the others; the chosen one is shown again, as an earlier call may have hidden it.
 		for(int i = 0; i < _buttonRoot.childCount; i++){
 			if(_buttonRoot.GetChild(i).gameObject != _targetButton){
 				_buttonRoot.GetChild(i).gameObject.SetActive(false);
 			}
 		}
+		_targetButton.SetActive(true);
 	}
 	
 	//=================================================================

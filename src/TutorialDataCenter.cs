@@ -143,6 +143,11 @@ public class TutorialDataCenter : MonoBehaviour
 			
 			_newRecord.UIPrefab = rawDataList[i].UIPrefab;
 			
+			if(!string.IsNullOrEmpty(rawDataList[i].Sprite))
+			{
+				_newRecord.spriteContent = Resources.LoadAssetAtPath(spritePath + rawDataList[i].Sprite, typeof(Sprite)) as Sprite;
+			}
+			
 			tutorialList.Add(_newRecord);
 		}
 	}

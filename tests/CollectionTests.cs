@@ -93,6 +93,24 @@ public class CollectionTests
 	}
 
 	[Fact]
+	public void DetailPageKeepsTheFastScrollHiddenAndShowsAStaticPictureAfterAnAnimatedBody()
+	{
+		using (var s = new Session())
+		{
+			const string shown = "get UIRoot/Camera/FastScrollPanel FastScrollPanel isShown";
+			SaveWith(s, new[] { "Body_Common01_Bribelix", "Body_Common04_Leaf" });
+			// A known body grows (no page), so the fast scroll shows in the soil; then the leaf's (animated) page, then a body with a picture.
+			var o = Flows.Lines(s.Run(Flows.Continue.Then(Grow + "1", "wait 3", shown, Menu, "wait 1", "tap " + Grid + "004", "wait 1", shown, Mask, "wait 1",
+				"call UIRoot/Camera/NewBodyPage NewBodyPage ShowInfo {\"id\":\"Body_Common04_Leaf\",\"Image\":{\"name\":\"LeafPicture\"},\"imgSoil\":\"Stage1Soil_1\"}",
+				"show " + Page + "Body/BodySprite")));
+			Assert.Equal("true", o[0]);
+			Assert.Equal("false", o[1]);
+			Assert.Contains(Page + "Body/BodySprite: LeafPicture", o);
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
 	public void RateReminderShowsUntilOkAndNeverAfter()
 	{
 		using (var s = new Session())

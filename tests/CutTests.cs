@@ -54,8 +54,8 @@ public class CutTests
 			Assert.Contains("\"id\":\"Body_Common02_Bad\"", lines[0]);
 			Assert.Equal("UIRoot/Result/BG/Pot/ScorePanel/LengthLabel/Number: 2", lines[1]);
 			Assert.Contains("\"totalWormTokens\":2,", lines[2]);
-			// The length record (2) is under the boosters' openLevel (3): their mask is up.
-			Assert.Equal("UIRoot/Result/BG/Pot/LengthBooster/Mask/LockText:", lines[3]);
+			// The length record (2) is under the boosters' openLevel (3): their mask is up, with its lock text.
+			Assert.Equal("UIRoot/Result/BG/Pot/LengthBooster/Mask/LockText: Reach length 3 to unlock boosters.", lines[3]);
 			Assert.Equal("0", lines[4]);
 			Assert.Equal(5, lines.Length);
 			Assert.Contains("Lift", s.Log);

@@ -60,6 +60,43 @@ public class DataTests
 	}
 
 	[Fact]
+	public void AllSheetsWalkGoesOnPastAnErrorPageAndTheTutorialRowGetsItsSprite()
+	{
+		// A service that answers every sheet with an error page but the tutorial, whose row names its popup's picture.
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		var server = new System.Net.HttpListener();
+		server.Prefixes.Add(url);
+		server.Start();
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			while (server.IsListening)
+			{
+				try
+				{
+					var c = server.GetContext();
+					var body = c.Request.Url.Query.Contains("sheet=Tutorial&") ? "[{\"Order\":1,\"UIPrefab\":\"Popup\",\"Sprite\":\"Tut_Feed.png\"}]" : "<html>Service error</html>";
+					var bytes = System.Text.Encoding.UTF8.GetBytes(body);
+					c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					c.Response.Close();
+				}
+				catch (System.Exception) { return; }
+			}
+		});
+		using (var s = new Session())
+		{
+			s.Env["SHEET_SERVICE_URL"] = url;
+			var output = s.Run("call " + Fetcher + " GetAllData", "wait 1", "get GameDataCenter/TutorialData TutorialDataCenter tutorialList");
+			server.Stop();
+			var walked = string.Join(",", Regex.Matches(s.Log, "sheet=(\\w+)&action=GetData").Select(m => m.Groups[1].Value));
+			Assert.Equal("BodyData,Food,FoodPack,FoodPackPattern,FoodPackPatternProgression,LevelData,Soil,MoldStages,Item,Shop,Title,FoodPackProgression,Localization,Tutorial", walked);
+			Assert.Contains("\"spriteContent\":\"Assets/Arts/UI/Tutorial/Tut_Feed.png\"", output);
+		}
+	}
+
+	[Fact]
 	public void ChineseNewGameRunsItsTutorialWithText()
 	{
 		foreach (var (locale, hungry) in new[] { ("zh_TW", "餓"), ("zh_CN", "饿") })

@@ -105,6 +105,19 @@ public class ItemShopTests
 	}
 
 	[Fact]
+	public void FoodPackBoxShowsThePacksPriceAndABuyAgainAddsNoSecondPack()
+	{
+		using (var s = new Session())
+		{
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then("tap " + Grid + "2ITEM_LENGTH_UP_1", "tap UIRoot/Camera/ShopItemDetailBox/BG/Cancel",
+				"tap " + Packs + "1FOODPACK_Pack_Fruit", "show UIRoot/Camera/ShopItemDetailBox/BG/Price", OK, "tap " + Packs + "1FOODPACK_Pack_Fruit", OK, Dynamic)));
+			Assert.Equal("UIRoot/Camera/ShopItemDetailBox/BG/Price: 100", o[0]);
+			Assert.Equal(new[] { "Pack_Fruit" }, Data(o[1])["boughtShopItemID"].ToObject<string[]>());
+			Flows.NoException(s);
+		}
+	}
+
+	[Fact]
 	public void TooFewCoinsChangeNothingAndCountOnlyWhatTheyBuy()
 	{
 		using (var s = new Session())

@@ -134,6 +134,21 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void RowSetAgainShowsTheButtonOfItsNewState()
+	{
+		using (var s = new Session())
+		{
+			const string Set = "call " + Grid + "Crystal_Mutation_G1 ShopListButton SetButtonInfo Crystal_Mutation_G1 ";
+			SaveWithCoins(s, 1000);
+			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "Crystal", "wait 0.5",
+				Set + "EQUIPPED", "show " + Grid + "Crystal_Mutation_G1/Buttons", Set + "BUY", "show " + Grid + "Crystal_Mutation_G1/Buttons"));
+			Assert.Equal(new[] { Grid + "Crystal_Mutation_G1/Buttons/Equipped: Equipped", Grid + "Crystal_Mutation_G1/Buttons/Buy: Buy",
+				Grid + "Crystal_Mutation_G1/Buttons/Buy/Price: 100" }, Flows.Lines(output));
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
 	public void EquippedItemsComeBackAfterAContinue()
 	{
 		using (var s = new Session())

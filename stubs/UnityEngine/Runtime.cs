@@ -129,6 +129,8 @@ namespace UnityEngine
 			if (asset != null) assets[(path, type)] = asset;
 			return asset;
 		}
+		// The editor's load of a project asset by its path (Unity 4): here the same placeholder art as Load.
+		public static Object LoadAssetAtPath(string assetPath, Type type) { return Load(assetPath, type); }
 		static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
 		static Object Placeholder(string path, Type type)
 		{
