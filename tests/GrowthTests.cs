@@ -17,15 +17,17 @@ public class GrowthTests
 	static string Growing(int body) { return "get " + Body + body + " Body IsGrowing"; }
 
 	[Fact]
-	public void SlowerPageSlideStillEndsTheGrowthOnceItsLastPageCloses()
+	public void SlowerPageSlideEndsTheGrowthOnlyWhenItsLastPageCloses()
 	{
 		using (var s = new Session())
 		{
-			// A closing slide (3 s) longer than the sequence's way to the next page: Leaf, Leaf, Striped give two pages.
-			var o = Flows.Lines(s.Run(Flows.NewGame().Then(FeedTests.NoMutation, "set UIRoot/Camera/NewBodyPage/NewBody TweenPosition duration 3",
-				Grow + "3", "wait 8", CloseBodyPage, "wait 10", "show UIRoot/Camera/NewBodyPage/NewBody/BodyName", CloseBodyPage, "wait 5",
-				"get FeedSpawnController FeedSpawnController _isPaused", "get UIRoot/Camera/NewBodyPage NewBodyPage isVisible")));
-			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "false", "false" }, o);
+			// Leaf, Leaf, Striped give two pages; a closing slide of 1.5 s ends after the sequence has reached the last body,
+			// before its page opens: the game goes on only when that page closes.
+			const string paused = "get FeedSpawnController FeedSpawnController _isPaused";
+			var o = Flows.Lines(s.Run(Flows.NewGame().Then(FeedTests.NoMutation, "set UIRoot/Camera/NewBodyPage/NewBody TweenPosition duration 1.5",
+				Grow + "3", "wait 8", CloseBodyPage, "wait 10", "show UIRoot/Camera/NewBodyPage/NewBody/BodyName", paused, CloseBodyPage, "wait 5",
+				paused, "get UIRoot/Camera/NewBodyPage NewBodyPage isVisible")));
+			Assert.Equal(new[] { "UIRoot/Camera/NewBodyPage/NewBody/BodyName: Striped body", "true", "false", "false" }, o);
 			Flows.NoException(s);
 		}
 	}
