@@ -86,9 +86,9 @@ public class SaveDataCenter : MonoBehaviour {
 		if (_isSaveLocked)
 			return;
 		
-		// Saving before the body is initialized or the spawner is running would write an empty or
-		// partial body list over real progress.
-		if (BodyController.Instance == null || !BodyController.Instance.isInitialized || FeedSpawnController.Instance == null || !FeedSpawnController.Instance.isRunning)
+		// Saving before the body is initialized or the spawner is running, or while a load waits for
+		// DelayedLoad, would write an empty or partial body list over real progress.
+		if (BodyController.Instance == null || !BodyController.Instance.isInitialized || FeedSpawnController.Instance == null || !FeedSpawnController.Instance.isRunning || IsInvoking("DelayedLoad"))
 			return;
 				
 		Save();

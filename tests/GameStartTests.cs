@@ -76,4 +76,16 @@ public class GameStartTests
 			Assert.Contains("LengthLabel: Best 1mm", s.Run("show Opening"));
 		}
 	}
+
+	[Fact]
+	public void QuitWhileTheContinueStillLoadsKeepsTheSavedGame()
+	{
+		using (var s = new Session())
+		{
+			s.Run(Flows.NewGame("Wiggles").Then("call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence 2", "wait 10", "quit"));
+			var saved = File.ReadAllText(s.SaveFile);
+			s.Run("wait 1", "tap " + Flows.Title + "LoadButton", "wait 0.1", "quit");
+			Assert.Equal(saved, File.ReadAllText(s.SaveFile));
+		}
+	}
 }
