@@ -271,8 +271,9 @@ public class ShopListButton : MonoBehaviour {
 							FlurryController.Instance.logEventWithParameters(FlurryController.EEventTiming.Shop_Buy_+ this.data.id, FlurryController.Instance.paramDict);
 							break;
 						case "WatchAd": //watch ads
-								// A handler is added on every tap, and nothing shown here removes
-								// it.
+								// Removing before adding keeps one handler however often the row is
+								// tapped; OnVideoADCompleted removes it.
+								ADController.Instance.onVideoCompleted -= new ADController.OnVideoCompleted(NewShopController.Instance.OnVideoADCompleted);
 								ADController.Instance.onVideoCompleted += new ADController.OnVideoCompleted(NewShopController.Instance.OnVideoADCompleted);
 								ADController.Instance.ShowVideo();
 							break;

@@ -208,6 +208,18 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void VideoRowTappedTwicePaysOneVideoOnce()
+	{
+		using (var s = new Session())
+		{
+			SaveWithCoins(s, 0);
+			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "IAP", "wait 0.5", Row("IAP_Gem_Ad_G1"), Row("IAP_Gem_Ad_G1"), "wait 3", Money));
+			Assert.Contains(MoneyIs + "30", output);
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
 	public void BadgesCountTheAffordableItems()
 	{
 		using (var s = new Session())
