@@ -172,6 +172,7 @@ public class NewBodyPage : MonoBehaviour
         {
             _bodySprite.sprite2D = newBody.Image;
             _bodySprite.enabled = true;
+            _bodySprite.gameObject.GetComponent<AnimatedBodyController>().Clear();
             _oldBodyPartRest.SetActive(true);
         }
         else

@@ -106,6 +106,7 @@ public class CollectionTests
 			Assert.Equal("true", o[0]);
 			Assert.Equal("false", o[1]);
 			Assert.Contains(Page + "Body/BodySprite: LeafPicture", o);
+			Assert.DoesNotContain(o, line => line.Contains("(Clone)"));
 			Assert.DoesNotContain("exception:", s.Log);
 		}
 	}
