@@ -166,13 +166,13 @@ public class ShopListButton : MonoBehaviour {
 				_targetButton = _waitCDButton;
 				break;
 		}
-		// The chosen button is never activated here; the loop only hides the others, so the target
-		// is expected to be active already.
+		// The loop hides the others; the chosen one is shown again, as an earlier call may have hidden it.
 		for(int i = 0; i < _buttonRoot.childCount; i++){
 			if(_buttonRoot.GetChild(i).gameObject != _targetButton){
 				_buttonRoot.GetChild(i).gameObject.SetActive(false);
 			}
 		}
+		_targetButton.SetActive(true);
 	}
 	
 	//=================================================================
@@ -271,8 +271,9 @@ public class ShopListButton : MonoBehaviour {
 							FlurryController.Instance.logEventWithParameters(FlurryController.EEventTiming.Shop_Buy_+ this.data.id, FlurryController.Instance.paramDict);
 							break;
 						case "WatchAd": //watch ads
-								// A handler is added on every tap, and nothing shown here removes
-								// it.
+								// Removing before adding keeps one handler however often the row is
+								// tapped; OnVideoADCompleted removes it.
+								ADController.Instance.onVideoCompleted -= new ADController.OnVideoCompleted(NewShopController.Instance.OnVideoADCompleted);
 								ADController.Instance.onVideoCompleted += new ADController.OnVideoCompleted(NewShopController.Instance.OnVideoADCompleted);
 								ADController.Instance.ShowVideo();
 							break;

@@ -134,6 +134,21 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void RowSetAgainShowsTheButtonOfItsNewState()
+	{
+		using (var s = new Session())
+		{
+			const string Set = "call " + Grid + "Crystal_Mutation_G1 ShopListButton SetButtonInfo Crystal_Mutation_G1 ";
+			SaveWithCoins(s, 1000);
+			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "Crystal", "wait 0.5",
+				Set + "EQUIPPED", "show " + Grid + "Crystal_Mutation_G1/Buttons", Set + "BUY", "show " + Grid + "Crystal_Mutation_G1/Buttons"));
+			Assert.Equal(new[] { Grid + "Crystal_Mutation_G1/Buttons/Equipped: Equipped", Grid + "Crystal_Mutation_G1/Buttons/Buy: Buy",
+				Grid + "Crystal_Mutation_G1/Buttons/Buy/Price: 100" }, Flows.Lines(output));
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
 	public void EquippedItemsComeBackAfterAContinue()
 	{
 		using (var s = new Session())
@@ -188,6 +203,18 @@ public class ShopTests
 			Assert.Contains(MoneyIs + "130\n" + Grid + "IAP_Gem_Ad_G1/Buttons/WaitCD: Come back tomorrow\n" + MoneyIs + "130", output);
 			Assert.Contains(Box + "NORMAL/Message: Come back tomorrow for another video reward.", output);
 			Assert.True((bool)Saved(s)["isFBLiked"]);
+			Assert.DoesNotContain("exception:", s.Log);
+		}
+	}
+
+	[Fact]
+	public void VideoRowTappedTwicePaysOneVideoOnce()
+	{
+		using (var s = new Session())
+		{
+			SaveWithCoins(s, 0);
+			var output = s.Run(Flows.Continue.Then(Lab, "wait 0.5", Tab + "IAP", "wait 0.5", Row("IAP_Gem_Ad_G1"), Row("IAP_Gem_Ad_G1"), "wait 3", Money));
+			Assert.Contains(MoneyIs + "30", output);
 			Assert.DoesNotContain("exception:", s.Log);
 		}
 	}
