@@ -180,8 +180,9 @@ public class EatGauge : MonoBehaviour, IPauseable
 			_gaugePic.fillAmount = (float) (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / (float) GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity;
 
 			// The last missed tick counts as the last update; the next comes a whole interval after it.
-			_lastUpdateTime = Time.realtimeSinceStartup - (pauseDuration - _timeToNextUpdate - updateCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
-			InvokeRepeating("UpdateGauge", GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - (Time.realtimeSinceStartup - _lastUpdateTime), GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
+			float sinceLastMissedTick = pauseDuration - _timeToNextUpdate - updateCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval;
+			_lastUpdateTime = Time.realtimeSinceStartup - sinceLastMissedTick;
+			InvokeRepeating("UpdateGauge", GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - sinceLastMissedTick, GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval);
 		}
 	}
 
