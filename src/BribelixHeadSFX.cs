@@ -57,7 +57,7 @@ public class BribelixHeadSFX : MonoBehaviour
 
     private void BuildSFXDict()
     {
-        for (int i = 0; (int)i < (int)EHeadSFX.MAX; ++i)
+        for (int i = 0; i < (int)EHeadSFX.MAX; ++i)
         {
             // A child is added only if one with the exact enum name exists, so a missing child
             // leaves no key.
