@@ -49,14 +49,14 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 			} else {
 				_isKeepMoving = false;
 				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
-				StartRecordPposition();
+				StartRecordPosition();
 			}
 		} else {
 			Calculate();
 		}
 	}
 	
-	public void StartRecordPposition()
+	public void StartRecordPosition()
 	{
 		if (CameraMover.Instance.cameraMode != CameraMover.ECameraMode.Soil || CameraMover.Instance.isScrolling) {
 			return;
