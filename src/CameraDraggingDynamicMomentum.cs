@@ -80,7 +80,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 		KeyValuePair<float, Vector3>[] positionArr = _positionQueue.ToArray();
 		Vector3[] posArr = new Vector3[positionArr.Length];
 		
-		float samplingThershold = Time.realtimeSinceStartup - SAMPLING_DURATION;
+		float samplingThreshold = Time.realtimeSinceStartup - SAMPLING_DURATION;
 		float count = 0;
 		
 		posArr[0] = positionArr[0].Value;
@@ -90,7 +90,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 			
 			// A pair is skipped if either end is older than the window, so a finger that paused
 			// before release gives no momentum.
-			if (positionArr[i-1].Key < samplingThershold || positionArr[i].Key < samplingThershold) {
+			if (positionArr[i-1].Key < samplingThreshold || positionArr[i].Key < samplingThreshold) {
 				continue;
 			}
 			finalDiff += (posArr[i] - posArr[i-1]);
