@@ -45,10 +45,10 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 				_isKeepMoving = false;
 				Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 				CameraMover.Instance.isScrolling = false;
-				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+				CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			} else {
 				_isKeepMoving = false;
-				CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+				CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 				StartRecordPosition();
 			}
 		} else {
@@ -122,7 +122,7 @@ public class CameraDraggingDynamicMomentum : MonoBehaviour
 			
 			Holoville.HOTween.HOTween.Kill(_draggableCamera.transform);
 			CameraMover.Instance.isScrolling = false;
-			CameraMover.Instance.CAMERA_SCROLL_DURATION = 0.2f;
+			CameraMover.Instance.CAMERA_SCROLL_DURATION = CameraMover.CAMERA_SCROLL_DURATION_DEFAULT;
 			
 			_positionQueue.Clear();
 			
