@@ -93,7 +93,7 @@ public class EatGauge : MonoBehaviour, IPauseable
 	public void RefreshUI()
 	{
 		// Capacity 10 with 3 eaten gives 0.7.
-		float targetPercent = (float)(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / (float) GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity; 
+		float targetPercent = (float)(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity; 
 
 		HOTween.To(_gaugePic, UI_TWEEN_DURATION, new TweenParms().Prop("fillAmount", targetPercent));
 	}
@@ -177,7 +177,7 @@ public class EatGauge : MonoBehaviour, IPauseable
 			}
 			
 			// Set directly instead of tweened, so the gauge jumps to the caught-up value.
-			_gaugePic.fillAmount = (float) (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / (float) GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity;
+			_gaugePic.fillAmount = (float) (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity - currentEatingCount) / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxFoodCapacity;
 
 			// The last missed tick counts as the last update; the next comes a whole interval after it.
 			float sinceLastMissedTick = pauseDuration - _timeToNextUpdate - updateCount * GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval;
@@ -199,7 +199,7 @@ public class EatGauge : MonoBehaviour, IPauseable
 		{
 			float timeToNextUpdate = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - (Time.realtimeSinceStartup - _lastUpdateTime);
 
-			float allRecoverTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * Mathf.CeilToInt((float) currentEatingCount / (float) GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) + timeToNextUpdate;
+			float allRecoverTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * Mathf.CeilToInt((float) currentEatingCount / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) + timeToNextUpdate;
 
 			return allRecoverTime;
 		}
