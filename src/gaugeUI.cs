@@ -22,7 +22,7 @@ public class gaugeUI : MonoBehaviour {
 		_sprite.color = _originalColor;
 		// Fill goes to current/max, so 3 of 4 gives 0.75. Time-scale independent, so it still
 		// moves when time is paused or slowed.
-		HOTween.To(_sprite, TWEEN_TIME, new TweenParms().Prop("fillAmount", (float)current / (float)max).UpdateType(UpdateType.TimeScaleIndependentUpdate));
+		HOTween.To(_sprite, TWEEN_TIME, new TweenParms().Prop("fillAmount", (float)current / max).UpdateType(UpdateType.TimeScaleIndependentUpdate));
 
 		// Two yoyo loops flash white and back once.
 		HOTween.To(_sprite, TWEEN_TIME, new TweenParms().Prop("color", Color.white).UpdateType(UpdateType.TimeScaleIndependentUpdate).Loops(2, LoopType.Yoyo));
