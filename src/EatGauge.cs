@@ -199,9 +199,7 @@ public class EatGauge : MonoBehaviour, IPauseable
 		{
 			float timeToNextUpdate = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval - (Time.realtimeSinceStartup - _lastUpdateTime);
 
-			float allRecoverTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * Mathf.CeilToInt((float) currentEatingCount / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) + timeToNextUpdate;
-
-			return allRecoverTime;
+			return GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryInterval * Mathf.CeilToInt((float) currentEatingCount / GameDataCenter.Instance.BribelixData.bribelixDynamic.data.foodRecoveryAmount) + timeToNextUpdate;
 		}
 	}
 }
