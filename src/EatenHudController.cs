@@ -19,8 +19,6 @@ public class EatenHudController : MonoBehaviour
 
 	private void FetchFeedPackData()
 	{
-		float eatGaugeMaxWidth = 0f;
-	
 		FeedPackData data = GameDataCenter.Instance.FeedPackData.GetFeedPackByID(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFeedPackID);
 		
 		// An unknown currentFeedPackID logs an error and stops here.
