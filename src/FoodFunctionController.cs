@@ -110,7 +110,7 @@ public class FoodFunctionController : MonoBehaviour {
         // Both end handlers are removed before one is added, so a repeated bomb never leaves two
         // handlers attached.
         HeadController.Instance.onBombEffectEnd -= BombScrollCamera;
-        HeadController.Instance.onBombEffectEnd -= RevivePoppup;
+        HeadController.Instance.onBombEffectEnd -= RevivePopup;
         bool isKarmaBomb = false;
         if(data.param.StartsWith("K")) {
             // Bomb from karma
@@ -131,7 +131,7 @@ public class FoodFunctionController : MonoBehaviour {
         SaveDataCenter.Instance.Save();
         Debug.Log("Karma?"+isKarmaBomb+"; damage: "+_bombDamageLength);
         if(!isKarmaBomb) {
-            HeadController.Instance.onBombEffectEnd += RevivePoppup;
+            HeadController.Instance.onBombEffectEnd += RevivePopup;
         } else {
             HeadController.Instance.onBombEffectEnd += BombScrollCamera;
         }
@@ -143,9 +143,9 @@ public class FoodFunctionController : MonoBehaviour {
     /// <summary>
     /// Removes itself so the popup opens once per bomb; the later resume goes through OnRevive.
     /// </summary>
-    public void RevivePoppup() {
+    public void RevivePopup() {
         Debug.Log("RevivePoppup");
-        HeadController.Instance.onBombEffectEnd -= RevivePoppup;
+        HeadController.Instance.onBombEffectEnd -= RevivePopup;
         ReviveController.Instance.Show(_bombDamageLength);
         HeadHint.Instance.EnableHint(HeadHint.EHintType.DIALOGUE, true, LocalizationManager.Instance.GetText("Revive_SaveMe"));
     }
