@@ -283,13 +283,13 @@ public class FoodFunctionController : MonoBehaviour {
     public void ChangeFoodPack(FeedFunctionParam data) {
        Debug.LogWarning("ChangeFoodpack: "+data.param);
        
-        FeedPackData data2 = GameDataCenter.Instance.FeedPackData.GetFeedPackByID(data.param);
-        if(data2 == null) {
+        FeedPackData feedPack = GameDataCenter.Instance.FeedPackData.GetFeedPackByID(data.param);
+        if(feedPack == null) {
             Debug.LogError("ChangeFoodPack failed: unknown foodpack -> "+data.param);
             return;
         }
         
-        FeedSpawnController.Instance.FetchFeedPack(data2);
+        FeedSpawnController.Instance.FetchFeedPack(feedPack);
         // Reverts after the duration; a later pack change replaces the earlier one's revert.
         CancelInvoke("ChangeFoodpackFinish");
         Invoke("ChangeFoodpackFinish", data.duration);
