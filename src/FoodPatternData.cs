@@ -94,7 +94,7 @@ public class FoodpackPatternData
 			// of 1.
 			int delayCounter = 0;
 			// Store the indeces of empty subpattern. We should only record the list of key continuity
-			List<int> indecesOfRemove = new List<int>();
+			List<int> indicesToRemove = new List<int>();
 			int lastEffectiveIndex = 0;
 			for(int i=0; i < kvp.Value.Count; ++i)
 			{
@@ -102,7 +102,7 @@ public class FoodpackPatternData
 				if (kvp.Value[i].spawnList == null)
 				{
 					delayCounter ++;
-					indecesOfRemove.Add(i);
+					indicesToRemove.Add(i);
 				}
 				else
 				{
@@ -116,9 +116,9 @@ public class FoodpackPatternData
 			// empty row that is then removed, leaving the list empty.
 			kvp.Value[lastEffectiveIndex].afterDelayUnit = delayCounter;
 			// Indices are removed in reverse so the earlier ones stay valid.
-			for(int i= indecesOfRemove.Count - 1; i>=0; --i)
+			for(int i= indicesToRemove.Count - 1; i>=0; --i)
 			{
-				kvp.Value.RemoveAt(indecesOfRemove[i]);
+				kvp.Value.RemoveAt(indicesToRemove[i]);
 			}
 		}
 	}
