@@ -46,17 +46,17 @@ public class MouthRatioAnimator : MonoBehaviour {
 		_controller.ChangeMouthOpenRatio(targetHeadRatio, true);
 	}
 
-	bool _canPressWhileEnable;
+	bool _canPressBeforeEnable;
 	void OnEnable()
 	{
 		// The current canPress is saved so disabling restores it instead of forcing it on.
-		_canPressWhileEnable = InputController.Instance.touchController.canPress;
+		_canPressBeforeEnable = InputController.Instance.touchController.canPress;
 		
 		InputController.Instance.touchController.canPress = false;
 	}
 	
 	void OnDisable()
 	{
-		InputController.Instance.touchController.canPress = _canPressWhileEnable;
+		InputController.Instance.touchController.canPress = _canPressBeforeEnable;
 	}
 }
