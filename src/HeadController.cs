@@ -414,19 +414,19 @@ public class HeadController : MonoBehaviour
 			moveState = EMoveState.UP;
 		}
 
-		float diffPosition, diffPositionBeforeMidScale;
-		diffPosition = diffPositionBeforeMidScale = 0;
+		float tweenDuration, tweenDelay;
+		tweenDuration = tweenDelay = 0;
 
 
 		#region Face
 		//Change face
 		if(!isChangeImmediately){
-			// When isChangeImmediately is set, diffPosition stays 0 and every tween finishes at
+			// When isChangeImmediately is set, tweenDuration stays 0 and every tween finishes at
 			// once.
-			diffPosition = durationPerRatio * diffRatio;
+			tweenDuration = durationPerRatio * diffRatio;
 		}
 		HOTween.To(_bribelixHeadFace, 
-		           diffPosition, 
+		           tweenDuration, 
 		           new TweenParms()
 		           .Prop("localPosition", new Vector3(
 			_bribelixHeadFace.transform.localPosition.x,
@@ -440,11 +440,11 @@ public class HeadController : MonoBehaviour
 
 		#region Change Middle
 		if(!isChangeImmediately){
-			diffPosition = durationPerRatio * diffRatio;
+			tweenDuration = durationPerRatio * diffRatio;
 		}
 
 		HOTween.To(_bribelixHeadMiddle, 
-		           diffPosition, 
+		           tweenDuration, 
 		           new TweenParms()
 		           .Prop("localScale", 
 		      new Vector3(_bribelixHeadMiddle.transform.localScale.x,
@@ -460,10 +460,10 @@ public class HeadController : MonoBehaviour
 			if(targetRatio < MOUTH_MID_SIZE_RATIO){
                 #region Change mouth
                 if(!isChangeImmediately) {
-                    diffPosition = durationPerRatio * diffRatio;
+                    tweenDuration = durationPerRatio * diffRatio;
                 }
                 HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localScale", 
 				      new Vector3(_bribelixHeadMouth.localScale.x,
@@ -479,26 +479,26 @@ public class HeadController : MonoBehaviour
 					// the lip and the mouth position move for the rest. For example, from 0.2 to
 					// 0.8 with 1 s per ratio, scaling takes 0.3 s, and the lip waits 0.3 s before
 					// moving for 0.3 s.
-					diffPosition = durationPerRatio * (targetRatio - MOUTH_MID_SIZE_RATIO);
-					diffPositionBeforeMidScale = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
+					tweenDuration = durationPerRatio * (targetRatio - MOUTH_MID_SIZE_RATIO);
+					tweenDelay = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
 				}
 
 				HOTween.To(_bribelixHeadLipsDown, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition", 
 				      new Vector3(_bribelixHeadLipsDown.transform.localPosition.x,
 				            autoDetectedTransformInfo.MinLowerLipsY + autoDetectedTransformInfo.MouthHeight * (targetRatio - MOUTH_MID_SIZE_RATIO),
 				            _bribelixHeadLipsDown.transform.localPosition.z))
-				           .Delay(diffPositionBeforeMidScale)
+				           .Delay(tweenDelay)
 				           .Ease(EaseType.Linear));
 				#endregion
 				#region Change mouth
 				if(!isChangeImmediately){
-					diffPosition = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
+					tweenDuration = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
 				}
 				HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localScale", 
 				      new Vector3(_bribelixHeadMouth.localScale.x,
@@ -509,18 +509,18 @@ public class HeadController : MonoBehaviour
 				#endregion
 				#region Change mouth position
 				if(!isChangeImmediately){
-					diffPosition = durationPerRatio * (targetRatio - MOUTH_MID_SIZE_RATIO);
-					diffPositionBeforeMidScale = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
+					tweenDuration = durationPerRatio * (targetRatio - MOUTH_MID_SIZE_RATIO);
+					tweenDelay = durationPerRatio * (MOUTH_MID_SIZE_RATIO - currentRatio);
 				} 
 
 				HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition",
 				      new Vector3(_bribelixHeadMouth.localPosition.x,
 				            autoDetectedTransformInfo.MinMouthY + autoDetectedTransformInfo.MouthHeight * (targetRatio - MOUTH_MID_SIZE_RATIO),
 				            _bribelixHeadMouth.localPosition.z))
-				           .Delay(diffPositionBeforeMidScale)
+				           .Delay(tweenDelay)
 				           .Ease(EaseType.Linear)
 				           );
 				#endregion
@@ -531,10 +531,10 @@ public class HeadController : MonoBehaviour
 				if(!isChangeImmediately){
 					// Going down across the midpoint is the reverse: lip and position return to
 					// rest first, then the delayed scale shrinks from the midpoint to the target.
-					diffPosition = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
+					tweenDuration = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
 				}
 				HOTween.To(_bribelixHeadLipsDown, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition", 
 				      new Vector3(_bribelixHeadLipsDown.transform.localPosition.x,
@@ -545,10 +545,10 @@ public class HeadController : MonoBehaviour
 				#endregion
 				#region Change mouth position
 				if(!isChangeImmediately){
-					diffPosition = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
+					tweenDuration = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
 				}
 				HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition",
 				      new Vector3(_bribelixHeadMouth.localPosition.x,
@@ -560,17 +560,17 @@ public class HeadController : MonoBehaviour
 				#endregion
 				#region Change mouth
 				if(!isChangeImmediately){
-					diffPosition = durationPerRatio * (MOUTH_MID_SIZE_RATIO - targetRatio);
-					diffPositionBeforeMidScale = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
+					tweenDuration = durationPerRatio * (MOUTH_MID_SIZE_RATIO - targetRatio);
+					tweenDelay = durationPerRatio * (currentRatio - MOUTH_MID_SIZE_RATIO);
 				} 
 				HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localScale", 
 				      new Vector3(_bribelixHeadMouth.localScale.x,
 				            targetRatio,
 				            _bribelixHeadMouth.localScale.z))
-				           .Delay(diffPositionBeforeMidScale)
+				           .Delay(tweenDelay)
 				           .Ease(EaseType.Linear)
 				           );
 				#endregion
@@ -580,10 +580,10 @@ public class HeadController : MonoBehaviour
 					// When both ratios are above the midpoint, only the position changes. Its
 					// length uses the whole diffRatio, which is the same as the distance above the
 					// midpoint.
-					diffPosition = durationPerRatio * diffRatio;
+					tweenDuration = durationPerRatio * diffRatio;
 				}
 				HOTween.To(_bribelixHeadLipsDown, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition", 
 				      new Vector3(_bribelixHeadLipsDown.transform.localPosition.x,
@@ -594,10 +594,10 @@ public class HeadController : MonoBehaviour
 				#endregion
 				#region Change mouth posision
 				if(!isChangeImmediately){
-					diffPosition = durationPerRatio * diffRatio;
+					tweenDuration = durationPerRatio * diffRatio;
 				}
 				HOTween.To(_bribelixHeadMouth, 
-				           diffPosition, 
+				           tweenDuration, 
 				           new TweenParms()
 				           .Prop("localPosition",
 				      new Vector3(_bribelixHeadMouth.localPosition.x,
