@@ -916,7 +916,7 @@ public class HeadController : MonoBehaviour
             }
             else
             {
-                Invoke("GrowingEffectEnd", 0.5f);
+                Invoke("GrowingEffectEnd", DELAY_BETWEEN_CONTINUOUS_GROW);
             }
         } else {
 			if (CollectionController.Instance.CheckIsNewCollection(targetBodyScript)) {
