@@ -678,8 +678,7 @@ public class HeadController : MonoBehaviour
 			// Feed from outside the current pack starts counting at 0 the first time it is eaten.
 			FeedEatenCountDict[targetFoodFlyScript.feedData.staticData.ID] = 0;
 		}
-		int currentEatenCount = FeedEatenCountDict[targetFoodFlyScript.feedData.staticData.ID];
-		currentEatenCount = ++FeedEatenCountDict[targetFoodFlyScript.feedData.staticData.ID];
+		int currentEatenCount = ++FeedEatenCountDict[targetFoodFlyScript.feedData.staticData.ID];
 		HudController.Instance.SetEatenCount(targetFoodFlyScript.feedData, currentEatenCount, targetFoodFlyScript.feedData.staticData.GrowUpCount);
 		#endregion
 
