@@ -372,7 +372,7 @@ public class FacebookSync : MonoBehaviour{
             _fbFriendIDList.Add(myFacebookResult.id);
         }
         
-        Singleton<ParseManager>.Instance.RetreiveAllLeaderBoard("Neu", _fbFriendIDList, LeaderboardSync.LeaderboardNameSet, OnFBFriendScores);
+        Singleton<ParseManager>.Instance.RetrieveAllLeaderBoard("Neu", _fbFriendIDList, LeaderboardSync.LeaderboardNameSet, OnFBFriendScores);
     }
 
     public void OnFBFriendScores(List<LeaderboardRecord> result)

@@ -99,12 +99,12 @@ public class ParseManager : Singleton<ParseManager>
 	/// The board's rows of these players, each with the named scores that its row holds; players
 	/// without a row are left out. Answers null when the query fails.
 	/// </summary>
-	public void RetreiveAllLeaderBoard(string board, List<string> fbIds, List<string> boardNames, Action<List<LeaderboardRecord>> done)
+	public void RetrieveAllLeaderBoard(string board, List<string> fbIds, List<string> boardNames, Action<List<LeaderboardRecord>> done)
 	{
-		StartCoroutine(RetreiveAllLeaderBoardRoutine(board, fbIds, boardNames, done));
+		StartCoroutine(RetrieveAllLeaderBoardRoutine(board, fbIds, boardNames, done));
 	}
 
-	private IEnumerator RetreiveAllLeaderBoardRoutine(string board, List<string> fbIds, List<string> boardNames, Action<List<LeaderboardRecord>> done)
+	private IEnumerator RetrieveAllLeaderBoardRoutine(string board, List<string> fbIds, List<string> boardNames, Action<List<LeaderboardRecord>> done)
 	{
 		Task<IEnumerable<ParseObject>> find = ParseObject.GetQuery(board).WhereContainedIn(FACEBOOK_ID_KEY, fbIds).FindAsync();
 		yield return StartCoroutine(WaitFor(find));
