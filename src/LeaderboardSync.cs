@@ -97,7 +97,7 @@ public class LeaderboardSync : MonoBehaviour {
 		
 		// webserviceSync must carry a FacebookSync; the properties below dereference it without
 		// checks, except isReauthed.
-		_facebookSync = webserviceSync.GetComponent<FacebookSync>() as FacebookSync;
+		_facebookSync = webserviceSync.GetComponent<FacebookSync>();
 	}
 	
 	/// <summary>
