@@ -121,7 +121,7 @@ public class OurGamesController : MonoBehaviour
 		maskObject.SetActive(true);
 		_elementRoot.gameObject.SetActive(true);
 		HOTween.To(transform, 0.2f, new TweenParms()
-			.Prop("localPosition", new Vector3(0, transform.localPosition.y, transform.localPosition.z)));
+			.Prop("localPosition", new Vector3(IN_X, transform.localPosition.y, transform.localPosition.z)));
 		Sync();
 	}
 	
