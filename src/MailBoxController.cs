@@ -71,7 +71,7 @@ public class MailBoxController : MonoBehaviour {
 			GameObject mailItemObject = Instantiate(Resources.Load(MAIL_ITEM_PREFAB)) as GameObject;
 			mailItemObject.transform.parent = mailItemGrid.transform;
 			mailItemObject.transform.localScale = Vector3.one;
-			mailItemObject.transform.transform.localPosition = Vector3.zero;
+			mailItemObject.transform.localPosition = Vector3.zero;
 			
 			MailItemController controller = mailItemObject.GetComponent<MailItemController>();
 			controller.SetItem(inMailList[i]);
