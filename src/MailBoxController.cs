@@ -156,7 +156,7 @@ public class MailBoxController : MonoBehaviour {
 		}
 		
 		int oldChildCount = mailItemGrid.transform.childCount;
-		int frontOffset = 0;
+		int removedCount = 0;
 		// mailList is rebuilt from the surviving rows, walking backwards, so it ends in reverse
 		// grid order.
 		mailList.Clear();
@@ -166,13 +166,13 @@ public class MailBoxController : MonoBehaviour {
 				// Destroy is deferred to the end of the frame, so childCount and GetChild still
 				// see these rows during the loop.
 				Destroy(mailItemGrid.transform.GetChild(i).gameObject);
-				frontOffset ++;
+				removedCount ++;
 			} else {
 				mailList.Add(mailItemGrid.transform.GetChild(i).gameObject.GetComponent<MailItemController>().mailAttached);
 			}
 		}
 		// The count uses the mail wording even when the friends list was shown.
-		messageCountLabel.text = MAIL_COUNT_MESSAGE.Replace("%d", (oldChildCount-frontOffset).ToString());
+		messageCountLabel.text = MAIL_COUNT_MESSAGE.Replace("%d", (oldChildCount-removedCount).ToString());
 		mailItemGrid.repositionNow = true;
 		
 		scrollView.ResetPosition();
