@@ -83,15 +83,15 @@ public class LeaderboardTest : MonoBehaviour {
 			return null;
 		}
 		
-		int bName = 0;
-		if (!int.TryParse(boardNameString, out bName) || bName < 1 || bName > (int)LeaderboardSync.ELeaderboardType.MAX) {
+		int boardNumber = 0;
+		if (!int.TryParse(boardNameString, out boardNumber) || boardNumber < 1 || boardNumber > (int)LeaderboardSync.ELeaderboardType.MAX) {
 			return null;
 		}
 		
 		result.maxLength = score;
 		// Board numbers are 1-based, e.g. "2" becomes COLLECTION; "0" and values above 2 were
 		// refused above.
-		result.type = (LeaderboardSync.ELeaderboardType)(bName - 1);
+		result.type = (LeaderboardSync.ELeaderboardType)(boardNumber - 1);
 		
 		return result;
 	}
