@@ -52,7 +52,7 @@ public class LeaderboardTest : MonoBehaviour {
 			string message = string.Empty;
 			float heightGap = 20f;
 			// Starts one gap above zero, so the first label row sits exactly at y = 180.
-			float buttonPivot = -heightGap;
+			float rowOffset = -heightGap;
 			foreach (KeyValuePair<string, FacebookLeaderboardUser> each in LeaderboardSync.Instance.facebookLeaderboardUserDict) {
 				
 				// Users whose record is still null are skipped and take no row.
@@ -63,8 +63,8 @@ public class LeaderboardTest : MonoBehaviour {
 					}
 					Debug.Log("#"+message);
 					
-					buttonPivot += heightGap;
-					GUI.Label(new Rect(160, 180 + buttonPivot, 500, 500), message);
+					rowOffset += heightGap;
+					GUI.Label(new Rect(160, 180 + rowOffset, 500, 500), message);
 				} else {
 					// loading next request
 				}
