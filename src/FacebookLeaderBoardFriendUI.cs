@@ -96,8 +96,8 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
 
         _depthToObjectList.Clear();
         List<int> RowToBeRealign = new List<int>();
-        int rowMax = -1;
-        int rowMe = -1;
+        int myRow = -1;
+        int myPreviousRow = -1;
         foreach (KeyValuePair<string, FacebookLeaderboardUser> pair in friendResult)
         {
             // Entries with an empty id are skipped, since the id becomes the child's name.
@@ -163,8 +163,8 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
                 l.Add(item);
                 l.AddRange(_depthToObjectList[(int)height]);
                 _depthToObjectList[(int)height] = l;
-                rowMe = item.GetComponent<FacebookFriendUI>().score;
-                rowMax = (int)height;
+                myPreviousRow = item.GetComponent<FacebookFriendUI>().score;
+                myRow = (int)height;
             }
             else
             {
@@ -187,7 +187,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
 
             List<GameObject> l = _depthToObjectList[RowToBeRealign[i]];
             //if this is my row, make my pic at first
-            if (RowToBeRealign[i] == rowMe && rowMe != rowMax)
+            if (RowToBeRealign[i] == myPreviousRow && myPreviousRow != myRow)
             {
                 // Pictures start one slot to the right and slide left by one slot.
                 for (int k = 0; k < l.Count; k++)
@@ -199,7 +199,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
                     HOTween.To(l[k].transform, 1.0f, new TweenParms().Prop("localPosition", target));
                 }
             }
-            else if (RowToBeRealign[i] == rowMax)
+            else if (RowToBeRealign[i] == myRow)
             {
                 // The picture is moved down by half the extra width so the enlarged picture stays
                 // centred on the spot a normal one would take.
