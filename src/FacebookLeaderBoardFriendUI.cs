@@ -159,10 +159,10 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
             //sorting, me first
             if (string.Compare(pair.Key, LeaderboardSync.Instance.myFacebookResult.id) == 0)
             {
-                List<GameObject> l = new List<GameObject>();
-                l.Add(item);
-                l.AddRange(_depthToObjectList[(int)height]);
-                _depthToObjectList[(int)height] = l;
+                List<GameObject> rowObjects = new List<GameObject>();
+                rowObjects.Add(item);
+                rowObjects.AddRange(_depthToObjectList[(int)height]);
+                _depthToObjectList[(int)height] = rowObjects;
                 myPreviousRow = item.GetComponent<FacebookFriendUI>().score;
                 myRow = (int)height;
             }
@@ -185,50 +185,50 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
                 continue;
             }
 
-            List<GameObject> l = _depthToObjectList[RowToBeRealign[i]];
+            List<GameObject> rowObjects = _depthToObjectList[RowToBeRealign[i]];
             //if this is my row, make my pic at first
             if (RowToBeRealign[i] == myPreviousRow && myPreviousRow != myRow)
             {
                 // Pictures start one slot to the right and slide left by one slot.
-                for (int k = 0; k < l.Count; k++)
+                for (int k = 0; k < rowObjects.Count; k++)
                 {
-                    l[k].transform.localPosition = new Vector3((MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2 + MY_PIC_WIDTH + (k - 1) * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
-                                                                l[k].transform.localPosition.y, l[k].transform.localPosition.z);
+                    rowObjects[k].transform.localPosition = new Vector3((MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2 + MY_PIC_WIDTH + (k - 1) * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
+                                                                rowObjects[k].transform.localPosition.y, rowObjects[k].transform.localPosition.z);
                     Vector3 target = new Vector3(k * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
-                                                l[k].transform.localPosition.y, l[k].transform.localPosition.z);
-                    HOTween.To(l[k].transform, 1.0f, new TweenParms().Prop("localPosition", target));
+                                                rowObjects[k].transform.localPosition.y, rowObjects[k].transform.localPosition.z);
+                    HOTween.To(rowObjects[k].transform, 1.0f, new TweenParms().Prop("localPosition", target));
                 }
             }
             else if (RowToBeRealign[i] == myRow)
             {
                 // The picture is moved down by half the extra width so the enlarged picture stays
                 // centred on the spot a normal one would take.
-                Vector3 target = new Vector3((MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2, ((GroundController.Instance.GetGroundY(RowToBeRealign[i]) - transform.position.y) / 0.001760563f) + OBJECT_Y_OFFSET - (MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2, l[0].transform.localPosition.z);
-                HOTween.To(l[0].transform, 1.0f, new TweenParms().Prop("localPosition", target));
-                l[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.width = (int)MY_PIC_WIDTH;
-                l[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.height = (int)MY_PIC_WIDTH;
-                l[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.transform.GetChild(0).gameObject.GetComponent<UITexture>().width = (int)MY_PIC_WIDTH + 10;
-                l[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.transform.GetChild(0).gameObject.GetComponent<UITexture>().height = (int)MY_PIC_WIDTH + 10;
+                Vector3 target = new Vector3((MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2, ((GroundController.Instance.GetGroundY(RowToBeRealign[i]) - transform.position.y) / 0.001760563f) + OBJECT_Y_OFFSET - (MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2, rowObjects[0].transform.localPosition.z);
+                HOTween.To(rowObjects[0].transform, 1.0f, new TweenParms().Prop("localPosition", target));
+                rowObjects[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.width = (int)MY_PIC_WIDTH;
+                rowObjects[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.height = (int)MY_PIC_WIDTH;
+                rowObjects[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.transform.GetChild(0).gameObject.GetComponent<UITexture>().width = (int)MY_PIC_WIDTH + 10;
+                rowObjects[0].gameObject.GetComponent<FacebookFriendUI>()._imageTexture.transform.GetChild(0).gameObject.GetComponent<UITexture>().height = (int)MY_PIC_WIDTH + 10;
 
 
                 // The other pictures in the player's row start at even spacing and slide right to
                 // leave room for the enlarged picture.
-                for (int j = 1; j < l.Count; j++)
+                for (int j = 1; j < rowObjects.Count; j++)
                 {
-                    l[j].transform.localPosition = new Vector3(j * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
-                                                                l[j].transform.localPosition.y, l[j].transform.localPosition.z);
+                    rowObjects[j].transform.localPosition = new Vector3(j * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
+                                                                rowObjects[j].transform.localPosition.y, rowObjects[j].transform.localPosition.z);
                     Vector3 target1 = new Vector3((MY_PIC_WIDTH - FacebookFriendUI.PROFILE_PIC_WIDTH) / 2 + MY_PIC_WIDTH + (j-1) * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN),
-                                                l[j].transform.localPosition.y, l[j].transform.localPosition.z);
-                    HOTween.To(l[j].transform, 1.0f, new TweenParms().Prop("localPosition", target1));
+                                                rowObjects[j].transform.localPosition.y, rowObjects[j].transform.localPosition.z);
+                    HOTween.To(rowObjects[j].transform, 1.0f, new TweenParms().Prop("localPosition", target1));
                 }
             }
             //if not, put pic evenly
             else
             {
-                for (int j = 0; j < l.Count; j++)
+                for (int j = 0; j < rowObjects.Count; j++)
                 {
-                    l[j].transform.localPosition = new Vector3(j * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN), 
-                                                                l[j].transform.localPosition.y, l[j].transform.localPosition.z);
+                    rowObjects[j].transform.localPosition = new Vector3(j * (FacebookFriendUI.PROFILE_PIC_WIDTH + FacebookFriendUI.PROFILE_PIC_MARGIN), 
+                                                                rowObjects[j].transform.localPosition.y, rowObjects[j].transform.localPosition.z);
                 }
             }
         }
