@@ -92,7 +92,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
     {
         Debug.Log("SetUserData");
         GameObject item;
-        bool myData = false;
+        bool isAnyItemReused = false;
 
         _depthToObjectList.Clear();
         List<int> RowToBeRealign = new List<int>();
@@ -130,7 +130,7 @@ public class FacebookLeaderBoardFriendUI : MonoBehaviour {
             }
             else
             {
-                myData = true;
+                isAnyItemReused = true;
                 item = transform.FindChild(pair.Key).gameObject;
 
                 // An existing picture may be moving rows, so its previous row (its last shown
