@@ -117,15 +117,15 @@ public class FacebookLeaderBoardAndroid : MonoBehaviour
 	private void OnLeaderBoardComplete(string error, object result)
 	{
 		Hashtable data = result as Hashtable;
-		ArrayList arrays = data["data"] as ArrayList;
+		ArrayList entries = data["data"] as ArrayList;
 		
-		DebugLabel.Instance.Append("Count: " + arrays.Count);
+		DebugLabel.Instance.Append("Count: " + entries.Count);
 		
-		for (int i = 0; i < arrays.Count; i++)
+		for (int i = 0; i < entries.Count; i++)
 		{
-			Hashtable cache = arrays[i] as Hashtable;
+			Hashtable entry = entries[i] as Hashtable;
 			
-			Hashtable user = cache["user"] as Hashtable;
+			Hashtable user = entry["user"] as Hashtable;
 			
 			DebugLabel.Instance.Append("ID: " + user["name"]);
 			DebugLabel.Instance.Append("Score: " + (double)user["score"]);
