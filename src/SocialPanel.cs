@@ -229,14 +229,14 @@ public class SocialPanel : MonoBehaviour
 		onlyRecordedFriend.Add(selfData);
 		
 		// An entry without a record or a MAX_LENGTH score is left out of the ranking.
-		List<FacebookLeaderboardUser> descending = onlyRecordedFriend.Where(kp => kp.record != null && kp.record.scoreRecord != null && kp.record.scoreRecord.ContainsKey(LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString())).OrderByDescending(kp => kp.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]).ToList();
+		List<FacebookLeaderboardUser> descending = onlyRecordedFriend.Where(user => user.record != null && user.record.scoreRecord != null && user.record.scoreRecord.ContainsKey(LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString())).OrderByDescending(user => user.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]).ToList();
 		
 		FacebookFriendUI targetUI = null;
 
 		
-		foreach (FacebookLeaderboardUser f in descending)
+		foreach (FacebookLeaderboardUser user in descending)
 		{
-			if (f.record == null || f.record.scoreRecord == null || !f.record.scoreRecord.ContainsKey(LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()))
+			if (user.record == null || user.record.scoreRecord == null || !user.record.scoreRecord.ContainsKey(LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()))
 			{
 				Debug.LogError("invalid user record in result");
 			}
@@ -247,7 +247,7 @@ public class SocialPanel : MonoBehaviour
 			
 			index++;
 			
-			Debug.Log("pick: " + index + " friend: #" + f.userData.id + ", " + f.userData.name + ", " + f.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]);
+			Debug.Log("pick: " + index + " friend: #" + user.userData.id + ", " + user.userData.name + ", " + user.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()]);
 			
 			// stop loop if target user has been set already and total number of UI cell is covered
 			if (foundMe && index > NUMBER_OF_EXTRA_RESULT)
@@ -257,7 +257,7 @@ public class SocialPanel : MonoBehaviour
 			
 			targetUI = null;
 			
-			if (string.Compare(f.userData.id, LeaderboardSync.Instance.myFacebookResult.id) == 0)
+			if (string.Compare(user.userData.id, LeaderboardSync.Instance.myFacebookResult.id) == 0)
 			{
 				foundMe = true;
 				// A player ranked below four is pinned to the last cell but keeps their true rank.
@@ -283,12 +283,12 @@ public class SocialPanel : MonoBehaviour
 				
 			if (targetUI != null)
 			{
-				Debug.Log("Set: " + f.userData.id + " on " + targetUI.name);
+				Debug.Log("Set: " + user.userData.id + " on " + targetUI.name);
 				targetUI.Show();
 				targetUI.rank = index;
-				targetUI.score = (int)f.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()];
-				targetUI.userName = f.userData.name;
-				targetUI.userID = f.userData.id;
+				targetUI.score = (int)user.record.scoreRecord[LeaderboardSync.ELeaderboardType.MAX_LENGTH.ToString()];
+				targetUI.userName = user.userData.name;
+				targetUI.userID = user.userData.id;
 				targetUI.RequestImage();
 					
 			}
