@@ -343,9 +343,9 @@ public class FacebookSync : MonoBehaviour{
             _fbFriendIDList.Clear();
             for (int i = 0; i < ffr.data.Count; i++)
             {
-                FacebookLeaderboardUser tmpAppFriend = new FacebookLeaderboardUser();
-                tmpAppFriend.userData = ffr.data[i];
-                facebookLeaderboardUserDict[ffr.data[i].id] = tmpAppFriend;
+                FacebookLeaderboardUser appFriend = new FacebookLeaderboardUser();
+                appFriend.userData = ffr.data[i];
+                facebookLeaderboardUserDict[ffr.data[i].id] = appFriend;
                 Debug.Log("Friend: " + ffr.data[i].name + "/" + ffr.data[i].id);
                 _fbFriendIDList.Add(ffr.data[i].id);
             }
