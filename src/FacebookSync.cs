@@ -343,9 +343,9 @@ public class FacebookSync : MonoBehaviour{
             _fbFriendIDList.Clear();
             for (int i = 0; i < ffr.data.Count; i++)
             {
-                FacebookLeaderboardUser tmpAppFriend = new FacebookLeaderboardUser();
-                tmpAppFriend.userData = ffr.data[i];
-                facebookLeaderboardUserDict[ffr.data[i].id] = tmpAppFriend;
+                FacebookLeaderboardUser appFriend = new FacebookLeaderboardUser();
+                appFriend.userData = ffr.data[i];
+                facebookLeaderboardUserDict[ffr.data[i].id] = appFriend;
                 Debug.Log("Friend: " + ffr.data[i].name + "/" + ffr.data[i].id);
                 _fbFriendIDList.Add(ffr.data[i].id);
             }
@@ -372,7 +372,7 @@ public class FacebookSync : MonoBehaviour{
             _fbFriendIDList.Add(myFacebookResult.id);
         }
         
-        Singleton<ParseManager>.Instance.RetreiveAllLeaderBoard("Neu", _fbFriendIDList, LeaderboardSync.LeaderboardNameSet, OnFBFriendScores);
+        Singleton<ParseManager>.Instance.RetrieveAllLeaderBoard("Neu", _fbFriendIDList, LeaderboardSync.LeaderboardNameSet, OnFBFriendScores);
     }
 
     public void OnFBFriendScores(List<LeaderboardRecord> result)

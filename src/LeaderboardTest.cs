@@ -52,7 +52,7 @@ public class LeaderboardTest : MonoBehaviour {
 			string message = string.Empty;
 			float heightGap = 20f;
 			// Starts one gap above zero, so the first label row sits exactly at y = 180.
-			float buttonPivot = -heightGap;
+			float rowOffset = -heightGap;
 			foreach (KeyValuePair<string, FacebookLeaderboardUser> each in LeaderboardSync.Instance.facebookLeaderboardUserDict) {
 				
 				// Users whose record is still null are skipped and take no row.
@@ -63,8 +63,8 @@ public class LeaderboardTest : MonoBehaviour {
 					}
 					Debug.Log("#"+message);
 					
-					buttonPivot += heightGap;
-					GUI.Label(new Rect(160, 180 + buttonPivot, 500, 500), message);
+					rowOffset += heightGap;
+					GUI.Label(new Rect(160, 180 + rowOffset, 500, 500), message);
 				} else {
 					// loading next request
 				}
@@ -83,15 +83,15 @@ public class LeaderboardTest : MonoBehaviour {
 			return null;
 		}
 		
-		int bName = 0;
-		if (!int.TryParse(boardNameString, out bName) || bName < 1 || bName > (int)LeaderboardSync.ELeaderboardType.MAX) {
+		int boardNumber = 0;
+		if (!int.TryParse(boardNameString, out boardNumber) || boardNumber < 1 || boardNumber > (int)LeaderboardSync.ELeaderboardType.MAX) {
 			return null;
 		}
 		
 		result.maxLength = score;
 		// Board numbers are 1-based, e.g. "2" becomes COLLECTION; "0" and values above 2 were
 		// refused above.
-		result.type = (LeaderboardSync.ELeaderboardType)(bName - 1);
+		result.type = (LeaderboardSync.ELeaderboardType)(boardNumber - 1);
 		
 		return result;
 	}
