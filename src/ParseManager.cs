@@ -112,7 +112,7 @@ public class ParseManager : Singleton<ParseManager>
 		List<LeaderboardRecord> result = null;
 		if (find.IsFaulted)
 		{
-			Debug.LogError("RetreiveAllLeaderBoard failed: " + find.Exception.GetBaseException().Message);
+			Debug.LogError("RetrieveAllLeaderBoard failed: " + find.Exception.GetBaseException().Message);
 		}
 		else
 		{
