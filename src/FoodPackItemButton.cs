@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class FoodPackItemButton : MonoBehaviour
 {
-	private const string FERR_STRING = "FREE";
+	private const string FREE_STRING = "FREE";
 		
 	public FeedPackData packData;
 
@@ -29,7 +29,7 @@ public class FoodPackItemButton : MonoBehaviour
 
 	private Transform _forbidCross;
 
-	private bool _isPressInteruptByDrag = false;
+	private bool _isPressInterruptedByDrag = false;
 
 	private void Awake()
 	{
@@ -145,11 +145,11 @@ public class FoodPackItemButton : MonoBehaviour
 		if(isPressed)
 		{
 			// Each press clears the drag flag; only the release decides whether the box opens.
-			_isPressInteruptByDrag = false;
+			_isPressInterruptedByDrag = false;
 			return;
 		}
 
-		if(_isPressInteruptByDrag)
+		if(_isPressInterruptedByDrag)
 			return;
 
 		ShopItemDetailBox.Instance.Show(packData);
@@ -168,7 +168,7 @@ public class FoodPackItemButton : MonoBehaviour
 
 	public void OnDrag(Vector2 delta)
 	{
-		_isPressInteruptByDrag = true;
+		_isPressInterruptedByDrag = true;
 
 		if(_forbidCross != null)
 		{

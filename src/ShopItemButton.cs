@@ -5,7 +5,7 @@ using UnityEngine;
 /// drag also go to a ForbidCrossDrag parent so the list can still scroll.
 /// </summary>
 public class ShopItemButton : MonoBehaviour {
-	private const string FERR_STRING = "FREE";
+	private const string FREE_STRING = "FREE";
 	
 	public ShopItemData itemData;
 	
@@ -19,7 +19,7 @@ public class ShopItemButton : MonoBehaviour {
 	Vector3 _defaultCoinPricePos;
 	Vector3 _defaultGemPricePos;
 	
-	private bool _isPressInteruptByDrag;
+	private bool _isPressInterruptedByDrag;
 	
 	public Transform _forbidCross;
 
@@ -61,10 +61,10 @@ public class ShopItemButton : MonoBehaviour {
 			_forbidCross.gameObject.SendMessage("OnPress", isDown, SendMessageOptions.DontRequireReceiver);
 		}
 		if(isDown){
-			_isPressInteruptByDrag = false;
+			_isPressInterruptedByDrag = false;
 			return;
 		}
-		if(_isPressInteruptByDrag){
+		if(_isPressInterruptedByDrag){
 			return;
 		}
 		if(itemData != null){
@@ -73,7 +73,7 @@ public class ShopItemButton : MonoBehaviour {
 	}
 	
 	public void OnDrag (Vector2 delta) {
-		_isPressInteruptByDrag = true;
+		_isPressInterruptedByDrag = true;
 		
 		if(_forbidCross != null){
 			_forbidCross.gameObject.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
@@ -88,7 +88,7 @@ public class ShopItemButton : MonoBehaviour {
 		if(data.price == 0 && data.gemPrice == 0){
 			_coinPriceLabel.gameObject.SetActive(true);
 			_gemPriceLabel.gameObject.SetActive(false);
-			_coinPriceLabel.text = FERR_STRING;
+			_coinPriceLabel.text = FREE_STRING;
 			return;
 		}
 		
