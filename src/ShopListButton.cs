@@ -8,7 +8,7 @@ public class ShopListButton : MonoBehaviour {
 	private const string ICON_PATH = "Art/Icon/";
 	private const string MAX_LEVEL_STRING = "LV MAX";
 	private const string TEMP_LENGTH_TITLE_STRING = "Need Title of Collected ";
-	private const string WAIT_LAGER_STRING = "Shop_Msg_WaitLater";
+	private const string WAIT_LATER_STRING = "Shop_Msg_WaitLater";
 	/// <summary>
 	/// Vertical scroll, in local units, beyond which a release counts as a drag rather than a tap.
 	/// </summary>
@@ -291,7 +291,7 @@ public class ShopListButton : MonoBehaviour {
 						FlurryController.Instance.paramDict["Length"] = (BodyController.Instance.bodyCount + 1).ToString();
 						FlurryController.Instance.logEventWithParameters(FlurryController.EEventTiming.Shop_Buy_Wating.ToString(), FlurryController.Instance.paramDict);
 						MessageBoxSetting setting = new MessageBoxSetting();
-						setting.message = LocalizationManager.Instance.GetText(WAIT_LAGER_STRING);
+						setting.message = LocalizationManager.Instance.GetText(WAIT_LATER_STRING);
 						MessageBox.Instance.Show(setting);
 					}
 					break;
