@@ -32,7 +32,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 
 #region MonoBehavior functions	
 	void Start () {
-		InitilizePool();
+		InitializePool();
 	}
 
 	void Update () {
@@ -45,7 +45,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 
 #region Pool Function
 
-	public void InitilizePool(){
+	public void InitializePool(){
 
 		_poolItemStatusDict = new Dictionary<int, bool>();
 
