@@ -115,7 +115,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 
 			// Free coins are taken in name order until enough are found.
 			for(int i=1; i <= _poolRoot.childCount; i++){
-				if(SetItemAnimation(i)){
+				if(IsItemFree(i)){
 					firstCoinsGameObjs.Add(_poolRoot.FindChild(string.Empty + i).gameObject);
 				}
 
@@ -128,7 +128,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 				// If too few coins were free, new ones are made and used at once.
 				for(int i=firstCoinsGameObjs.Count; i < counts; i++){
 					int k = InstantiateItem();
-					if(SetItemAnimation(k)){
+					if(IsItemFree(k)){
 						firstCoinsGameObjs.Add(_poolRoot.FindChild(string.Empty + k).gameObject);
 					}
 				}				
@@ -185,7 +185,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 #endregion
 	
 #region callback functions	
-	private bool SetItemAnimation(int i){
+	private bool IsItemFree(int i){
 		if( ! _poolItemStatusDict[i] ){
 			return false;
 		}
