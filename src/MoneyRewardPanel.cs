@@ -101,7 +101,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 			counts = MAX_COIN_COUNT;
 		}
 
-		float maxDuration = 999f;
+		float minDuration = 999f;
 			
 			if(counts > _poolRoot.childCount){
 				// The bound shrinks as childCount grows, so this loop adds fewer coins than the
@@ -127,9 +127,9 @@ public class MoneyRewardPanel : MonoBehaviour {
 			if(firstCoinsGameObjs.Count < counts){
 				// If too few coins were free, new ones are made and used at once.
 				for(int i=firstCoinsGameObjs.Count; i < counts; i++){
-					int k = InstantiateItem();
-					if(IsItemFree(k)){
-						firstCoinsGameObjs.Add(_poolRoot.FindChild(string.Empty + k).gameObject);
+					int newItemNumber = InstantiateItem();
+					if(IsItemFree(newItemNumber)){
+						firstCoinsGameObjs.Add(_poolRoot.FindChild(string.Empty + newItemNumber).gameObject);
 					}
 				}				
 			}
@@ -144,8 +144,8 @@ public class MoneyRewardPanel : MonoBehaviour {
 
 				// This keeps the shortest duration, so the return value is when the first coin
 				// lands, not the last.
-				if( duration < maxDuration){
-					maxDuration = duration;
+				if( duration < minDuration){
+					minDuration = duration;
 				}
 
 				firstCoinsGameObjs[i].transform.localScale = Vector3.one;
@@ -161,7 +161,7 @@ public class MoneyRewardPanel : MonoBehaviour {
 				_poolItemStatusDict[int.Parse(firstCoinsGameObjs[i].name)] = false;
 			}
 
-		return maxDuration;
+		return minDuration;
 
 	}	
 
