@@ -55,22 +55,22 @@ public class FoodPackButtonController : MonoBehaviour {
         for (int i = 0; i < GameDataCenter.Instance.FeedPackData.feedPackList.Count; i++)
         {
             FeedPackData currentData = GameDataCenter.Instance.FeedPackData.feedPackList[i];
-            GameObject prefab = Instantiate(Resources.Load(FOODPACK_ITEM_BUTTON_PATH + FOODPACK_ITEM_BUTTON_BASE_PREFAB)) as GameObject;
-            prefab.SetActive(true);
+            GameObject buttonObj = Instantiate(Resources.Load(FOODPACK_ITEM_BUTTON_PATH + FOODPACK_ITEM_BUTTON_BASE_PREFAB)) as GameObject;
+            buttonObj.SetActive(true);
             // Keeps the prefab's own depth while the grid lays out x and y.
-            float z = prefab.transform.localPosition.z;
-            prefab.name = "1FOODPACK_" + currentData.id;
-            prefab.transform.parent = _grid.transform;
-            prefab.transform.localScale = Vector3.one;
-            prefab.transform.localPosition = new Vector3(0, 0, z);
-            prefab.gameObject.GetComponent<FoodPackItemButton>().SetInfo(currentData);
+            float z = buttonObj.transform.localPosition.z;
+            buttonObj.name = "1FOODPACK_" + currentData.id;
+            buttonObj.transform.parent = _grid.transform;
+            buttonObj.transform.localScale = Vector3.one;
+            buttonObj.transform.localPosition = new Vector3(0, 0, z);
+            buttonObj.gameObject.GetComponent<FoodPackItemButton>().SetInfo(currentData);
             if (currentData.id == (GameDataCenter.Instance.BribelixData.bribelixDynamic.data.currentFeedPackID))
             {
-                prefab.gameObject.GetComponent<FoodPackItemButton>().isEquipped = true;
+                buttonObj.gameObject.GetComponent<FoodPackItemButton>().isEquipped = true;
             }
             else
             {
-                prefab.gameObject.GetComponent<FoodPackItemButton>().isEquipped = false;
+                buttonObj.gameObject.GetComponent<FoodPackItemButton>().isEquipped = false;
             }
         }
         // The grid's parent must hold a UIPanel; it is refreshed before the grid repositions the
