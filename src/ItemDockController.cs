@@ -51,16 +51,16 @@ public class ItemDockController : MonoBehaviour
         if (dock != null)
         {
             Debug.Log("Dock for item found");
-            UnityEngine.Object o = Resources.Load(ITEM_PREFAB_PATH + shopData.Category + "/" + data.img + ITEM_PREFAB_POSTFIX);
+            UnityEngine.Object prefab = Resources.Load(ITEM_PREFAB_PATH + shopData.Category + "/" + data.img + ITEM_PREFAB_POSTFIX);
             // The current dock model is kept when the new prefab cannot be loaded, because
             // deletion happens only after this check.
-            if (o == null)
+            if (prefab == null)
             {
                 Debug.LogWarning("Item prefab not found: " + ITEM_PREFAB_PATH + shopData.Category + "/" + data.img + ITEM_PREFAB_POSTFIX);
                 return;
             }
             BribelixUtil.DeleteAllChildren(dock);
-            GameObject item = Instantiate(o) as GameObject;
+            GameObject item = Instantiate(prefab) as GameObject;
             Debug.Log("Item found. adjust position and particle");
             item.transform.parent = dock;
             item.transform.localScale = Vector3.one;
