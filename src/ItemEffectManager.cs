@@ -40,14 +40,14 @@ public class ItemEffectManager : MonoBehaviour {
         NewShopController.Instance.onItemBought += OnItemEffect;
     }
 
-    public void OnItemEffect(NewShopData itemData, NewShopController.EBuyResult result)
+    public void OnItemEffect(NewShopData shopData, NewShopController.EBuyResult result)
     {
         if (!NewShopController.IsPurchaseSuccess(result))
         {
             return;
         }
-        Debug.Log("Item effect: " + itemData.id);
-        ItemData data = GameDataCenter.Instance.CommonItemData.itemDataDict[itemData.id];
+        Debug.Log("Item effect: " + shopData.id);
+        ItemData data = GameDataCenter.Instance.CommonItemData.itemDataDict[shopData.id];
         Debug.Log("call func: " + data.Function);
         // Items with a time are rentals: they also start the once-per-second expiry check, which
         // takes the effect off again.
