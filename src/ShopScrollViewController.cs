@@ -132,27 +132,27 @@ public class ShopScrollViewController : MonoBehaviour
 		ShowGrid();
 		_currentCategory = category;
 		Clear();
-		var dict = GameDataCenter.Instance.NewShopData.ShopItemStructure[category];
-		foreach (var item in dict.GroupDict)
+		var shopCategory = GameDataCenter.Instance.NewShopData.ShopItemStructure[category];
+		foreach (var group in shopCategory.GroupDict)
 		{
 			GameObject newButton = InstantiateNewButton();
 			// For an upgradeable group, grade 0 shows the first item and grade N shows item N-1,
 			// e.g. grade 3 shows item[2]; other groups always show item[0].
-			if (GameDataCenter.Instance.NewShopData.CanCategoryGroupUpgrade(category, item.Key))
+			if (GameDataCenter.Instance.NewShopData.CanCategoryGroupUpgrade(category, group.Key))
 			{
-				int groupGrade = GameDataCenter.Instance.NewShopData.GetCategoryGroupCurrentGrade(category, item.Key);
+				int groupGrade = GameDataCenter.Instance.NewShopData.GetCategoryGroupCurrentGrade(category, group.Key);
 				if (groupGrade == 0)
 				{
-					newButton.GetComponent<ShopListButton>().SetButtonInfo(dict.GroupDict[item.Key].item[0], ShopListButton.EButtonStatus.BUY);
+					newButton.GetComponent<ShopListButton>().SetButtonInfo(shopCategory.GroupDict[group.Key].item[0], ShopListButton.EButtonStatus.BUY);
 				}
 				else
 				{	
-					newButton.GetComponent<ShopListButton>().SetButtonInfo(dict.GroupDict[item.Key].item[groupGrade - 1], ShopListButton.EButtonStatus.BUY);
+					newButton.GetComponent<ShopListButton>().SetButtonInfo(shopCategory.GroupDict[group.Key].item[groupGrade - 1], ShopListButton.EButtonStatus.BUY);
 				}
 			}
 			else
 			{
-				newButton.GetComponent<ShopListButton>().SetButtonInfo(dict.GroupDict[item.Key].item[0], ShopListButton.EButtonStatus.BUY);
+				newButton.GetComponent<ShopListButton>().SetButtonInfo(shopCategory.GroupDict[group.Key].item[0], ShopListButton.EButtonStatus.BUY);
 			}
 			
 			newButton.GetComponent<NewItemHint>().Refresh();
