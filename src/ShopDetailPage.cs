@@ -233,16 +233,16 @@ public class ShopDetailPage : MonoBehaviour {
 			int _index = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemID.IndexOf(data.id);
 			// Remaining seconds are the stored expiry minus realtimeSinceStartup, so the stored
 			// expiry has to be on that same clock.
-			float _deltaTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime[_index] - Time.realtimeSinceStartup;
+			float _remainingTime = GameDataCenter.Instance.BribelixData.bribelixDynamic.data.rentingShopItemExpireTime[_index] - Time.realtimeSinceStartup;
 			_buttonBuy.SetActive(false);
 			_itemInCD.SetActive(true);
 			_itemInCD.transform.position = _buttonCenterDock.position;
 			_duration.gameObject.SetActive(true);
 			_duration.GetComponent<TimeFormatText>().isAutoCountDown = true;
 			// The cast truncates the fraction, e.g. 59.8 seconds left shows as 59.
-			_duration.GetComponent<TimeFormatText>().SetTimeInSecond((int)_deltaTime);
+			_duration.GetComponent<TimeFormatText>().SetTimeInSecond((int)_remainingTime);
 			_itemInCD.GetComponent<TimeFormatText>().isAutoCountDown = true;
-			_itemInCD.GetComponent<TimeFormatText>().SetTimeInSecond((int)_deltaTime);
+			_itemInCD.GetComponent<TimeFormatText>().SetTimeInSecond((int)_remainingTime);
 		}
 		else{
 			_buttonBuy.transform.position = _buttonCenterDock.position;
