@@ -80,8 +80,6 @@ public class NewShopDataCenter : MonoBehaviour {
 			_shopDataDict[shopDataList[i].id] = shopDataList[i];
 			
 			//save category and group and grade records
-			var categoryGroupPair = new KeyValuePair<NewShopData.EShopCategory, int>(shopDataList[i].GetShopCategory(), shopDataList[i].Group);
-
 			if (!ShopItemStructure.ContainsKey(shopDataList[i].Category)) {
 				ShopItemStructure[shopDataList[i].Category] = new NewShopItemCategory();
 				ShopItemStructure[shopDataList[i].Category].GroupDict = new Dictionary<int, NewShopItemGroup>();
