@@ -9,7 +9,7 @@ public class MaxLength : MonoBehaviour {
 	
 	public void LENGTH_UP(string numberStr){
 		Debug.Log("Increase body length");
-		int num = int.Parse(numberStr);
-		GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxBodyLength += num;
+		int number = int.Parse(numberStr);
+		GameDataCenter.Instance.BribelixData.bribelixDynamic.data.maxBodyLength += number;
 	}
 }
