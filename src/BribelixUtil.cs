@@ -11,9 +11,9 @@ public static class BribelixUtil
 	{
 		for(int i = target.childCount - 1; i >= 0; i--)
 		{
-			GameObject _UIObj = target.GetChild(i).gameObject;
+			GameObject child = target.GetChild(i).gameObject;
 			target.GetChild(i).transform.parent = null;
-			GameObject.Destroy(_UIObj);
+			GameObject.Destroy(child);
 		}
 	}
 	
@@ -23,9 +23,9 @@ public static class BribelixUtil
 		{
 			if(target.GetChild(i).name.StartsWith(prefix))
 			{
-				GameObject _UIObj = target.GetChild(i).gameObject;
+				GameObject child = target.GetChild(i).gameObject;
 				target.GetChild(i).transform.parent = null;
-				GameObject.Destroy(_UIObj);
+				GameObject.Destroy(child);
 			}
 		}
 	}
