@@ -73,9 +73,9 @@ public class BribelixEquip : MonoBehaviour {
 	/// <summary>
 	/// Same replace-then-add steps as SetHat, using the glass dock and glass prefab path.
 	/// </summary>
-	public void SetGlass(string eyeName)
+	public void SetGlass(string glassName)
 	{
-		currentGlassName = eyeName;
+		currentGlassName = glassName;
 
 		if(glassDock.transform.childCount > 0)
 		{
@@ -84,13 +84,13 @@ public class BribelixEquip : MonoBehaviour {
 				DestroyImmediate(glassDock.transform.GetChild(i).gameObject);
 			}
 		}
-		Debug.Log("SetGlass: " + eyeName);
-		GameObject newEye = Instantiate(Resources.Load(GLASS_PREFAB_PATH + eyeName)) as GameObject;
-		newEye.transform.parent = glassDock.transform;
-		newEye.transform.localScale = Vector3.one;
-		newEye.transform.localPosition = Vector3.zero;
+		Debug.Log("SetGlass: " + glassName);
+		GameObject newGlass = Instantiate(Resources.Load(GLASS_PREFAB_PATH + glassName)) as GameObject;
+		newGlass.transform.parent = glassDock.transform;
+		newGlass.transform.localScale = Vector3.one;
+		newGlass.transform.localPosition = Vector3.zero;
 
-		newEye.layer = gameObject.layer;
-		NGUITools.SetChildLayer(newEye.transform, newEye.layer);
+		newGlass.layer = gameObject.layer;
+		NGUITools.SetChildLayer(newGlass.transform, newGlass.layer);
 	}
 }
