@@ -28,9 +28,9 @@ public class BribelixLevelData
 			data = levelDataList[level];
 		}
 
-		List<KeyValuePair<string, int>> array = this.GetMutationList(data);
+		List<KeyValuePair<string, int>> mutationList = this.GetMutationList(data);
 
-		if(array.Count == 0)
+		if(mutationList.Count == 0)
 		{
 			body = GameDataCenter.Instance.BodyData.GetDataFromBodyID(data.Body);
 		}
@@ -46,14 +46,14 @@ public class BribelixLevelData
 			int diceBonus = ItemEffectManager.Instance.dynamicData.mutationRateDicePlus;
 
 			// Walks B before A; rates are percents, and the dice bonus is added once per entry.
-			for (int i = array.Count - 1; i >= 0; i--)
+			for (int i = mutationList.Count - 1; i >= 0; i--)
 			{
-				if (string.IsNullOrEmpty(array[i].Key))
+				if (string.IsNullOrEmpty(mutationList[i].Key))
 					continue;
 
 				// E.g. B=10, A=20, bonus 5: rolls 0-14 pick B, 15-39 pick A, the rest fall back to
 				// the base body.
-				totalSum += array[i].Value;
+				totalSum += mutationList[i].Value;
 
 				if(diceBonus != 0)
 				{
@@ -62,7 +62,7 @@ public class BribelixLevelData
 
 				if(randomValue < totalSum)
 				{
-					body = GameDataCenter.Instance.BodyData.GetDataFromBodyID(array[i].Key);
+					body = GameDataCenter.Instance.BodyData.GetDataFromBodyID(mutationList[i].Key);
 					break;
 				}
 				else
@@ -88,19 +88,19 @@ public class BribelixLevelData
 	private List<KeyValuePair<string, int>> GetMutationList(LevelData data)
 	{
 
-		List<KeyValuePair<string, int>> array = new List<KeyValuePair<string, int>>();
+		List<KeyValuePair<string, int>> mutationList = new List<KeyValuePair<string, int>>();
 		
 		// A null name is skipped here; an empty name is added but ignored by the roll.
 		if (data.MutationBodyA != null)
 		{
-			array.Add(new KeyValuePair<string, int>(data.MutationBodyA, data.MutationRateA));
+			mutationList.Add(new KeyValuePair<string, int>(data.MutationBodyA, data.MutationRateA));
 		}
 		
 		if (data.MutationBodyB != null)
 		{
-			array.Add(new KeyValuePair<string, int>(data.MutationBodyB, data.MutationRateB));
+			mutationList.Add(new KeyValuePair<string, int>(data.MutationBodyB, data.MutationRateB));
 		}
 
-		return array;
+		return mutationList;
 	}
 }
