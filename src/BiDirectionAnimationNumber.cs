@@ -58,13 +58,13 @@ public class BiDirectionAnimationNumber : MonoBehaviour
 		_originalNumber = int.Parse(_label.text);
 		_currentNumber = _originalNumber;
 		_targetNumber = newNumber;
-		int _number = newNumber - _originalNumber;
+		int difference = newNumber - _originalNumber;
 		// Example: going from 0 to 300 with 1.5/0.05 = 30 ticks gives 10 per tick. A step that
 		// truncates to 0 becomes ±1.
-		NumberPerTick = (int)(((float)_number / (Duration / TickInterval)));
+		NumberPerTick = (int)((difference / (Duration / TickInterval)));
 		if(NumberPerTick == 0)
 		{
-			if(_number >= 0)
+			if(difference >= 0)
 			{
 				NumberPerTick = 1;
 			}
@@ -74,7 +74,7 @@ public class BiDirectionAnimationNumber : MonoBehaviour
 			}
 		}
 		
-		Debug.Log("SetNumber: " + newNumber + "; " + _number + "; " + NumberPerTick);
+		Debug.Log("SetNumber: " + newNumber + "; " + difference + "; " + NumberPerTick);
 		InvokeRepeating("SetNext", 0f, TickInterval);
 	}
 	
