@@ -34,8 +34,7 @@ public class CutController : MonoBehaviour {
 
     void GenerateCutSfx()
     {
-        string cmp = CUT_SFX_PATH;
-        _cutSFX = Instantiate(Resources.Load(cmp) as GameObject) as GameObject;
+        _cutSFX = Instantiate(Resources.Load(CUT_SFX_PATH)) as GameObject;
         _cutSFX.transform.parent = transform;
         _cutSFX.transform.localPosition = Vector3.zero;
         _cutSFX.transform.localScale = Vector3.one;
@@ -46,8 +45,7 @@ public class CutController : MonoBehaviour {
         // Both effects start hidden and are only shown by ShowSlash.
         _cutSFX.SetActive(false);
 
-        cmp = CUT_CLOSE_UP_PATH;
-        _closeUpSfx = Instantiate(Resources.Load(cmp) as GameObject) as GameObject;
+        _closeUpSfx = Instantiate(Resources.Load(CUT_CLOSE_UP_PATH)) as GameObject;
         _closeUpSfx.transform.parent = transform;
         _closeUpSfx.transform.localPosition = Vector3.zero;
         _closeUpSfx.transform.localScale = Vector3.one;
@@ -69,12 +67,12 @@ public class CutController : MonoBehaviour {
         _currentBodyName = bodyName;
         
         // bodyName must parse as an int or int.Parse throws before anything is shown.
-        Transform foodPos = BodyController.Instance.GetBodyPosition(int.Parse(bodyName));
-        if (foodPos != null)
+        Transform bodyPos = BodyController.Instance.GetBodyPosition(int.Parse(bodyName));
+        if (bodyPos != null)
         {
             // Setting world position first then adding half the picture height puts the slash at
             // the top edge of the body part.
-            _cutSFX.transform.position = new Vector3(0, foodPos.position.y, 0);
+            _cutSFX.transform.position = new Vector3(0, bodyPos.position.y, 0);
             _cutSFX.transform.localPosition = new Vector3(_cutSFX.transform.localPosition.x,
                                                             _cutSFX.transform.localPosition.y + BodyController.Instance.GetBodyPicSize(int.Parse(bodyName)).y / 2 + 0,
                                                                 _cutSFX.transform.localPosition.z);
