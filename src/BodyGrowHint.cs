@@ -17,7 +17,7 @@ public class BodyGrowHint : MonoBehaviour
 
 	private SpriteRenderer _bodyPicRenderer;
 	private UILabel _textLabel;
-	private Transform _lowerestGroupItem;
+	private Transform _lowestGroupItem;
 	
 	public float DISPLAY_DURATION = .5f;
 	public float ITEM_OFFSET_Y = -5f;
@@ -93,7 +93,7 @@ public class BodyGrowHint : MonoBehaviour
 		obj.transform.parent = _bodyCountListDock;
 		obj.transform.localScale = Vector3.one;
 
-		if(_lowerestGroupItem == null)
+		if(_lowestGroupItem == null)
 		{
 			obj.transform.localPosition = Vector3.zero;
 		}
@@ -101,10 +101,10 @@ public class BodyGrowHint : MonoBehaviour
 		{
 			// Each new item sits below the previous lowest one by the offset plus half the sprite
 			// height; with ITEM_OFFSET_Y -5 and a height of 2 the step is -5 - 1 = -6 units.
-			obj.transform.localPosition = _lowerestGroupItem.transform.localPosition + new Vector3(0f, ITEM_OFFSET_Y - bodyData.Image.bounds.size.y / 2f, 0f);
+			obj.transform.localPosition = _lowestGroupItem.transform.localPosition + new Vector3(0f, ITEM_OFFSET_Y - bodyData.Image.bounds.size.y / 2f, 0f);
 		}
 		
-		_lowerestGroupItem = obj.transform;
+		_lowestGroupItem = obj.transform;
 		
 		_groupItemDict[bodyData.id] = obj;
 		
