@@ -28,7 +28,7 @@ public class CutResultInfo : MonoBehaviour
 	[HideInInspector]
 	public CutResultPriceGrid priceGrid;
 	
-	private UILabel _comboRatio;
+	private UILabel _comboRatioLabel;
 
 	private string NEW_BODY_BBCODE 		= "[FF0000]";
 	private string MATURE_PRICE_BBCODE	= "[EEEE00]";
@@ -62,8 +62,8 @@ public class CutResultInfo : MonoBehaviour
 
 	public string comboRatio
 	{
-		get { return _comboRatio.text; }
-		set { _comboRatio.text = value;}
+		get { return _comboRatioLabel.text; }
+		set { _comboRatioLabel.text = value;}
 	}
 
 	public string comboNumber
@@ -106,7 +106,7 @@ public class CutResultInfo : MonoBehaviour
 		
 		_comboRoot = _labelRoot.transform.FindChild("ComboText");
 		_comboNumberLabel = _comboRoot.transform.FindChild("ComboNumber").gameObject.GetComponent<UILabel>();
-		_comboRatio = _comboRoot.transform.FindChild("ComboRatio").gameObject.GetComponent<UILabel>();
+		_comboRatioLabel = _comboRoot.transform.FindChild("ComboRatio").gameObject.GetComponent<UILabel>();
 
 		priceGrid = _labelRoot.transform.FindChild("PriceGridPanel").FindChild("Grid").gameObject.GetComponent<CutResultPriceGrid>();
 	}
