@@ -114,8 +114,6 @@ public class GrowUpCD : MonoBehaviour
 	{
 		float remainingTime = 0f;
 		
-		int count = _availableCDLabelList.Count;
-		
 		_expiredIndexList.Clear();
 
 		foreach(KeyValuePair<int, UILabel> pair in _countingCDLabelDict)
