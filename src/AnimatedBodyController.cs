@@ -155,10 +155,10 @@ public class AnimatedBodyController : MonoBehaviour
         {
             // The renderer is enabled only while its order is written, then put back, so hidden
             // parts keep their visibility.
-            bool temp = _renderArray[i].enabled;
+            bool wasEnabled = _renderArray[i].enabled;
             _renderArray[i].enabled = true;
             _renderArray[i].sortingOrder = order;
-            _renderArray[i].enabled = temp;
+            _renderArray[i].enabled = wasEnabled;
         }
     }
     
