@@ -159,12 +159,12 @@ public class PopupCutBody : MonoBehaviour {
 		labelObj.transform.parent = this.transform;
 		labelObj.transform.localPosition = Vector3.zero;
 		labelObj.transform.localScale = Vector3.one;
-		bool isGoodprice = false;
-		// Growing and Rotten prices are shown as good prices.
+		bool isImmaturePrice = false;
+		// Growing and Rotten prices are shown as immature prices.
 		if(_currentBody.IsGrowing || _currentBody.IsRotten){
-			isGoodprice = true;
+			isImmaturePrice = true;
 		}
-		labelObj.GetComponent<CutScoreHint>().SetNumber(_currentPriceToBePlayed, null, 1, isGoodprice, false);
+		labelObj.GetComponent<CutScoreHint>().SetNumber(_currentPriceToBePlayed, null, 1, isImmaturePrice, false);
 	}
 	#endregion
 	
