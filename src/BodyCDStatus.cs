@@ -19,7 +19,7 @@ public class BodyCDStatus : MonoBehaviour {
 	
 	// * Useful containers
 	private List< GameObject > _emptySlotList = new List< GameObject >();
-	private Dictionary<int, GameObject> _slotNameToObjDict = new Dictionary<int, GameObject>();
+	private Dictionary<int, GameObject> _bodyIndexToSlotDict = new Dictionary<int, GameObject>();
 
 	// * HUD assigned [HUD 設定]
 	public UILabel hudSlotLabel;
@@ -95,7 +95,7 @@ public class BodyCDStatus : MonoBehaviour {
 		transform.DetachChildren();
 		_slotList.Clear();
 		_emptySlotList.Clear();
-		_slotNameToObjDict.Clear();
+		_bodyIndexToSlotDict.Clear();
 		
 		AddMaxCDSlot(maxSlot);
 	}
@@ -148,18 +148,18 @@ public class BodyCDStatus : MonoBehaviour {
 			if (_emptySlotList.Count == 0) {
 				return;
 			}
-			_slotNameToObjDict[index] = _emptySlotList[_emptySlotList.Count-1];
+			_bodyIndexToSlotDict[index] = _emptySlotList[_emptySlotList.Count-1];
 			
-			TurnSlot(_slotNameToObjDict[index], true);
+			TurnSlot(_bodyIndexToSlotDict[index], true);
 		}
 		// If we want to set the slot to OFF
 		else {
 			
-			if (_slotNameToObjDict.ContainsKey(index)) {
+			if (_bodyIndexToSlotDict.ContainsKey(index)) {
 				
-				TurnSlot(_slotNameToObjDict[index], false);
+				TurnSlot(_bodyIndexToSlotDict[index], false);
 					
-				_slotNameToObjDict.Remove(index);					
+				_bodyIndexToSlotDict.Remove(index);					
 				
 			}
 		}
@@ -199,17 +199,17 @@ public class BodyCDStatus : MonoBehaviour {
 	/// <summary>
 	/// Turns the slot on/off depending on the param.
 	/// </summary>
-	/// <param name="obj">Slot object which is started/destroyed, where the body grew</param>
+	/// <param name="slotObj">Slot object which is started/destroyed, where the body grew</param>
 	/// <param name="isOn">If set to <c>true</c> is on.</param>
-	private void TurnSlot(GameObject obj, bool isOn) {
+	private void TurnSlot(GameObject slotObj, bool isOn) {
 		
-		obj.GetComponent<StomachSlot>().isOn = isOn;
+		slotObj.GetComponent<StomachSlot>().isOn = isOn;
 		
 		// Create a body, the slot is full
 		if (isOn) {	
 			
 			// Remove a slot from empty
-			_emptySlotList.Remove(obj);
+			_emptySlotList.Remove(slotObj);
 				
 			// If all slots are full, set the clock tweening
 			if (_emptySlotList.Count == 0) {
@@ -229,7 +229,7 @@ public class BodyCDStatus : MonoBehaviour {
 		else {
 		
 			// Add the free slot to the empty slot list
-			_emptySlotList.Add(obj);	
+			_emptySlotList.Add(slotObj);	
 
 			// Any freed slot hides the clock, but the countdown invoke keeps running until it
 			// reaches 0.
@@ -263,7 +263,7 @@ public class BodyCDStatus : MonoBehaviour {
 		Debug.Log("OnSlotPressed: " + slotName);
 		
 		// Make the mount move to the growing body that SetSlotState gave this slot
-		foreach (KeyValuePair<int, GameObject> pair in _slotNameToObjDict) {
+		foreach (KeyValuePair<int, GameObject> pair in _bodyIndexToSlotDict) {
 			if (pair.Value.name == slotName) {
 				CameraMover.Instance.ScrollToGrowingBody(BodyController.Instance.GrowingBodyList.IndexOf(BodyController.Instance.GetBodyPosition(pair.Key).gameObject));
 			}
