@@ -284,11 +284,11 @@ public class CutResult : MonoBehaviour
 	
 	public bool CheckCombo(int index)
 	{
-		Transform t1 = _bodyResultRoot.transform.FindChild(index.ToString());
-		Transform t2 = _bodyResultRoot.transform.FindChild((index-1).ToString());
-		if(t1 != null && t2 != null)
+		Transform current = _bodyResultRoot.transform.FindChild(index.ToString());
+		Transform previous = _bodyResultRoot.transform.FindChild((index-1).ToString());
+		if(current != null && previous != null)
 		{
-			return t1.gameObject.GetComponent<Body>().CheckCombo(t2.gameObject.GetComponent<Body>());			
+			return current.gameObject.GetComponent<Body>().CheckCombo(previous.gameObject.GetComponent<Body>());			
 		}
 		
 		return false;
