@@ -281,7 +281,7 @@ public class Body : MonoBehaviour , IPauseable
             cdLabel.SetTimeInSecond((int)_growingTimeLeft);
 			
 			// Fill is the fraction elapsed, e.g. 30 s left of 90 gives 60/90 ≈ 0.67.
-			HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 1.0f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/(float)_fullGrowingTime));
+			HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 1.0f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/_fullGrowingTime));
             if(isAnimatedBody) {
                 // Below a third of the time left shows growing3, below two thirds growing2; above
                 // that the animation stays as it was set.
@@ -413,7 +413,7 @@ public class Body : MonoBehaviour , IPauseable
         
         cdLabel.SetTimeInSecond((int)_growingTimeLeft);
         HOTween.Kill(cdGauge.GetComponent<UI2DSprite>());
-        HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 0.2f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/(float)_fullGrowingTime));
+        HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 0.2f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/_fullGrowingTime));
 
         if (_growingTimeLeft <= 0)
         {
