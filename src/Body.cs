@@ -347,8 +347,7 @@ public class Body : MonoBehaviour , IPauseable
         {
                 return;
         }
-        bool canSwipe = TouchDetect.Instance.canSwipe;
-        if (canSwipe)
+        if (TouchDetect.Instance.canSwipe)
         {
             BribelixActController.Instance.OnSlashSwipe(gesture, name);
         }
