@@ -469,9 +469,9 @@ public class Body : MonoBehaviour , IPauseable
                 
                 // Splits the fraction off, e.g. 7.4 s left gives offset 0.4 and 8 stored, so the
                 // first tick after 0.4 s shows 7 and later ticks land on whole seconds.
-                int ceilGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
-                float offset = _growingTimeLeft - ceilGrowingTimeLeft;
-                _growingTimeLeft = ceilGrowingTimeLeft + 1;
+                int floorGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
+                float offset = _growingTimeLeft - floorGrowingTimeLeft;
+                _growingTimeLeft = floorGrowingTimeLeft + 1;
                             
                 InvokeRepeating("UpdateGrowingTime", offset, UPDATE_GROWING_TIME_INTERVAL);
             }
