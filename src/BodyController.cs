@@ -439,7 +439,7 @@ public class BodyController : MonoBehaviour
 
         RemoveBodyFrom(cutIndex);
 
-        ((Transform)_tailRenderer.transform.FindChild("Hint")).gameObject.SetActive(false);
+        _tailRenderer.transform.FindChild("Hint").gameObject.SetActive(false);
         _tailRenderer.sprite = normalTailSprite;
 
         return true;
@@ -644,7 +644,7 @@ public class BodyController : MonoBehaviour
             //直接堆疊，不會有two body的格子存在，所以沒有 second skin 道具。
 
             case ShopItemData.EItemType.LENGTH_UP:
-                ((Transform)_tailRenderer.transform.FindChild("Hint")).gameObject.SetActive(false);
+                _tailRenderer.transform.FindChild("Hint").gameObject.SetActive(false);
                 _tailRenderer.sprite = normalTailSprite;
                 break;
         }
