@@ -638,8 +638,7 @@ public class BodyController : MonoBehaviour
         //if not success, then return
         if (result >= ShopController.EBuyResult.FAILED_UNKNOWN) return;
 
-        ShopItemData.EItemType typeID = itemData.itemType;
-        switch (typeID)
+        switch (itemData.itemType)
         {
             //直接堆疊，不會有two body的格子存在，所以沒有 second skin 道具。
 
