@@ -560,10 +560,10 @@ public class BodyController : MonoBehaviour
 
                 // The animator is paused while RootScale is set to one, then restored to its
                 // earlier enabled state, so the animator does not override the scale in this call.
-                var isenabled = animator.enabled;
+                var wasEnabled = animator.enabled;
                 animator.enabled = false;
                 animator.transform.FindChild("RootScale").localScale = Vector3.one;
-                animator.enabled = isenabled;
+                animator.enabled = wasEnabled;
                 lastGo.GetComponent<Body>().bodyAnimatorController.tailDock.gameObject.SetActive(true);
                 if (_bodyList.Count > 1)
                 {
