@@ -29,7 +29,7 @@ public class BodyController : MonoBehaviour
     /// </summary>
     public List<GameObject> GrowingBodyList = new List<GameObject>();		//正在長大的Body
     public delegate void OnBodyTailedDelegate(GameObject newTailedObj);
-    public delegate void OnBodyCutDelegate(GameObject newTailedObj);
+    public delegate void OnBodyCutDelegate(GameObject cutBodyObj);
     public delegate void OnBodyGrownUp(GameObject bodyObj);
     public delegate void OnBodyGrowBoost(GameObject bodyObj);
     public delegate void OnBodyReset();
