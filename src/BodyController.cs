@@ -93,18 +93,18 @@ public class BodyController : MonoBehaviour
     /// The argument is an index into the segment list. Out-of-range values return null instead of
     /// throwing.
     /// </summary>
-    public Transform GetBodyPosition(int bodyName)
+    public Transform GetBodyPosition(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName > _bodyList.Count - 1) return null;
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex > _bodyList.Count - 1) return null;
         
-        return _bodyList[bodyName].transform;
+        return _bodyList[bodyIndex].transform;
     }
 
-    public Vector3 GetBodyPicSize(int bodyName)
+    public Vector3 GetBodyPicSize(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName > _bodyList.Count - 1) return Vector3.zero;
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex > _bodyList.Count - 1) return Vector3.zero;
 
-        return _bodyList[bodyName].GetComponent<Body>().sprite.sprite.bounds.size;
+        return _bodyList[bodyIndex].GetComponent<Body>().sprite.sprite.bounds.size;
     }
 
     /// <summary>
