@@ -109,7 +109,7 @@ public class GroundController : MonoBehaviour {
 		UIRoot root = NGUITools.FindInParents<UIRoot>(transform);
 		// Converts screen width to NGUI root units, e.g. a 1920x1080 screen with activeHeight 640
 		// gives about 1138 units, so the bound's left edge sits at -569.
-		float rootWidth = Screen.width * ((float)root.activeHeight / (float)Screen.height);
+		float rootWidth = Screen.width * ((float)root.activeHeight / Screen.height);
 		
 		CameraBound.transform.localPosition = new Vector3(-rootWidth / 2, CameraBound.transform.localPosition.y, CameraBound.transform.localPosition.z);
 	}
