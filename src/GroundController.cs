@@ -161,13 +161,13 @@ public class GroundController : MonoBehaviour {
 		// How furthur the count of ground to be combined
 		int tailingTime = int.Parse(item.param);
 		
-		float totalAccumulatedGroundHeight = 0;
+		float groundHeight = 0;
 		// Each bought length unit adds two pieces, e.g. param "3" adds 6 pieces; int.Parse throws
 		// on a non-numeric param.
 		for (int i = 0; i < tailingTime * BODY_TO_GROUND_UNIT_RATIO; i++) {
-			// The value is the height of the newly added piece only, despite the variable name.
-			totalAccumulatedGroundHeight = TailGround();
-			CameraBound.height += (int)totalAccumulatedGroundHeight;
+			// The value is the height of the newly added piece only.
+			groundHeight = TailGround();
+			CameraBound.height += (int)groundHeight;
 		}
 		
 		PutStone();
