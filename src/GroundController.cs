@@ -311,11 +311,11 @@ public class GroundController : MonoBehaviour {
 
 		if (groundName != DEFAULT_GROUND_PREFAB) {
 				
-			Sprite s = Resources.Load(GROUND_ELEMENT_PATH + groundName, typeof(Sprite)) as Sprite;
+			Sprite groundSprite = Resources.Load(GROUND_ELEMENT_PATH + groundName, typeof(Sprite)) as Sprite;
 			
-			if (s == null) {
+			if (groundSprite == null) {
 				Debug.LogWarning("Sprite is null! Path: " + GROUND_ELEMENT_PATH + groundName);
-				s = Resources.Load(GROUND_ELEMENT_PATH + UNKNOWN_GROUND_IMAGE_NAME, typeof(Sprite)) as Sprite;
+				groundSprite = Resources.Load(GROUND_ELEMENT_PATH + UNKNOWN_GROUND_IMAGE_NAME, typeof(Sprite)) as Sprite;
 				// A missing sprite falls back to the placeholder image tinted black so it stands
 				// out.
 				sprite.color = Color.black;
@@ -324,7 +324,7 @@ public class GroundController : MonoBehaviour {
 				sprite.color = Color.white;
 			}
 			
-			sprite.sprite2D = s;
+			sprite.sprite2D = groundSprite;
 		}
 
 		return soilObj;
