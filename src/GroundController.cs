@@ -251,14 +251,14 @@ public class GroundController : MonoBehaviour {
 
 		// Only every second piece shows a cut line; its label shows the depth in body units, e.g.
 		// the 4th piece reads 2 times the default unit plus the measure text.
-		if (_groundObjList.Count % 2 != 0) {
+		if (_groundObjList.Count % BODY_TO_GROUND_UNIT_RATIO != 0) {
 			cutLinePanel.SetActive(false);
 		}
 		else {
 			cutLinePanel.SetActive(true);
 			
 			cutLinePanel.transform.FindChild("DepthLabel").gameObject.GetComponent<UILabel>().text
-				= string.Empty + (_groundObjList.Count/2)*(GameDataCenter.Instance.BribelixData.bribelixData.defaultBodyLengthUnit)+
+				= string.Empty + (_groundObjList.Count/BODY_TO_GROUND_UNIT_RATIO)*(GameDataCenter.Instance.BribelixData.bribelixData.defaultBodyLengthUnit)+
 				GameDataCenter.Instance.BribelixData.bribelixData.defaultBodyLengthMeasure;
 			
 			cutLinePanel.transform.FindChild("Knife").gameObject.SetActive(false);
@@ -269,7 +269,7 @@ public class GroundController : MonoBehaviour {
 		
 		// Body index 0 maps to piece 1, index 1 to piece 3, and so on; a negative index below -1
 		// is not range-checked.
-		int actualIndex = (index+1) * 2 - 1;
+		int actualIndex = (index+1) * BODY_TO_GROUND_UNIT_RATIO - 1;
 		
 		if (_groundObjList == null || actualIndex >= _groundObjList.Count) {
 			return;
@@ -284,7 +284,7 @@ public class GroundController : MonoBehaviour {
 		
 		// Unlike the other lookups this one is 1-based: index 1 maps to piece 1, and index 0
 		// returns 0.
-		int actualIndex = index * 2 - 1;
+		int actualIndex = index * BODY_TO_GROUND_UNIT_RATIO - 1;
 		
 		if (_groundObjList == null || _groundObjList.Count <= actualIndex || actualIndex < 0) {
 			return 0;
@@ -397,7 +397,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 				
-				if (j % 2 == 0) {
+				if (j % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					// With an empty stack TailGround adds two pieces, so the Soil goes on the
 					// second of them.
 					Soil targetSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
@@ -426,7 +426,7 @@ public class GroundController : MonoBehaviour {
 			dist = TailGround(soil.img);
 			CameraBound.height += (int)dist;
 			
-			if (j % 2 == 0) {
+			if (j % BODY_TO_GROUND_UNIT_RATIO == 0) {
 				Soil targetSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 				targetSoil.SetSoilData(soil);
@@ -465,7 +465,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 				
-				if (i % 2 == 0) {
+				if (i % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					Soil newSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 					newSoil.SetSoilData(soil);
@@ -482,7 +482,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 					
-				if (i % 2 == 0) {
+				if (i % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					Soil newSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 					newSoil.SetSoilData(soil);
@@ -499,7 +499,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 					
-				if (i % 2 == 0) {
+				if (i % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					Soil newSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 					newSoil.SetSoilData(soil);
@@ -516,7 +516,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 					
-				if (i % 2 == 0) {
+				if (i % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					Soil newSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 					newSoil.SetSoilData(soil);
@@ -533,7 +533,7 @@ public class GroundController : MonoBehaviour {
 				dist = TailGround(soil.img);
 				CameraBound.height += (int)dist;
 					
-				if (i % 2 == 0) {
+				if (i % BODY_TO_GROUND_UNIT_RATIO == 0) {
 					Soil newSoil = _groundObjList[_groundObjList.Count-1].AddComponent<Soil>();
 				
 					newSoil.SetSoilData(soil);
@@ -553,7 +553,7 @@ public class GroundController : MonoBehaviour {
 	/// </summary>
 	public Soil GetSoilFromLength(int index) {
 		
-		int actualIndex = (index+1) * 2 - 1;
+		int actualIndex = (index+1) * BODY_TO_GROUND_UNIT_RATIO - 1;
 		
 		if (_groundObjList == null || actualIndex >= _groundObjList.Count || actualIndex < 0) {
 			return null;
