@@ -281,7 +281,7 @@ public class Body : MonoBehaviour , IPauseable
             cdLabel.SetTimeInSecond((int)_growingTimeLeft);
 			
 			// Fill is the fraction elapsed, e.g. 30 s left of 90 gives 60/90 ≈ 0.67.
-			HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 1.0f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/(float)_fullGrowingTime));
+			HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 1.0f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/_fullGrowingTime));
             if(isAnimatedBody) {
                 // Below a third of the time left shows growing3, below two thirds growing2; above
                 // that the animation stays as it was set.
@@ -347,8 +347,7 @@ public class Body : MonoBehaviour , IPauseable
         {
                 return;
         }
-        bool canSwipe = TouchDetect.Instance.canSwipe;
-        if (canSwipe)
+        if (TouchDetect.Instance.canSwipe)
         {
             BribelixActController.Instance.OnSlashSwipe(gesture, name);
         }
@@ -413,7 +412,7 @@ public class Body : MonoBehaviour , IPauseable
         
         cdLabel.SetTimeInSecond((int)_growingTimeLeft);
         HOTween.Kill(cdGauge.GetComponent<UI2DSprite>());
-        HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 0.2f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/(float)_fullGrowingTime));
+        HOTween.To(cdGauge.GetComponent<UI2DSprite>(), 0.2f, new TweenParms().Prop("fillAmount",(_fullGrowingTime-_growingTimeLeft)/_fullGrowingTime));
 
         if (_growingTimeLeft <= 0)
         {
@@ -470,9 +469,9 @@ public class Body : MonoBehaviour , IPauseable
                 
                 // Splits the fraction off, e.g. 7.4 s left gives offset 0.4 and 8 stored, so the
                 // first tick after 0.4 s shows 7 and later ticks land on whole seconds.
-                int ceilGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
-                float offset = _growingTimeLeft - ceilGrowingTimeLeft;
-                _growingTimeLeft = ceilGrowingTimeLeft + 1;
+                int floorGrowingTimeLeft = Mathf.FloorToInt(_growingTimeLeft);
+                float offset = _growingTimeLeft - floorGrowingTimeLeft;
+                _growingTimeLeft = floorGrowingTimeLeft + 1;
                             
                 InvokeRepeating("UpdateGrowingTime", offset, UPDATE_GROWING_TIME_INTERVAL);
             }

@@ -29,7 +29,7 @@ public class BodyController : MonoBehaviour
     /// </summary>
     public List<GameObject> GrowingBodyList = new List<GameObject>();		//正在長大的Body
     public delegate void OnBodyTailedDelegate(GameObject newTailedObj);
-    public delegate void OnBodyCutDelegate(GameObject newTailedObj);
+    public delegate void OnBodyCutDelegate(GameObject cutBodyObj);
     public delegate void OnBodyGrownUp(GameObject bodyObj);
     public delegate void OnBodyGrowBoost(GameObject bodyObj);
     public delegate void OnBodyReset();
@@ -93,18 +93,18 @@ public class BodyController : MonoBehaviour
     /// The argument is an index into the segment list. Out-of-range values return null instead of
     /// throwing.
     /// </summary>
-    public Transform GetBodyPosition(int bodyName)
+    public Transform GetBodyPosition(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName > _bodyList.Count - 1) return null;
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex > _bodyList.Count - 1) return null;
         
-        return _bodyList[bodyName].transform;
+        return _bodyList[bodyIndex].transform;
     }
 
-    public Vector3 GetBodyPicSize(int bodyName)
+    public Vector3 GetBodyPicSize(int bodyIndex)
     {
-        if (_bodyList == null || bodyName < 0 || bodyName > _bodyList.Count - 1) return Vector3.zero;
+        if (_bodyList == null || bodyIndex < 0 || bodyIndex > _bodyList.Count - 1) return Vector3.zero;
 
-        return _bodyList[bodyName].GetComponent<Body>().sprite.sprite.bounds.size;
+        return _bodyList[bodyIndex].GetComponent<Body>().sprite.sprite.bounds.size;
     }
 
     /// <summary>
@@ -439,7 +439,7 @@ public class BodyController : MonoBehaviour
 
         RemoveBodyFrom(cutIndex);
 
-        ((Transform)_tailRenderer.transform.FindChild("Hint")).gameObject.SetActive(false);
+        _tailRenderer.transform.FindChild("Hint").gameObject.SetActive(false);
         _tailRenderer.sprite = normalTailSprite;
 
         return true;
@@ -560,10 +560,10 @@ public class BodyController : MonoBehaviour
 
                 // The animator is paused while RootScale is set to one, then restored to its
                 // earlier enabled state, so the animator does not override the scale in this call.
-                var isenabled = animator.enabled;
+                var wasEnabled = animator.enabled;
                 animator.enabled = false;
                 animator.transform.FindChild("RootScale").localScale = Vector3.one;
-                animator.enabled = isenabled;
+                animator.enabled = wasEnabled;
                 lastGo.GetComponent<Body>().bodyAnimatorController.tailDock.gameObject.SetActive(true);
                 if (_bodyList.Count > 1)
                 {
@@ -638,13 +638,12 @@ public class BodyController : MonoBehaviour
         //if not success, then return
         if (result >= ShopController.EBuyResult.FAILED_UNKNOWN) return;
 
-        ShopItemData.EItemType typeID = itemData.itemType;
-        switch (typeID)
+        switch (itemData.itemType)
         {
             //直接堆疊，不會有two body的格子存在，所以沒有 second skin 道具。
 
             case ShopItemData.EItemType.LENGTH_UP:
-                ((Transform)_tailRenderer.transform.FindChild("Hint")).gameObject.SetActive(false);
+                _tailRenderer.transform.FindChild("Hint").gameObject.SetActive(false);
                 _tailRenderer.sprite = normalTailSprite;
                 break;
         }
