@@ -135,7 +135,7 @@ public class AudioManager : MonoBehaviour {
 	
 	public bool isInitialized = false;
 	
-	private CameraMover.ECameraMode _lastCamerMode;
+	private CameraMover.ECameraMode _lastCameraMode;
 
 	private Dictionary<int, AudioSource> _channelDict = new Dictionary<int, AudioSource>();
 
@@ -186,12 +186,12 @@ public class AudioManager : MonoBehaviour {
 	public void OnCameraModeChange(CameraMover.ECameraMode mode){
 		// The first change after init, or any change leaving Menu, only records the mode without
 		// switching music.
-		if( !isInitialized || _lastCamerMode == CameraMover.ECameraMode.Menu ){
-			_lastCamerMode = mode;
+		if( !isInitialized || _lastCameraMode == CameraMover.ECameraMode.Menu ){
+			_lastCameraMode = mode;
 			return;
 		}
 
-		_lastCamerMode = mode;
+		_lastCameraMode = mode;
 		if ( mode == CameraMover.ECameraMode.Eating){
 			FadeToSurfaceTheme();
 		} else if (mode == CameraMover.ECameraMode.Soil ) {
