@@ -56,7 +56,7 @@ public class TutorialDataCenter : MonoBehaviour
 		
 		tutorialList.Clear();
 		
-		char[] _seperator = {','};
+		char[] _separator = {','};
 		
 		for(int i = 0; i < rawDataList.Count; i++)
 		{
@@ -81,7 +81,7 @@ public class TutorialDataCenter : MonoBehaviour
 			_newRecord.completeCondition = new List<TutorialCondition>();
 			if(!string.IsNullOrEmpty(rawDataList[i].CompleteCondition))
 			{
-				string[] _conditions = rawDataList[i].CompleteCondition.Split(_seperator);
+				string[] _conditions = rawDataList[i].CompleteCondition.Split(_separator);
 				for(int j = 0; j < _conditions.Length; j++)
 				{
 					if(!_conditions[j].Contains("="))
@@ -101,7 +101,7 @@ public class TutorialDataCenter : MonoBehaviour
 			_newRecord.completeFunction = new List<string>();
 			if(!string.IsNullOrEmpty(rawDataList[i].CompleteFunction))
 			{
-				string[] _functions = rawDataList[i].CompleteFunction.Split(_seperator);
+				string[] _functions = rawDataList[i].CompleteFunction.Split(_separator);
 				for(int j = 0; j < _functions.Length; j++)
 				{
 					// Names are trimmed because they are passed to Invoke, which needs exact
