@@ -527,7 +527,7 @@ public class TutorialController : MonoBehaviour
 		BribelixUtil.DeleteAllChildren(popupPanel.transform.FindChild("ContentDock"));
 		
 		_isClickLocked = true;
-		Invoke("UnlockInput", 1f);
+		Invoke("UnlockInput", LOCK_INPUT_DURATION);
 		
 		currentTextContent = new List<string>();
 		currentTextContent.Add(LocalizationManager.Instance.GetText("OptionHint_" + _currentOptionHintPage));
@@ -559,7 +559,7 @@ public class TutorialController : MonoBehaviour
 			currentTextContent = new List<string>();
 			currentTextContent.Add(LocalizationManager.Instance.GetText("OptionHint_" + _currentOptionHintPage));
 			_isClickLocked = true;
-			Invoke("UnlockInput", 1f);
+			Invoke("UnlockInput", LOCK_INPUT_DURATION);
 			SetPopupContent(optionHintList[_currentOptionHintPage]);
 		}
 	}
