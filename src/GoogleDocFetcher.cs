@@ -186,8 +186,7 @@ public class GoogleDocFetcher : MonoBehaviour {
                 break;
 
             case ESheetType.Localization:
-                List<LocalizationRow> _textRow = new List<LocalizationRow>(JsonConvert.DeserializeObject<LocalizationRow[]>(theWWW.text));
-                localizationManager.SetText(_textRow);
+                localizationManager.SetText(new List<LocalizationRow>(JsonConvert.DeserializeObject<LocalizationRow[]>(theWWW.text)));
                 break;
 
             case ESheetType.Tutorial:
