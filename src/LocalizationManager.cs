@@ -41,12 +41,12 @@ public class LocalizationManager : MonoBehaviour {
 		// including other Chinese regions, falls back to English.
 		using (AndroidJavaClass ajc = new AndroidJavaClass("java.util.Locale"))
         {
-        	using (var tmp = ajc.CallStatic<AndroidJavaObject>("getDefault")){
-	            string systemLanguage = tmp.Call<string>("getDisplayLanguage");
+        	using (var defaultLocale = ajc.CallStatic<AndroidJavaObject>("getDefault")){
+	            string systemLanguage = defaultLocale.Call<string>("getDisplayLanguage");
 	
-	            Debug.Log("systemLanguage: " + systemLanguage + "; locale? " + tmp.Call<string>("toString"));
+	            Debug.Log("systemLanguage: " + systemLanguage + "; locale? " + defaultLocale.Call<string>("toString"));
 	
-	            string locale = tmp.Call<string>("toString");
+	            string locale = defaultLocale.Call<string>("toString");
 	            switch(locale){
 	                    case "zh_TW":
 	                        this.locale = ELanguageSelect.Chinese_Trad;
