@@ -220,12 +220,12 @@ public class NewBodyPage : MonoBehaviour
             FastScrollPanel.Instance.Pause();
     }
 
-    private void SetRarity(int _rarity)
+    private void SetRarity(int rarity)
     {
         // Example: rarity 3 with 5 stars shows the first 3; rarity 0 or less shows none.
         for (int i = 0; i < _rarityRoot.childCount; i++)
         {
-            if (i < _rarity)
+            if (i < rarity)
                 _rarityRoot.GetChild(i).gameObject.GetComponent<UI2DSprite>().enabled = true;
             else
                 _rarityRoot.GetChild(i).gameObject.GetComponent<UI2DSprite>().enabled = false;
