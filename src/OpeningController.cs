@@ -23,7 +23,7 @@ public class OpeningController : MonoBehaviour
     private int _currentIndex = 0;
     private Transform _spriteRoot;
     private bool _isInOpening = false;
-    private bool _isLocked = false;
+    private bool _isTurnLocked = false;
     public GameObject titleCamera;
     public GameObject titlePage;
     public bool isLoadLocked = true;
@@ -210,7 +210,7 @@ public class OpeningController : MonoBehaviour
 	/// </summary>
     public void TurnPage()
     {
-        if (_isLocked)
+        if (_isTurnLocked)
         {
             return;
         }
@@ -220,7 +220,7 @@ public class OpeningController : MonoBehaviour
             EndOpening();
             return;
         }
-        _isLocked = true;
+        _isTurnLocked = true;
         GameObject currentSprite = _spriteRoot.FindChild("" + _currentIndex).gameObject;
         if (_spriteRoot.FindChild((_currentIndex + 1).ToString()) != null)
         {
@@ -262,7 +262,7 @@ public class OpeningController : MonoBehaviour
 
     public void UnlockPress()
     {
-        _isLocked = false;
+        _isTurnLocked = false;
         _currentIndex++;
     }
 
