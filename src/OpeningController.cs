@@ -48,7 +48,7 @@ public class OpeningController : MonoBehaviour
     private const string LENGTH_LABEL_PREFIX = "Opening_BestPrefix";
     private const string NEW_GAME_STRING_ON_LENGTH_LABEL = "Opening_NewStringOnLengthLabel";
 
-    private bool isLocked = false;
+    private bool _isInputLocked = false;
     private float _fadeStart = 0;
     /// <summary>
     /// Only the first instance becomes the singleton; a later copy keeps running but is never
@@ -306,13 +306,13 @@ public class OpeningController : MonoBehaviour
         {
             return;
         }
-        Debug.Log("LoadTrigger: " + OurGamesController.Instance.isVisible + "; " + isLocked);
+        Debug.Log("LoadTrigger: " + OurGamesController.Instance.isVisible + "; " + _isInputLocked);
         if (OurGamesController.Instance.isVisible)
         {
             OurGamesController.Instance.OnClose();
             return;
         }
-        if (isLocked)
+        if (_isInputLocked)
         {
             return;
         }
@@ -329,7 +329,7 @@ public class OpeningController : MonoBehaviour
 
     public void LockInput()
     {
-        isLocked = true;
+        _isInputLocked = true;
         CancelInvoke("UnlockInput");
         Invoke("UnlockInput", LOCK_INPUT_DURATION);
     }
@@ -337,14 +337,14 @@ public class OpeningController : MonoBehaviour
     public void UnlockInput()
     {
         Debug.Log("UnlockInput");
-        isLocked = false;
+        _isInputLocked = false;
         OurGamesController.Instance.uiCamera.gameObject.SetActive(true);
         startGamePanel.SetActive(true);
     }
 
     public void OnPress(bool isPress)
     {
-        if (isLocked)
+        if (_isInputLocked)
         {
             return;
         }
