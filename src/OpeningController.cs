@@ -49,7 +49,7 @@ public class OpeningController : MonoBehaviour
     private const string NEW_GAME_STRING_ON_LENGTH_LABEL = "Opening_NewStringOnLengthLabel";
 
     private bool _isInputLocked = false;
-    private float _fadeStart = 0;
+    private float _fadeAlpha = 0;
     /// <summary>
     /// Only the first instance becomes the singleton; a later copy keeps running but is never
     /// returned by Instance.
@@ -366,7 +366,7 @@ public class OpeningController : MonoBehaviour
     public void BackFromAnimation()
     {
         _isInOpening = false;
-        _fadeStart = 1;
+        _fadeAlpha = 1;
         titlePage.SetActive(true);
         skipButton.SetActive(false);
         titleObj.transform.localPosition = Vector3.zero;
@@ -383,10 +383,10 @@ public class OpeningController : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if (_fadeStart >= 0)
+        if (_fadeAlpha >= 0)
         {
-            whiteMask.color = new Color(whiteMask.color.r, whiteMask.color.g, whiteMask.color.b, _fadeStart);
-            _fadeStart -= _fadeStep;
+            whiteMask.color = new Color(whiteMask.color.r, whiteMask.color.g, whiteMask.color.b, _fadeAlpha);
+            _fadeAlpha -= _fadeStep;
         }
     }
 }
