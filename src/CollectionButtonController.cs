@@ -71,22 +71,22 @@ public class CollectionButtonController : MonoBehaviour
 		Clear();
 		
 		for(int i=0;i<GameDataCenter.Instance.BodyData.BodyDataList.Count;i++){
-			BodyData tempBodydata = GameDataCenter.Instance.BodyData.BodyDataList[i];
+			BodyData bodyData = GameDataCenter.Instance.BodyData.BodyDataList[i];
 			
 			GameObject newButton = Instantiate(Resources.Load(COLLECTION_ITEM_BUTTON_PATH + COLLECTION_ITEM_BUTTON_BASE_PREFAB)) as GameObject;
 			float z = newButton.transform.localPosition.z;
 			// Buttons are named by zero-padded index, e.g. 7 -> "007"; SetNewBodyIndex finds them
 			// by that name.
-			newButton.name = string.Empty + tempBodydata.index.ToString("000");
+			newButton.name = string.Empty + bodyData.index.ToString("000");
 			newButton.transform.parent = _grid.transform;
 			newButton.transform.localScale = Vector3.one;
 			newButton.transform.localPosition = new Vector3(0,0,z);
 			
-			newButton.gameObject.GetComponent<CollectionItemButton>().SetInfo(tempBodydata, true);
+			newButton.gameObject.GetComponent<CollectionItemButton>().SetInfo(bodyData, true);
 			
 			// A duplicate body id keeps only the last button in the dictionary, though every
 			// button stays in the grid.
-			_bodyIdToObjDict[tempBodydata.id] = newButton;
+			_bodyIdToObjDict[bodyData.id] = newButton;
 			
 			_tweenSync.uiTweenList.Add(newButton.gameObject.GetComponent<CollectionItemButton>().tweenNewLabel);
 		}
