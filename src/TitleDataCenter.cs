@@ -10,13 +10,13 @@ public class TitleDataCenter : MonoBehaviour {
 	/// 0, 10, 30, a count of 12 gives key "Title_2". Below every threshold it returns an empty
 	/// string.
 	/// </summary>
-	public string GetTitleStringFromCollectionNumber(int collection)
+	public string GetTitleStringFromCollectionNumber(int collectionNumber)
 	{
 		string titleString = string.Empty;
 		
 		for (int i = titleDataList.Count - 1; i >= 0; i--)
 		{
-			if (collection >= titleDataList[i].TotalCollection)
+			if (collectionNumber >= titleDataList[i].TotalCollection)
 			{
 				return LocalizationManager.Instance.GetText("Title_" + ( i + 1 ).ToString());
 			}
