@@ -195,14 +195,14 @@ public class PressMenuController : MonoBehaviour
         // This count per category and group, of grade-1 items only, is filled but not read in this
         // method.
         Dictionary<KeyValuePair<string, int>, int> dict = new Dictionary<KeyValuePair<string, int>, int>();
-        List<string> titleTypeList = new List<string>();
+        List<string> newItemCategoryList = new List<string>();
         for (int i = 0; i < GameDataCenter.Instance.BribelixData.bribelixDynamic.data.newShopItemID.Count; i++)
         {
             NewShopData data = GameDataCenter.Instance.NewShopData.GetShopItemData(GameDataCenter.Instance.BribelixData.bribelixDynamic.data.newShopItemID[i]);
             KeyValuePair<string, int> pair = new KeyValuePair<string, int>(data.Category, data.Group);
-            if (!titleTypeList.Contains(data.Category))
+            if (!newItemCategoryList.Contains(data.Category))
             {
-                titleTypeList.Add(data.Category);
+                newItemCategoryList.Add(data.Category);
             }
             // Categories are gathered from every new item whatever its grade, before the grade
             // filter.
@@ -219,9 +219,9 @@ public class PressMenuController : MonoBehaviour
                 dict[pair] = 1;
             }
         }
-        if (titleTypeList != null && ShopMainPage.Instance != null)
+        if (newItemCategoryList != null && ShopMainPage.Instance != null)
         {
-            ShopMainPage.Instance.Refresh(titleTypeList);
+            ShopMainPage.Instance.Refresh(newItemCategoryList);
         }
     }
 }
