@@ -194,7 +194,7 @@ public class PressMenuController : MonoBehaviour
     {
         // This count per category and group, of grade-1 items only, is filled but not read in this
         // method.
-        Dictionary<KeyValuePair<string, int>, int> dict = new Dictionary<KeyValuePair<string, int>, int>();
+        Dictionary<KeyValuePair<string, int>, int> gradeOneCountDict = new Dictionary<KeyValuePair<string, int>, int>();
         List<string> newItemCategoryList = new List<string>();
         for (int i = 0; i < GameDataCenter.Instance.BribelixData.bribelixDynamic.data.newShopItemID.Count; i++)
         {
@@ -210,13 +210,13 @@ public class PressMenuController : MonoBehaviour
             {
                 continue;
             }
-            if (dict.ContainsKey(pair))
+            if (gradeOneCountDict.ContainsKey(pair))
             {
-                dict[pair]++;
+                gradeOneCountDict[pair]++;
             }
             else
             {
-                dict[pair] = 1;
+                gradeOneCountDict[pair] = 1;
             }
         }
         if (newItemCategoryList != null && ShopMainPage.Instance != null)
