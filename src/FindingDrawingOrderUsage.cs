@@ -27,21 +27,21 @@ public class FindingDrawingOrderUsage : MonoBehaviour
 			nonZeroOrderRendererList.Clear();
 			nonZeroOrderPanelList.Clear();
 			
-			SpriteRenderer[] _rendererList = FindObjectsOfType(typeof(SpriteRenderer)) as SpriteRenderer[];
-			for(int i = 0; i < _rendererList.Length; i++)
+			SpriteRenderer[] renderers = FindObjectsOfType(typeof(SpriteRenderer)) as SpriteRenderer[];
+			for(int i = 0; i < renderers.Length; i++)
 			{
-				if(_rendererList[i].sortingOrder != 0)
+				if(renderers[i].sortingOrder != 0)
 				{
-					nonZeroOrderRendererList.Add(_rendererList[i]);
+					nonZeroOrderRendererList.Add(renderers[i]);
 				}
 			}
 			
-			UIPanel[] _panelList = FindObjectsOfType(typeof(UIPanel)) as UIPanel[];
-			for(int i = 0; i < _panelList.Length; i++)
+			UIPanel[] panels = FindObjectsOfType(typeof(UIPanel)) as UIPanel[];
+			for(int i = 0; i < panels.Length; i++)
 			{
-				if(_panelList[i].sortingOrder != 0)
+				if(panels[i].sortingOrder != 0)
 				{
-					nonZeroOrderPanelList.Add(_panelList[i]);
+					nonZeroOrderPanelList.Add(panels[i]);
 				}
 			}
 		}
