@@ -23,7 +23,7 @@ public class OpeningController : MonoBehaviour
     private int _currentIndex = 0;
     private Transform _spriteRoot;
     private bool _isInOpening = false;
-    private bool _isLocked = false;
+    private bool _isTurnLocked = false;
     public GameObject titleCamera;
     public GameObject titlePage;
     public bool isLoadLocked = true;
@@ -48,8 +48,8 @@ public class OpeningController : MonoBehaviour
     private const string LENGTH_LABEL_PREFIX = "Opening_BestPrefix";
     private const string NEW_GAME_STRING_ON_LENGTH_LABEL = "Opening_NewStringOnLengthLabel";
 
-    private bool isLocked = false;
-    private float _fadeStart = 0;
+    private bool _isInputLocked = false;
+    private float _fadeAlpha = 0;
     /// <summary>
     /// Only the first instance becomes the singleton; a later copy keeps running but is never
     /// returned by Instance.
@@ -210,7 +210,7 @@ public class OpeningController : MonoBehaviour
 	/// </summary>
     public void TurnPage()
     {
-        if (_isLocked)
+        if (_isTurnLocked)
         {
             return;
         }
@@ -220,7 +220,7 @@ public class OpeningController : MonoBehaviour
             EndOpening();
             return;
         }
-        _isLocked = true;
+        _isTurnLocked = true;
         GameObject currentSprite = _spriteRoot.FindChild("" + _currentIndex).gameObject;
         if (_spriteRoot.FindChild((_currentIndex + 1).ToString()) != null)
         {
@@ -262,7 +262,7 @@ public class OpeningController : MonoBehaviour
 
     public void UnlockPress()
     {
-        _isLocked = false;
+        _isTurnLocked = false;
         _currentIndex++;
     }
 
@@ -306,13 +306,13 @@ public class OpeningController : MonoBehaviour
         {
             return;
         }
-        Debug.Log("LoadTrigger: " + OurGamesController.Instance.isVisible + "; " + isLocked);
+        Debug.Log("LoadTrigger: " + OurGamesController.Instance.isVisible + "; " + _isInputLocked);
         if (OurGamesController.Instance.isVisible)
         {
             OurGamesController.Instance.OnClose();
             return;
         }
-        if (isLocked)
+        if (_isInputLocked)
         {
             return;
         }
@@ -329,7 +329,7 @@ public class OpeningController : MonoBehaviour
 
     public void LockInput()
     {
-        isLocked = true;
+        _isInputLocked = true;
         CancelInvoke("UnlockInput");
         Invoke("UnlockInput", LOCK_INPUT_DURATION);
     }
@@ -337,14 +337,14 @@ public class OpeningController : MonoBehaviour
     public void UnlockInput()
     {
         Debug.Log("UnlockInput");
-        isLocked = false;
+        _isInputLocked = false;
         OurGamesController.Instance.uiCamera.gameObject.SetActive(true);
         startGamePanel.SetActive(true);
     }
 
     public void OnPress(bool isPress)
     {
-        if (isLocked)
+        if (_isInputLocked)
         {
             return;
         }
@@ -366,7 +366,7 @@ public class OpeningController : MonoBehaviour
     public void BackFromAnimation()
     {
         _isInOpening = false;
-        _fadeStart = 1;
+        _fadeAlpha = 1;
         titlePage.SetActive(true);
         skipButton.SetActive(false);
         titleObj.transform.localPosition = Vector3.zero;
@@ -383,10 +383,10 @@ public class OpeningController : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if (_fadeStart >= 0)
+        if (_fadeAlpha >= 0)
         {
-            whiteMask.color = new Color(whiteMask.color.r, whiteMask.color.g, whiteMask.color.b, _fadeStart);
-            _fadeStart -= _fadeStep;
+            whiteMask.color = new Color(whiteMask.color.r, whiteMask.color.g, whiteMask.color.b, _fadeAlpha);
+            _fadeAlpha -= _fadeStep;
         }
     }
 }
