@@ -299,7 +299,7 @@ public class TutorialController : MonoBehaviour
 		
 		// Prefab is loaded from Resources/TutorialUI/<UIPrefab>. The dock is cleared first, so
 		// only one content object exists at a time.
-		GameObject _UIObj = GameObject.Instantiate(Resources.Load("TutorialUI/" + dataCenterTutorialList[tutorialProgress].UIPrefab)) as GameObject;
+		GameObject _UIObj = GameObject.Instantiate(Resources.Load(POPUP_PREFAB_PATH + dataCenterTutorialList[tutorialProgress].UIPrefab)) as GameObject;
 		_UIObj.transform.parent = popupPanel.transform.FindChild("ContentDock");
 		_UIObj.transform.localPosition = Vector3.zero;
 		_UIObj.transform.localScale = Vector3.one;
@@ -439,7 +439,7 @@ public class TutorialController : MonoBehaviour
 		// destroy all existing UI
 		BribelixUtil.DeleteAllChildren(clickMaskPanel.transform.FindChild("MaskDock"));
 		
-		GameObject _UIObj = GameObject.Instantiate(Resources.Load("TutorialUI/" + dataCenterTutorialList[tutorialProgress].UIPrefab)) as GameObject;
+		GameObject _UIObj = GameObject.Instantiate(Resources.Load(POPUP_PREFAB_PATH + dataCenterTutorialList[tutorialProgress].UIPrefab)) as GameObject;
 		_UIObj.transform.parent = clickMaskPanel.transform.FindChild("MaskDock");
 		_UIObj.transform.localPosition = Vector3.zero;
 		_UIObj.transform.localScale = Vector3.one;
