@@ -70,7 +70,7 @@ public class IAPManager : MonoBehaviour
 	public void RequestProductData()
 	{
 		List<string> skus = new List<string>();
-		foreach (ItemData item in GameDataCenter.Instance.CommonItemData.iapItemDataDitc.Values)
+		foreach (ItemData item in GameDataCenter.Instance.CommonItemData.iapItemDataDict.Values)
 		{
 			if (!string.IsNullOrEmpty(item.IAP_ID))
 			{

@@ -73,7 +73,7 @@ public class ItemDataCenter : MonoBehaviour {
 	public List<ItemData> itemDataList = new List<ItemData>();
 	public Dictionary<string, ItemData> itemDataDict = new Dictionary<string, ItemData>();
 
-	public Dictionary<string, ItemData> iapItemDataDitc = new Dictionary<string, ItemData>();
+	public Dictionary<string, ItemData> iapItemDataDict = new Dictionary<string, ItemData>();
 	public Dictionary<string, ItemData> iapIDtoItemDict = new Dictionary<string, ItemData>();
 
 	// Use this for initialization
@@ -91,7 +91,7 @@ public class ItemDataCenter : MonoBehaviour {
 		}
 
 		itemDataDict.Clear();
-		iapItemDataDitc.Clear();
+		iapItemDataDict.Clear();
 		iapIDtoItemDict.Clear();
 
 		for (int i=0; i<itemDataList.Count; ++i) {
@@ -105,7 +105,7 @@ public class ItemDataCenter : MonoBehaviour {
 
 			if (string.Compare(itemDataList[i].Category, NewShopData.EShopCategory.IAP.ToString()) == 0) {
 				Debug.Log("IAP item: " + itemDataList[i].id);
-				iapItemDataDitc[itemDataList[i].id] = itemDataList[i];
+				iapItemDataDict[itemDataList[i].id] = itemDataList[i];
 				// Keys are lowercased IAP ids, so lookups must lowercase too; a null IAP_ID on an
 				// IAP item throws here.
 				iapIDtoItemDict[itemDataList[i].IAP_ID.ToLower()] = itemDataList[i];

@@ -173,7 +173,7 @@ public class ShopScrollViewController : MonoBehaviour
 		_currentCategory = NewShopData.EShopCategory.IAP.ToString();
 		Clear();
 		
-		foreach(var iap in GameDataCenter.Instance.CommonItemData.iapItemDataDitc)
+		foreach(var iap in GameDataCenter.Instance.CommonItemData.iapItemDataDict)
 		{
 			NewShopData newShopData = new NewShopData();
 			ShopListButton.EButtonStatus status = ShopListButton.EButtonStatus.MAX;
