@@ -144,7 +144,7 @@ public class FoodFunctionController : MonoBehaviour {
     /// Removes itself so the popup opens once per bomb; the later resume goes through OnRevive.
     /// </summary>
     public void RevivePopup() {
-        Debug.Log("RevivePoppup");
+        Debug.Log("RevivePopup");
         HeadController.Instance.onBombEffectEnd -= RevivePopup;
         ReviveController.Instance.Show(_bombDamageLength);
         HeadHint.Instance.EnableHint(HeadHint.EHintType.DIALOGUE, true, LocalizationManager.Instance.GetText("Revive_SaveMe"));
