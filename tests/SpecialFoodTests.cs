@@ -23,11 +23,12 @@ public class SpecialFoodTests
 
 	// Grows the body by count segments, closes the new bodies' pages and drags the camera back up to the play field,
 	// so that the level row of that body count picks the revive kind (data/LevelData.json: 1 Free, 2 AD, 3 IAP).
+	// Mutations are off, so that each level grows its own body and the two closes find the pages that it opens.
 	static string[] Grow(int count)
 	{
 		return new[]
 		{
-			"call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence " + count, "wait 6",
+			FeedTests.NoMutation, "call UIRoot/Bribelix/BodyParts BodyController GrowBodySequence " + count, "wait 6",
 			"tap UIRoot/Camera/NewBodyPage/NewBody/CloseButton", "wait 6",
 			"tap UIRoot/Camera/NewBodyPage/NewBody/CloseButton", "wait 1",
 			"drag UIRoot/Camera/PlayField 0 -3000", "wait 2",
